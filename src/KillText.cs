@@ -1,0 +1,6 @@
+public class KillText
+{
+	public float timeRemained;
+
+	public string str;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace TanksMP
+{
+	public class UnityAdsManager : MonoBehaviour
+	{
+
+	}
+}
