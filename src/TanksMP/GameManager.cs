@@ -409,7 +409,7 @@ namespace TanksMP
             //zombieSurvive 유저가 1명이하일 경우, (게임 시작되었을때에만, 단, 게임 처음부터 좀비 유저 수가 0명일수도 있잖음!!)
             //방이 파괴됨.
             var players = PigeonCoopToolkit.AllTheTags.Tags.FindGameObjectsWithTag("Player");
-            if (PhotonNetwork.room.GetGameState() > GameState.waitForStart)
+            if (PhotonNetwork.room.GetGameState() > GameStateForMaster.WaitForGameStartCondition)
             {
                 if (PhotonNetwork.room.GetMode() == GameMode.ZombieSurvival)
                 {
@@ -436,7 +436,7 @@ namespace TanksMP
             }
 
 
-            if (PhotonNetwork.room.GetGameState() > GameState.waitForStart &&
+            if (PhotonNetwork.room.GetGameState() > GameStateForMaster.WaitForGameStartCondition &&
                 PhotonNetwork.room.GetMode() == GameMode.ZombieSurvival)
             {
                 for (int i = 0; i < players.Count; i++)

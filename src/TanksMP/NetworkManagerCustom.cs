@@ -407,7 +407,7 @@ namespace TanksMP
 		}
 		private void FixedUpdate()
 		{
-			if((dmAccountDataManager.instance.loginState) != dmAccountDataManager.LoginState.NotLoggedIn && !string.IsNullOrEmpty(dmAccountDataManager.instance.nickname))
+			if((dmAccountDataManager.instance.loginState) != LoginState.NotLoggedIn && !string.IsNullOrEmpty(dmAccountDataManager.instance.nickname))
 			{
 				Scene currScene = SceneManager.GetActiveScene();
 
@@ -429,7 +429,7 @@ namespace TanksMP
 			{
 				if (PhotonNetwork.connected == true)
 				{
-					if(dmAccountDataManager.instance.loginState == dmAccountDataManager.LoginState.NotLoggedIn)
+					if(dmAccountDataManager.instance.loginState == LoginState.NotLoggedIn)
 					{
 						Timing.RunCoroutine(_DisconnectFromPhoton());
 					}
@@ -1629,7 +1629,7 @@ namespace TanksMP
 		}
 		void OnApplicationQuit()
 		{
-			if(dmAccountDataManager.instance.loginState != dmAccountDataManager.LoginState.NotLoggedIn)
+			if(dmAccountDataManager.instance.loginState != LoginState.NotLoggedIn)
 			{
 				HttpMgr.instance.saveCurrSel.Perform();
 				HttpMgr.instance.logout.Perform();

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 namespace TanksMP
 {
-    public class Player : Photon.PunBehaviour
+    public class Player : Photon.PunBehaviour, RevealerScript
     {
         public int readySkillNum = -1;
         [HideInInspector]
@@ -718,7 +718,7 @@ namespace TanksMP
                 return;
             }
 
-            if (RoomExtensions.GetGameState(PhotonNetwork.room) >= GameState.Won)
+            if (RoomExtensions.GetGameState(PhotonNetwork.room) >= GameStateForMaster.GameResult)
             {
                 return;
             }
@@ -804,7 +804,7 @@ namespace TanksMP
 
         public void TakeDamageByRaycast(GameObject attacker, float _damage)
         {
-            if (RoomExtensions.GetGameState(PhotonNetwork.room) <= GameState.Waiting)
+            if (RoomExtensions.GetGameState(PhotonNetwork.room) <= GameStateForMaster.WaitForGameStartCondition)
                 return;
 
             if (invincibleTime > Time.time)
@@ -886,7 +886,7 @@ namespace TanksMP
             if (bullet.owner == null)
                 return;
 
-            if (RoomExtensions.GetGameState(PhotonNetwork.room) <= GameState.Waiting)
+            if (RoomExtensions.GetGameState(PhotonNetwork.room) <= GameStateForMaster.WaitForGameStartCondition)
                 return;
 
             if (invincibleTime > Time.time)

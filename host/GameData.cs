@@ -1,0 +1,98 @@
+// The host's loader of the game data file (src/Data/gamedata.json): what Unity would deserialize into the inspector fields.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.Json;
+using UnityEngine;
+
+namespace Host
+{
+    public static class GameData
+    {
+        static JsonDocument doc;
+
+        public static string FilePath()
+        {
+            var p = Path.Combine(AppContext.BaseDirectory, "Data", "gamedata.json");
+            if (File.Exists(p)) return p;
+            for (var d = new DirectoryInfo(Directory.GetCurrentDirectory()); d != null; d = d.Parent)
+            {
+                var q = Path.Combine(d.FullName, "src", "Data", "gamedata.json");
+                if (File.Exists(q)) return q;
+            }
+            throw new FileNotFoundException("game data file not found", p);
+        }
+
+        public static JsonElement Root
+        {
+            get
+            {
+                if (doc == null) doc = JsonDocument.Parse(File.ReadAllText(FilePath()));
+                return doc.RootElement;
+            }
+        }
+
+        public static JsonElement Section(string name) => Root.GetProperty(name);
+
+        // Fills the fields of `target` named like the properties of the JSON object (case-insensitive).
+        public static void Fill(object target, JsonElement obj)
+        {
+            foreach (var p in obj.EnumerateObject())
+            {
+                var f = FindField(target.GetType(), p.Name);
+                if (f != null) f.SetValue(target, To(p.Value, f.FieldType));
+            }
+        }
+
+        static FieldInfo FindField(Type t, string name)
+        {
+            for (; t != null; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+                    if (string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase)) return f;
+            return null;
+        }
+
+        public static object To(JsonElement v, Type t)
+        {
+            if (v.ValueKind == JsonValueKind.Null) return t.IsValueType ? Activator.CreateInstance(t) : null;
+            if (t.IsArray)
+            {
+                var et = t.GetElementType();
+                var arr = Array.CreateInstance(et, v.GetArrayLength());
+                int i = 0;
+                foreach (var e in v.EnumerateArray()) arr.SetValue(To(e, et), i++);
+                return arr;
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var list = (IList)Activator.CreateInstance(t);
+                foreach (var e in v.EnumerateArray()) list.Add(To(e, t.GetGenericArguments()[0]));
+                return list;
+            }
+            if (t == typeof(AudioClip)) return new AudioClip(v.GetString());
+            if (t == typeof(Sprite)) return new Sprite(v.GetString());
+            if (t == typeof(Material)) return new Material(v.GetString());
+            if (t == typeof(Shader)) return Shader.Find(v.GetString());
+            if (t == typeof(GameObject)) return Resources.Load(v.GetString()) as GameObject;
+            if (t == typeof(string)) return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
+            if (v.ValueKind == JsonValueKind.Object)
+            {
+                var o = Activator.CreateInstance(t);
+                Fill(o, v);
+                return o;
+            }
+            object raw = v.ValueKind switch
+            {
+                JsonValueKind.String => v.GetString(),
+                JsonValueKind.True => true,
+                JsonValueKind.False => false,
+                _ => v.TryGetInt64(out var l) ? (object)l : v.GetDouble(),
+            };
+            if (raw is double d && (t == typeof(float) || !t.IsPrimitive)) raw = (float)d;
+            if (raw is long n && !t.IsPrimitive && !t.IsEnum) raw = (int)n;
+            return Ui.Convert(raw, t);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// 게임 서버가 살아있는지 확인 (방 만들기, 빠른 시작 전에 _ConnectionCheckRoutine 으로).
+/// </summary>
+public class Http_ConCheck : HttpBase
+{
+	protected override WWW GetWWW()
+	{
+		m_httpWWW = new HttpWWW_form(dmAccountDataManager.ServerUrl("concheck"));
+		m_httpWWW.SetJson(dmAccountDataManager.instance.SessionPacket());
+		return base.GetWWW();
+	}
+
+	protected override void ReceiveData(Dictionary<string, object> _data)
+	{
+		if (connectionSuccessEvent != null) connectionSuccessEvent();
+	}
+}

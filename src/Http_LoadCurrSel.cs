@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using UnityEngine;
+using TanksMP;
+
+/// <summary>
+/// 현재 선택(캐릭터, 라이플, 권총, 저격총, SM, 기관총)을 불러온다.
+/// </summary>
+public class Http_LoadCurrSel : HttpBase
+{
+	protected override WWW GetWWW()
+	{
+		m_httpWWW = new HttpWWW_form(dmAccountDataManager.ServerUrl("load_cursel"));
+		m_httpWWW.SetJson(dmAccountDataManager.instance.SessionPacket());
+		return base.GetWWW();
+	}
+
+	protected override void ReceiveData(Dictionary<string, object> _data)
+	{
+		dmAccountDataManager.instance.LoadCurrSelectedFromJson(HttpMgr.GetConvertString(_data, "data"));
+
+		UIMain ui = UIMain.GetInstance();
+		if (ui != null && ui.currWindow == Windows.Main && ui.characterManager != null)
+			ui.characterManager.UpdateCharacter(-1, -1, false);
+	}
+}

@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// 상점 상태(잠금, 기간제 만료일 JSON)를 불러와 dmAccountDataManager.shopState 에 두고 상점에 적용시킨다.
+/// </summary>
+public class Http_LoadShopState : HttpBase
+{
+	protected override WWW GetWWW()
+	{
+		m_httpWWW = new HttpWWW_form(dmAccountDataManager.ServerUrl("load_shop"));
+		m_httpWWW.SetJson(dmAccountDataManager.instance.SessionPacket());
+		return base.GetWWW();
+	}
+
+	protected override void ReceiveData(Dictionary<string, object> _data)
+	{
+		string state = HttpMgr.GetConvertString(_data, "data");
+		dmAccountDataManager.instance.shopState = state;
+		if (dmShopScript.instance != null)
+			dmShopScript.instance.SendMessage("LoadShopStateFromJson", state, SendMessageOptions.DontRequireReceiver);
+	}
+}

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// 경험치와 전적을 게임 서버에 저장한다 (게임 종료 시, 콘솔 SetExp).
+/// </summary>
+public class Http_SaveGameData : HttpBase
+{
+	protected override WWW GetWWW()
+	{
+		dmAccountDataManager acc = dmAccountDataManager.instance;
+		JSONObject js = acc.SessionPacket();
+		js.AddField("exp", (int)acc.exp);
+		js.AddField("totalkill", (int)acc.totalkill);
+		js.AddField("totaldeath", (int)acc.totaldeath);
+		js.AddField("totalassi", (int)acc.totalassi);
+		js.AddField("totalrecord", (int)acc.totalrecord);
+		m_httpWWW = new HttpWWW_form(dmAccountDataManager.ServerUrl("save_gamedata"));
+		m_httpWWW.SetJson(js);
+		return base.GetWWW();
+	}
+
+	protected override void ReceiveData(Dictionary<string, object> _data) { }
+}

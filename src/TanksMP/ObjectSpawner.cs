@@ -1,0 +1,55 @@
+using UnityEngine;
+
+namespace TanksMP
+{
+    /// <summary>
+    /// 맵에 놓인 파워업 생성기. 파워업을 자식으로 만들고 자신을 넘겨준다 (Powerup.spawner).
+    /// 사용된 파워업은 Destroy RPC 로 모든 클라이언트에서 숨기고 respawnTime 뒤 다시 보인다.
+    /// </summary>
+    public class ObjectSpawner : Photon.MonoBehaviour
+    {
+        public GameObject prefab;
+        public float respawnTime = 10f;
+        [HideInInspector] public GameObject obj;
+        private float respawnAt = -1f;
+
+        void Start()
+        {
+            if (obj == null) Spawn();
+        }
+
+        void Spawn()
+        {
+            if (prefab == null) return;
+            obj = (GameObject)Instantiate(prefab, transform.position, transform.rotation);
+            obj.transform.SetParent(transform);
+            // Powerup.Start 전에 넘겨준다
+            Powerup p = obj.GetComponent<Powerup>();
+            if (p != null) p.spawner = this;
+        }
+
+        [PunRPC]
+        void Destroy()
+        {
+            if (obj == null || !obj.activeInHierarchy) return;
+            // OnDespawn 이 소리를 내고 SetRespawn 을 부른다 (비활성 오브젝트엔 메시지가 안 가므로 먼저)
+            obj.BroadcastMessage("OnDespawn", SendMessageOptions.DontRequireReceiver);
+            obj.SetActive(false);
+        }
+
+        // delay 가 0 이하면 respawnTime 뒤에 다시 나타난다
+        public void SetRespawn(float delay)
+        {
+            respawnAt = Time.time + (delay > 0f ? delay : respawnTime);
+        }
+
+        void Update()
+        {
+            if (respawnAt < 0f || Time.time < respawnAt) return;
+            respawnAt = -1f;
+            if (obj == null) { Spawn(); return; }
+            obj.transform.position = transform.position;
+            obj.SetActive(true);
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace TanksMP
+{
+    /// <summary>
+    /// 프리팹마다 하나의 Pool. 등록된 풀이 없는 프리팹은 실행 중에 풀을 만든다.
+    /// </summary>
+    public static class PoolManager
+    {
+        private static Dictionary<GameObject, Pool> pools = new Dictionary<GameObject, Pool>();
+
+        public static void Add(Pool pool)
+        {
+            if (pool == null || pool.prefab == null) return;
+            pools[pool.prefab] = pool;
+        }
+
+        static Pool GetPool(GameObject prefab)
+        {
+            Pool pool;
+            if (pools.TryGetValue(prefab, out pool) && pool != null) return pool;
+            pools.Remove(prefab);
+            // Awake 는 prefab 이 비어 있어 등록하지 않으므로 여기서 등록한다
+            pool = new GameObject(prefab.name + "Pool").AddComponent<Pool>();
+            pool.prefab = prefab;
+            Add(pool);
+            return pool;
+        }
+
+        public static GameObject Spawn(GameObject prefab, Vector3 position, Quaternion rotation)
+        {
+            if (prefab == null)
+            {
+                Debug.LogWarning("PoolManager.Spawn: prefab is null");
+                return null;
+            }
+            return GetPool(prefab).Spawn(position, rotation);
+        }
+
+        public static void Despawn(GameObject instance, float delay)
+        {
+            if (instance == null) return;
+            Pool owner = null;
+            List<GameObject> dead = null;
+            foreach (KeyValuePair<GameObject, Pool> kv in pools)
+            {
+                if (kv.Value == null) { (dead = dead ?? new List<GameObject>()).Add(kv.Key); continue; }
+                if (kv.Value.active.Contains(instance) || kv.Value.inactive.Contains(instance)) { owner = kv.Value; break; }
+            }
+            if (dead != null) foreach (GameObject k in dead) pools.Remove(k);
+            if (owner != null) owner.Despawn(instance, delay);
+            else
+            {
+                Debug.LogWarning("PoolManager.Despawn: " + instance.name + " is not pooled, destroying it");
+                Object.Destroy(instance);
+            }
+        }
+    }
+}

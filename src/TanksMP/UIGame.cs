@@ -1,0 +1,211 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TanksMP
+{
+    /// <summary>
+    /// 게임 씬의 UI: 팀 선택 대시보드, 조이스틱, 시간/웨이브/사망/게임오버 텍스트, 미니맵.
+    /// </summary>
+    public class UIGame : MonoBehaviour
+    {
+        public MoveJoystickController moveJoystick;
+        public SkillJoystickController attackJoystick;
+        public SkillJoystickController[] skillJoystick;
+        public Button reloadBtn;
+        public Image skillCancelImage;
+        public Image autoModeStateImage;
+        public Sprite[] autoModeStateSprites;
+
+        // 대시보드: 팀 선택 버튼(0 블루, 1 레드)과 팀*5 + 순번-1 자리의 이름 텍스트
+        public GameObject dashboard;
+        public GameObject dashboardSwitchButton;
+        public Button[] teamSelectButton;
+        public new Text[] name;
+        public Text[] score;                // 선택: 킬/데스/어시 (없으면 이름 텍스트에 붙임)
+
+        public GameObject controllers;      // 선택: 조이스틱과 버튼의 부모 (없으면 각 조이스틱)
+        public dmMinimapScript minimapScript;
+
+        public Text startGameText;
+        public Text roundTimeText;
+        public Text startTimeText;
+        public Text roundWinnerText;
+        public Text waveText;
+        public Text waveBonusText;
+        public Text leftZombiesText;
+
+        public GameObject respawningPanel;
+        public Text deathText;
+        public Text spawnDelayText;
+
+        public GameObject gameOverMenu;
+        public Text gameOverText;           // 선택: 승/패 표시 (없으면 roundWinnerText)
+        public Text ResultText;
+
+        [HideInInspector] public bool isInGame;
+
+        void Start()
+        {
+            if (!isInGame) ShowTeamSelection();
+        }
+
+        // 팀 선택 화면: 대시보드와 팀 버튼, 조작 숨김
+        void ShowTeamSelection()
+        {
+            if (dashboard) dashboard.SetActive(true);
+            if (dashboardSwitchButton) dashboardSwitchButton.SetActive(false);
+            SetTeamButtonsVisible(true);
+            setControllerVisible(false);
+            if (gameOverMenu) gameOverMenu.SetActive(false);
+        }
+
+        public void SetUIWithCurrState(GameUIState state)
+        {
+            if (state != GameUIState.InGame)
+            {
+                isInGame = false;
+                ShowTeamSelection();
+                return;
+            }
+            isInGame = true;
+            SetTeamButtonsVisible(false);
+            if (dashboardSwitchButton) dashboardSwitchButton.SetActive(true);
+            setControllerVisible(true);
+            MinimapEnable(true);
+        }
+
+        void SetTeamButtonsVisible(bool b)
+        {
+            if (teamSelectButton == null) return;
+            for (int i = 0; i < teamSelectButton.Length; i++)
+                if (teamSelectButton[i]) teamSelectButton[i].gameObject.SetActive(b);
+        }
+
+        // 대시보드 전환 버튼
+        public void SwitchDashboard()
+        {
+            if (dashboard) dashboard.SetActive(!dashboard.activeInHierarchy);
+        }
+
+        public void ResetDashBoard()
+        {
+            if (name != null)
+                for (int i = 0; i < name.Length; i++)
+                    if (name[i]) name[i].text = string.Empty;
+            if (score != null)
+                for (int i = 0; i < score.Length; i++)
+                    if (score[i]) score[i].text = string.Empty;
+        }
+
+        // 방의 모든 플레이어 속성으로 대시보드를 다시 채운다 (바뀐 player 포함)
+        public void OnTeamDataChanged(PhotonPlayer player)
+        {
+            ResetDashBoard();
+            PhotonPlayer[] players = PhotonNetwork.playerList;
+            bool found = false;
+            if (players != null)
+                for (int i = 0; i < players.Length; i++)
+                {
+                    if (players[i] == player) found = true;
+                    WriteEntry(players[i]);
+                }
+            if (!found) WriteEntry(player);
+        }
+
+        void WriteEntry(PhotonPlayer p)
+        {
+            if (p == null || name == null) return;
+            int team = p.GetActualTeam();
+            int order = p.GetOrder();
+            if (team < 0 || team > 1 || order < 1 || order > 5) return;
+            int slot = team * 5 + order - 1;
+            if (slot >= name.Length || !name[slot]) return;
+            string kda = p.GetKill() + " / " + p.GetDeath() + " / " + p.GetAssist();
+            if (score != null && slot < score.Length && score[slot])
+            {
+                name[slot].text = p.NickName;
+                score[slot].text = kda;
+            }
+            else name[slot].text = p.NickName + "  " + kda;
+        }
+
+        // 화면 좌표가 스킬 취소 이미지 사각형 안인가
+        public bool IsFingerPosToCancelImage(Vector2 pos)
+        {
+            if (!skillCancelImage) return false;
+            RectTransform rt = skillCancelImage.rectTransform;
+            Vector2 c = rt.anchoredPosition;
+            Vector2 s = rt.sizeDelta;
+            return System.Math.Abs(pos.x - c.x) <= s.x * 0.5f && System.Math.Abs(pos.y - c.y) <= s.y * 0.5f;
+        }
+
+        public void MinimapEnable(bool b)
+        {
+            if (minimapScript) minimapScript.gameObject.SetActive(b);
+        }
+
+        public void ResetMinimap()
+        {
+            if (minimapScript) minimapScript.AssignAgain();
+        }
+
+        public void setControllerVisible(bool b)
+        {
+            if (controllers)
+            {
+                controllers.SetActive(b);
+                return;
+            }
+            if (moveJoystick != null && moveJoystick.btn) moveJoystick.SetVisible(b);
+            if (attackJoystick != null && attackJoystick.btn) attackJoystick.SetVisible(b);
+            if (skillJoystick != null)
+                for (int i = 0; i < skillJoystick.Length; i++)
+                    if (skillJoystick[i] != null && skillJoystick[i].btn) skillJoystick[i].SetVisible(b);
+        }
+
+        public void SetDeathText(string killerName, Team team)
+        {
+            if (!deathText) return;
+            string teamName = team != null ? " (" + team.name + ")" : string.Empty;
+            deathText.text = killerName + teamName + "에게 처치당했습니다.";
+        }
+
+        public void SetSpawnDelay(float time)
+        {
+            if (spawnDelayText) spawnDelayText.text = (int)System.Math.Ceiling(time) + "초 후 부활";
+        }
+
+        public void DisableDeath()
+        {
+            if (deathText) deathText.text = string.Empty;
+            if (spawnDelayText) spawnDelayText.text = string.Empty;
+        }
+
+        // teamIndex: 0/1 승리 팀, -1 무승부, -2 좀비 서바이벌 전멸, -3 좀비 서바이벌 클리어
+        public void SetGameOverText(Team team, int teamIndex)
+        {
+            Text t = gameOverText ? gameOverText : roundWinnerText;
+            if (!t) return;
+            string s;
+            if (teamIndex == -1) s = "무승부";
+            else if (teamIndex == -2) s = "전멸! 게임 종료";
+            else if (teamIndex == -3) s = "클리어!";
+            else
+            {
+                bool win = PhotonNetwork.player != null && PhotonNetwork.player.GetTeam() == teamIndex;
+                s = (win ? "승리!" : "패배") + "\n" + (team != null ? team.name : "Team " + teamIndex) + " 팀 승리";
+            }
+            t.text = s;
+        }
+
+        public void ShowGameOver()
+        {
+            if (gameOverMenu) gameOverMenu.SetActive(true);
+        }
+
+        public void showKillMessage(string a, string b)
+        {
+            if (dmKillTextScript.instance) dmKillTextScript.instance.AddKillText(a + "  =>  " + b);
+        }
+    }
+}

@@ -1,0 +1,48 @@
+// The project's own enums used by the game (values in the orders the code relies on).
+namespace TanksMP
+{
+    // create-room dropdown order; TDM, Deathmatch, FreeForAll, Casual = the two-team mode
+    public enum GameMode
+    {
+        TeamDeathmatch = 0,
+        Zombie = 1,
+        ZombieSurvival = 2,
+        TDM = TeamDeathmatch,
+        Deathmatch = TeamDeathmatch,
+        FreeForAll = TeamDeathmatch,
+        Casual = TeamDeathmatch
+    }
+
+    // room property "GameState", in flow order
+    public enum GameStateForMaster { WaitForGameStartCondition, SayGameStart, Playing, GameResult, GameOver }
+
+    // zombie survival wave state (room property "zsState", int 0..3)
+    public enum ZSState { showWaveText = 0, zombieSpawn = 1, waitForClear = 2, restTime = 3 }
+
+    public enum GameUIState { InGame }
+
+    public enum AIState { idle, chase, attack, dead }
+
+    // Dead = 0: charState 0 means dead
+    public enum CharacterLifeState { Dead = 0, Alived = 1 }
+
+    public enum dmColor { red, blue, green, yellow, white, black }
+
+    // values = indexes of dmGameDataManager.weapons
+    public enum dmWeaponKind { Rifle = 0, Pistol = 1, Sniper = 2, SubMachineGun = 3, MachineGun = 4 }
+
+    // Unity layer numbers of the shield layers (Player uses 8, 12, 13, 14, 16, 17, 18, 20)
+    public enum Layer { shieldRed = 10, shieldBlue = 11 }
+
+    public enum MissileType { normal, HealingMissile, energyBall, laser, ironCannon }
+
+    // Photon event codes (< 200)
+    public enum RaiseEventCode : byte { PlayerEnterOrExitEvent = 1, ResetZombieModeRound = 2, ChangeSomeOneToZombie = 3 }
+
+    public enum ShakePattern { Horizontal, Vertical, Sphere }
+
+    public enum SoundEffect { buttonSound1, waveStartSound, wave5Clear }
+
+    // lobby windows (UIMain.ChangeWindow)
+    public enum Windows { Intro, Login, Main, FindRoom, CreateRoom, Shop, Setting }
+}

@@ -1,0 +1,71 @@
+using UnityEngine;
+
+namespace TanksMP
+{
+    /// <summary>
+    /// 지뢰: 주인 팀에게만 보이고, 닿은 적에게 피해를 준 뒤 사라진다 (판정은 마스터 클라이언트).
+    /// </summary>
+    public class dmProjectileMine : dmProjectileBase
+    {
+        public GameObject explosionFX;
+        public AudioClip explosionClip;
+        [HideInInspector] public int ownerTeam = -1;
+        [HideInInspector] public bool isVisible = true;
+        private bool armed;
+        private bool done;
+
+        [PunRPC]
+        void RPC_Activate(int ownerViewID, int damage, float lifetime)
+        {
+            PhotonView view = PhotonView.Find(ownerViewID);
+            owner = view != null ? view.gameObject : null;
+            this.damage = damage;
+            ownerTeam = view != null ? view.GetTeam() : -1;
+            armed = true;
+
+            GameManager gm = GameManager.GetInstance();
+            int myTeam = gm && gm.localPlayer ? gm.localPlayer.GetView().GetTeam() : PhotonNetwork.player.GetTeam();
+            SetThisMineVisibleWithMyTeamIndex(myTeam);
+
+            if (photonView.isMine) Invoke("DestroyMineWithoutFX", lifetime);
+        }
+
+        // 같은 팀에게만 보인다
+        public void SetThisMineVisibleWithMyTeamIndex(int myTeamIndex)
+        {
+            isVisible = myTeamIndex == ownerTeam;
+            foreach (Renderer r in GetComponentsInChildren<Renderer>()) r.enabled = isVisible;
+        }
+
+        void OnTriggerEnter(Collider col)
+        {
+            if (!armed || done || !PhotonNetwork.isMasterClient) return;
+            Player p = col.gameObject.GetComponent<Player>();
+            if (p == null || p.gameObject == owner || owner == null) return;
+            if (p.charState == CharacterLifeState.Dead || p.GetView().GetTeam() == ownerTeam) return;
+
+            done = true;
+            p.TakeDamage(this);
+            RPC_Explode();
+            photonView.RPC("RPC_Explode", PhotonTargets.Others);
+            NetworkManagerCustom.pDestroy(photonView);
+        }
+
+        [PunRPC]
+        void RPC_Explode()
+        {
+            done = true;
+            if (explosionFX) PoolManager.Spawn(explosionFX, transform.position, transform.rotation);
+            if (explosionClip) AudioManager.Play3D(explosionClip, transform.position, 0f);
+            gameObject.SetActive(false);
+        }
+
+        // 효과 없이 제거 (주인이 죽거나 좀비가 될 때, 수명이 다할 때)
+        public void DestroyMineWithoutFX()
+        {
+            done = true;
+            if (photonView.isMine || PhotonNetwork.isMasterClient) NetworkManagerCustom.pDestroy(photonView);
+            else gameObject.SetActive(false);
+        }
+    }
+}

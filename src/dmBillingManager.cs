@@ -1,0 +1,38 @@
+using TanksMP;
+using UnityEngine;
+
+// 캐시 상품 결제. 결제 스토어 대역(stand-in)은 결제되지 않았다고 답한다 (구매 확인 유지);
+// 결제된 영수증만 Http_InappValidate 로 게임 서버의 검증을 거쳐 캐시가 지급된다.
+public class dmBillingManager : MonoBehaviour
+{
+    public static dmBillingManager instance;
+    // 콘솔 MakeValidationFail: 영수증 검증을 실패시킨다
+    public static bool makeFailed;
+    // 스토어 대역: 상품 → 영수증 (null = 결제 안 됨). 기본은 언제나 결제 안 됨; 테스트 코드만 바꾼다.
+    public static System.Func<string, string> storeStandIn = productId => null;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    // 캐시 상품 버튼 (UIMain.cashUnits 의 index)
+    public void BuyCashUnit(int index)
+    {
+        CashUnit unit = UIMain.GetInstance().cashUnits[index];
+        string productId = "cash_" + unit.amount;
+        Debug.Log("결제 요청: " + productId + ", " + unit.price + " 원");
+        string receipt = storeStandIn(productId);
+        if (string.IsNullOrEmpty(receipt))
+        {
+            Debug.Log("결제 실패: 결제가 완료되지 않았습니다.");
+            if (UIMain.GetInstance().billingErrorWindow != null) UIMain.GetInstance().billingErrorWindow.SetActive(true);
+            return;
+        }
+        Http_InappValidate v = HttpMgr.instance.inappValidate;
+        v.productId = productId;
+        v.receipt = receipt;
+        v.cashAmount = unit.amount;
+        v.Perform();
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using System.Text;
+using UnityEngine;
+
+// 에러 로그를 모아 두었다가 있으면 개발자에게 메일로 보낸다 (mailto).
+public class dmLogManager : MonoBehaviour
+{
+    public static dmLogManager instance;
+    public string mailAddress = "developer@example.com";
+
+    private StringBuilder errorLog = new StringBuilder();
+    private int errorCount;
+
+    void Awake()
+    {
+        instance = this;
+        Application.logMessageReceived += OnLogMessage;
+    }
+
+    void OnDestroy()
+    {
+        Application.logMessageReceived -= OnLogMessage;
+    }
+
+    void OnLogMessage(string condition, string stackTrace, LogType type)
+    {
+        if (type != LogType.Error && type != LogType.Exception && type != LogType.Assert) return;
+        errorCount++;
+        errorLog.Append('[').Append(type).Append("] ").Append(condition).Append('\n');
+        if (!string.IsNullOrEmpty(stackTrace)) errorLog.Append(stackTrace).Append('\n');
+    }
+
+    public void SendDebugLogViaEmailIfThereIsError()
+    {
+        if (errorCount == 0) return;
+        string subject = "[" + Application.version + "] error log (" + errorCount + ")";
+        Application.OpenURL("mailto:" + mailAddress + "?subject=" + Uri.EscapeDataString(subject) + "&body=" + Uri.EscapeDataString(errorLog.ToString()));
+        errorLog.Length = 0;
+        errorCount = 0;
+    }
+}

@@ -1,0 +1,183 @@
+// Stand-in for the game's HTTP game server: a loopback HttpListener keeping accounts in memory (one endpoint per Http_* class).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+
+namespace GameServer
+{
+	public static class Server
+	{
+		public static string Version = "1.0";
+		public static string Url { get; private set; }
+
+		class Account
+		{
+			public string id, pw, nickname, session = "", currSel = "", shopState = "";
+			public int exp, totalkill, totaldeath, totalassi, totalrecord, coin, cash;
+		}
+
+		static HttpListener listener;
+		static Thread thread;
+		static readonly object gate = new object();
+		static Dictionary<string, Account> accounts = new Dictionary<string, Account>();
+		static int sessionSeq;
+
+		public static int Start(int port)
+		{
+			Stop();
+			if (port == 0)
+			{
+				var probe = new TcpListener(IPAddress.Loopback, 0);
+				probe.Start();
+				port = ((IPEndPoint)probe.LocalEndpoint).Port;
+				probe.Stop();
+			}
+			lock (gate) { accounts = new Dictionary<string, Account>(); sessionSeq = 0; }
+			listener = new HttpListener();
+			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			listener.Start();
+			Url = "127.0.0.1:" + port;
+			var l = listener;
+			thread = new Thread(() => Loop(l)) { IsBackground = true, Name = "GameServer" };
+			thread.Start();
+			return port;
+		}
+
+		public static void Stop()
+		{
+			if (listener != null)
+			{
+				try { listener.Stop(); listener.Close(); } catch (Exception) { }
+				listener = null;
+			}
+			thread = null;
+			Url = null;
+			lock (gate) accounts = new Dictionary<string, Account>();
+		}
+
+		static void Loop(HttpListener l)
+		{
+			while (l.IsListening)
+			{
+				HttpListenerContext ctx;
+				try { ctx = l.GetContext(); } catch (Exception) { return; }
+				try
+				{
+					string body;
+					using (var r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = r.ReadToEnd();
+					string packet = FormField(body, "packet") ?? FormField(ctx.Request.Url.Query.TrimStart('?'), "packet") ?? "{}";
+					Dictionary<string, object> answer;
+					lock (gate) answer = Handle(ctx.Request.Url.AbsolutePath.Trim('/'), Parse(packet));
+					byte[] bytes = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(answer));
+					ctx.Response.ContentType = "application/json; charset=utf-8";
+					ctx.Response.ContentLength64 = bytes.Length;
+					ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+				}
+				catch (Exception) { ctx.Response.StatusCode = 500; }
+				finally { try { ctx.Response.Close(); } catch (Exception) { } }
+			}
+		}
+
+		static string FormField(string form, string key)
+		{
+			foreach (string pair in form.Split('&'))
+			{
+				int eq = pair.IndexOf('=');
+				if (eq > 0 && Unescape(pair.Substring(0, eq)) == key) return Unescape(pair.Substring(eq + 1));
+			}
+			return null;
+		}
+
+		static string Unescape(string s) { return Uri.UnescapeDataString(s.Replace('+', ' ')); }
+
+		static Dictionary<string, string> Parse(string json)
+		{
+			var d = new Dictionary<string, string>();
+			try
+			{
+				using var doc = JsonDocument.Parse(json);
+				if (doc.RootElement.ValueKind != JsonValueKind.Object) return d;
+				foreach (var p in doc.RootElement.EnumerateObject())
+					d[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : p.Value.GetRawText();
+			}
+			catch (JsonException) { }
+			return d;
+		}
+
+		static Dictionary<string, object> R(int result) { return new Dictionary<string, object> { { "result", result } }; }
+
+		static string S(Dictionary<string, string> q, string k) { return q.TryGetValue(k, out var v) ? v : ""; }
+
+		static int I(Dictionary<string, string> q, string k)
+		{
+			return q.TryGetValue(k, out var v) && double.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var n) ? (int)n : 0;
+		}
+
+		// result: 0 ok, 1 no account / name taken / refused, 2 wrong password, 4 id exists, 5 another session logged in, 9 unknown endpoint
+		static Dictionary<string, object> Handle(string path, Dictionary<string, string> q)
+		{
+			string id = S(q, "id");
+			accounts.TryGetValue(id, out Account a);
+			switch (path)
+			{
+				case "version": { var r = R(0); r["version"] = Version; return r; }
+				case "concheck": return R(0);
+				case "login":
+				{
+					if (a == null) return R(1);
+					if (a.pw != S(q, "pw")) return R(2);
+					a.session = NewSession();
+					var r = R(0); r["nickname"] = a.nickname; r["session"] = a.session; return r;
+				}
+				case "nickname_check": return R(NicknameTaken(S(q, "nickname")) ? 1 : 0);
+				case "signup":
+				{
+					if (id == "" || a != null) return R(4);
+					string nick = S(q, "nickname");
+					if (nick == "" || NicknameTaken(nick)) return R(1);
+					a = new Account { id = id, pw = S(q, "pw"), nickname = nick, session = NewSession() };
+					accounts[id] = a;
+					var r = R(0); r["nickname"] = a.nickname; r["session"] = a.session; return r;
+				}
+				case "logout":
+					if (a != null && a.session == S(q, "session")) a.session = "";
+					return R(0);
+			}
+			if (a == null) return R(1);
+			if (a.session == "" || a.session != S(q, "session")) return R(5);
+			switch (path)
+			{
+				case "load_gamedata":
+				{
+					var r = R(0);
+					r["exp"] = a.exp; r["totalkill"] = a.totalkill; r["totaldeath"] = a.totaldeath; r["totalassi"] = a.totalassi; r["totalrecord"] = a.totalrecord;
+					return r;
+				}
+				case "save_gamedata":
+					a.exp = I(q, "exp"); a.totalkill = I(q, "totalkill"); a.totaldeath = I(q, "totaldeath"); a.totalassi = I(q, "totalassi"); a.totalrecord = I(q, "totalrecord");
+					return R(0);
+				case "load_cursel": { var r = R(0); r["data"] = a.currSel; return r; }
+				case "save_cursel": a.currSel = S(q, "data"); return R(0);
+				case "load_coincash": { var r = R(0); r["coin"] = a.coin; r["cash"] = a.cash; return r; }
+				case "save_coincash": a.coin = I(q, "coin"); a.cash = I(q, "cash"); return R(0);
+				case "load_shop": { var r = R(0); r["data"] = a.shopState; return r; }
+				case "save_shop": a.shopState = S(q, "data"); return R(0);
+				case "inapp_validate": { var r = R(1); r["message"] = "unpaid"; return r; }   // no payment is ever made: validation refuses
+			}
+			return R(9);
+		}
+
+		static bool NicknameTaken(string nick)
+		{
+			foreach (var acc in accounts.Values) if (acc.nickname == nick) return true;
+			return false;
+		}
+
+		static string NewSession() { return "s" + (++sessionSeq) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8); }
+	}
+}
