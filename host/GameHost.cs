@@ -179,7 +179,7 @@ namespace Host
                     Quit = true;
                     return "bye";
                 case "help":
-                    return "commands: wait S | click PATH | type PATH TEXT | toggle PATH on|off | select PATH N | slide PATH V | touch|drag|release PATH X Y | key NAME | console COMMAND ARGS | remote join|team|spawn|fire|leave|say|room ... | screen | log | quit";
+                    return "commands: wait S | click PATH | type PATH TEXT | toggle PATH on|off | select PATH N | slide PATH V | touch|drag|release PATH X Y | key NAME | console COMMAND ARGS | remote join|team|spawn|move|fire|leave|say|room|drop ... | screen | log | quit";
                 default:
                     return "error: unknown command: " + line;
             }
@@ -286,7 +286,7 @@ namespace Host
                 EngineHost.Step();
                 return "remote: the cloud dropped the connection";
             }
-            if (p.Length < 3) return "usage: remote join|team|spawn|fire|leave|say|room NAME ... | remote drop";
+            if (p.Length < 3) return "usage: remote join|team|spawn|move|fire|leave|say|room NAME ... | remote drop";
             string sub = p[1].ToLowerInvariant(), name = p[2], err;
             switch (sub)
             {
@@ -353,6 +353,9 @@ namespace Host
                         var pos = gm.GetSpawnPosition("SpawnPositionForTeam" + PlayerExtensions.GetTeam(pl));
                         var go = PhotonCloud.RemoteInstantiate(pl, "Prefabs/" + IntroScene.PlayerPrefabName, pos, Quaternion.identity);
                         go.name = go.name + "_" + pl.ID;
+                        var av = go.GetComponent<Player>();   // what the owner's client sets for its avatar (ResetCharValues)
+                        PlayerExtensions.SetHealth(av.photonView, (int)av.maxHealth);
+                        PlayerExtensions.SetHasInstantiate(av.photonView, true);
                         EngineHost.Step();
                         return "remote " + name + " spawned " + go.name + " at " + pos;
                     }
@@ -375,6 +378,14 @@ namespace Host
                         av.ShootRayCast(MissileType.normal);   // the shooter's client runs the raycast and the damage
                         EngineHost.Step();
                         return "remote " + name + " fired" + (target != null ? " at " + target.name + " (health " + PlayerExtensions.GetHealth(target.photonView) + ")" : "");
+                    }
+                case "move":
+                    {
+                        var av = Avatar(name);
+                        if (av == null || p.Length < 5) return "usage: remote move NAME X Z (a spawned avatar)";
+                        av.transform.position = new Vector3(F(p[3]), av.transform.position.y, F(p[4]));
+                        EngineHost.Step();
+                        return "remote " + name + " moved to " + p[3] + "," + p[4];
                     }
                 case "leave":
                     {

@@ -101,7 +101,7 @@ namespace Host
             ui.chatPanel = managers.GetComponent<dmPhotonChat>().chatPanel;
             ui.startSound = new AudioClip("StartSound");
 
-            ui.titleText = Txt("TitleText", c, "BATTLE.IO");
+            ui.titleText = Txt("TitleText", c, "Title");
             ui.versionText = Txt("VersionText", c);
             ui.playerCountText = Txt("PlayerCountText", c);
             ui.backButtonAgainPanel = Node("BackButtonAgainPanel", c, false);
@@ -217,13 +217,11 @@ namespace Host
             {
                 int index = i;
                 var unit = Node("CashUnit" + i, units);
-                Txt("Text", Btn("BuyButton", unit, () => BuyCash(index)).gameObject);
+                Txt("Text", Btn("BuyButton", unit, () => dmBillingManager.instance.BuyCashUnit(index)).gameObject);
                 Txt("AmountText", unit);
             }
         }
 
-        // A cash pack starts a purchase through dmBillingManager (its billing stand-in answers unpaid).
-        static void BuyCash(int index) => Call(dmBillingManager.instance, "BuyCashUnit", index);
 
         static void ShopItem(GameObject content, string name, JsonElement data)
         {

@@ -93,51 +93,8 @@ namespace Host
             return s;
         }
 
-        // ---- reflection: fields set the way the inspector would, without binding at compile time ----
+        // ---- reflection: fields set the way the inspector would ----
         const BindingFlags Inst = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-
-        public static FieldInfo FieldOf(Type t, string name)
-        {
-            for (; t != null; t = t.BaseType)
-            {
-                var f = t.GetField(name, Inst | BindingFlags.DeclaredOnly);
-                if (f != null) return f;
-            }
-            return null;
-        }
-
-        // Sets a field (or property) if the component has it; values are converted (int → ObscuredInt etc.).
-        public static bool Set(object target, string name, object value)
-        {
-            if (target == null) return false;
-            var f = FieldOf(target.GetType(), name);
-            if (f != null) { f.SetValue(target, Convert(value, f.FieldType)); return true; }
-            var p = target.GetType().GetProperty(name, Inst);
-            if (p != null && p.CanWrite) { p.SetValue(target, Convert(value, p.PropertyType)); return true; }
-            return false;
-        }
-
-        public static object Get(object target, string name)
-        {
-            var f = target == null ? null : FieldOf(target.GetType(), name);
-            return f?.GetValue(target);
-        }
-
-        public static object Call(object target, string method, params object[] args)
-        {
-            var t = target as Type ?? target.GetType();
-            foreach (var m in t.GetMethods(Inst | BindingFlags.Static))
-            {
-                if (m.Name != method || m.GetParameters().Length != args.Length) continue;
-                var ps = m.GetParameters();
-                var conv = new object[args.Length];
-                for (int i = 0; i < args.Length; i++) conv[i] = Convert(args[i], ps[i].ParameterType);
-                return m.Invoke(m.IsStatic ? null : target, conv);
-            }
-            throw new MissingMethodException(t.Name, method);
-        }
-
-        public static UnityAction Action(object target, string method, params object[] args) => () => Call(target, method, args);
 
         public static object Convert(object v, Type to)
         {
@@ -208,20 +165,20 @@ namespace Host
             if (o == null || depth > 3) return;
             foreach (var f in o.GetType().GetFields(Inst))
             {
-                if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
+                if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
                 var ft = f.FieldType;
                 var cur = f.GetValue(o);
                 if (cur != null)
                 {
-                    if (!ft.IsArray && ft.IsClass && !IsObjType(ft) && ft.IsSerializable && ft != typeof(string) && depth < 3 && !ft.IsGenericType)
+                    if (!ft.IsArray && ft.IsClass && !IsObjType(ft) && Ser(ft) && ft != typeof(string) && depth < 3 && !ft.IsGenericType)
                         InitSerialized(cur, depth + 1);
                     continue;
                 }
-                if (ft.IsArray && ft.GetArrayRank() == 1 && (ft.GetElementType().IsSerializable || IsObjType(ft.GetElementType())))
+                if (ft.IsArray && ft.GetArrayRank() == 1 && (Ser(ft.GetElementType()) || IsObjType(ft.GetElementType())))
                     f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                     f.SetValue(o, Activator.CreateInstance(ft));
-                else if (ft.IsClass && ft != typeof(string) && !IsObjType(ft) && ft.IsSerializable && !ft.IsAbstract && ft.GetConstructor(Type.EmptyTypes) != null)
+                else if (ft.IsClass && ft != typeof(string) && !IsObjType(ft) && Ser(ft) && !ft.IsAbstract && ft.GetConstructor(Type.EmptyTypes) != null)
                 {
                     var v = Activator.CreateInstance(ft);
                     f.SetValue(o, v);
@@ -231,8 +188,10 @@ namespace Host
         }
 
         static bool IsObjType(Type t) => typeof(UnityEngine.Object).IsAssignableFrom(t);
-        static bool IsPlainClass(Type t) => t.IsClass && t != typeof(string) && !IsObjType(t) && t.IsSerializable
+        static bool IsPlainClass(Type t) => t.IsClass && t != typeof(string) && !IsObjType(t) && Ser(t)
             && !IsEvent(t) && t.GetConstructor(Type.EmptyTypes) != null;
+
+        static bool Ser(Type t) => t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsDefined(typeof(SerializableAttribute), false);
 
         static bool IsEvent(Type t)
         {

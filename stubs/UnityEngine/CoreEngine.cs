@@ -71,7 +71,7 @@ namespace UnityEngine
             roots.Clear(); all.Clear(); coroutines.Clear(); invokes.Clear(); doomed.Clear(); captures.Clear();
             suspend = 0; quit = false; inEndOfFrame = false; pendingScene = null; active = new Scene("", -1);
             Time.Reset(); Random.InitState(Random.DefaultSeed); PlayerPrefs.Reset(); Input.pending.Clear(); Input.now.Clear();
-            EngineHost.Errors.Clear(); SceneManager.ClearHandlers(); Application.ClearHandlers();
+            EngineHost.Errors.Clear(); SceneManager.ClearHandlers(); Application.ClearHandlers(); Object.ResetIds();
         }
         static void Kill(GameObject g)
         {

@@ -22,6 +22,7 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !IsNull(o);
 
+        internal static void ResetIds() => nextId = 0;
         internal Object ShallowCopy() { var o = (Object)MemberwiseClone(); o.instanceId = ++nextId; return o; }
 
         public static void Destroy(Object obj) => Engine.QueueDestroy(obj, 0f);
