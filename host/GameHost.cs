@@ -179,7 +179,7 @@ namespace Host
                     Quit = true;
                     return "bye";
                 case "help":
-                    return "commands: wait S | click PATH | type PATH TEXT | toggle PATH on|off | select PATH N | slide PATH V | touch|drag|release PATH X Y | key NAME | console COMMAND ARGS | remote join|team|spawn|move|fire|leave|say|room|drop ... | screen | log | quit";
+                    return "commands: wait S | click PATH | type PATH TEXT | toggle PATH on|off | select PATH N | slide PATH V | touch|drag|release PATH X Y | key NAME | console COMMAND ARGS | remote join|team|spawn|move|fire|leave|say|whisper|room|drop ... | screen | log | quit";
                 default:
                     return "error: unknown command: " + line;
             }
@@ -195,8 +195,11 @@ namespace Host
                 var t = root.transform;
                 for (int i = 1; i < names.Length && t != null; i++)
                 {
+                    // NAME[N]: the Nth (from 0) of the children named NAME, e.g. RoomList/RoomItem(Clone)[1]
+                    string want = names[i]; int nth = 0, open = want.LastIndexOf('[');
+                    if (open > 0 && want.EndsWith("]") && int.TryParse(want.Substring(open + 1, want.Length - open - 2), out nth)) want = want.Substring(0, open);
                     Transform next = null;
-                    for (int c = 0; c < t.childCount && next == null; c++) if (t.GetChild(c).name == names[i]) next = t.GetChild(c);
+                    for (int c = 0; c < t.childCount && next == null; c++) if (t.GetChild(c).name == want && nth-- == 0) next = t.GetChild(c);
                     t = next;
                 }
                 if (t != null) return t.gameObject;
@@ -253,8 +256,12 @@ namespace Host
                 var pos = go.transform.position;
                 sb.Append("\navatar ").Append(go.name).Append(": team ").Append(PlayerExtensions.GetTeam(pl.photonView))
                   .Append(", health ").Append(PlayerExtensions.GetHealth(pl.photonView)).Append(", ").Append(pl.charState)
-                  .Append(", at ").Append(pos.x.ToString("0.0", CultureInfo.InvariantCulture)).Append(',').Append(pos.z.ToString("0.0", CultureInfo.InvariantCulture));
+                  .Append(", at ").Append(pos.x.ToString("0.0", CultureInfo.InvariantCulture)).Append(',').Append(pos.z.ToString("0.0", CultureInfo.InvariantCulture))
+                  .Append(", ammo ").Append(PlayerExtensions.GetAmmo(pl.photonView)).Append(" of bullet ").Append(PlayerExtensions.GetBullet(pl.photonView))
+                  .Append(pl.HideObject != null && !pl.HideObject.activeSelf ? ", hidden by fog" : "");
             }
+            foreach (var s in UnityEngine.Object.FindObjectsOfType<ObjectSpawner>())
+                sb.Append("\npowerup ").Append(s.obj.name).Append(s.obj.activeInHierarchy ? ": ready" : ": respawning");
             return sb.ToString();
         }
 
@@ -268,6 +275,10 @@ namespace Host
             var text = t.GetComponent<Text>();
             if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
                 texts.Add(Ui.PathOf(t) + ": " + text.text.Replace("\n", "\\n"));
+            var toggle = t.GetComponent<Toggle>();
+            if (toggle != null) texts.Add(Ui.PathOf(t) + ": " + (toggle.isOn ? "on" : "off"));
+            var slider = t.GetComponent<Slider>();
+            if (slider != null) texts.Add(Ui.PathOf(t) + ": " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
             for (int i = 0; i < t.childCount; i++) Walk(t.GetChild(i), panels, texts);
         }
 
@@ -286,7 +297,7 @@ namespace Host
                 EngineHost.Step();
                 return "remote: the cloud dropped the connection";
             }
-            if (p.Length < 3) return "usage: remote join|team|spawn|move|fire|leave|say|room NAME ... | remote drop";
+            if (p.Length < 3) return "usage: remote join|team|spawn|move|fire|leave|say|whisper|room NAME ... | remote drop";
             string sub = p[1].ToLowerInvariant(), name = p[2], err;
             switch (sub)
             {
@@ -297,7 +308,7 @@ namespace Host
                         var props = new Hashtable
                         {
                             ["time"] = 300, ["roundtime"] = dmTimeCode.hideAndStopTime, ["starttime"] = dmTimeCode.hideAndStopTime,
-                            ["wave"] = 1, ["zsState"] = 0, ["isAutoTeam"] = true, ["masterName"] = "remote", ["MapNumber"] = 1,
+                            ["wave"] = 1, ["zsState"] = 0, ["isAutoTeam"] = true, ["masterName"] = "remote", ["MapNumber"] = 1, ["curScn"] = 1,
                             ["GameMode"] = (GameMode)mode, ["GamePerRounds"] = 1, ["LevelName"] = "Intro", ["RoomState"] = "False",
                             ["isStartConditionReady"] = false, ["HasStarted"] = false,
                             ["GameState"] = GameStateForMaster.WaitForGameStartCondition, ["PassWord"] = pw,
@@ -356,6 +367,7 @@ namespace Host
                         var av = go.GetComponent<Player>();   // what the owner's client sets for its avatar (ResetCharValues)
                         PlayerExtensions.SetHealth(av.photonView, (int)av.maxHealth);
                         PlayerExtensions.SetHasInstantiate(av.photonView, true);
+                        PhotonCloud.RemoteRaiseEvent(pl, (byte)RaiseEventCode.PlayerEnterOrExitEvent, null);   // as its Player.Awake does
                         EngineHost.Step();
                         return "remote " + name + " spawned " + go.name + " at " + pos;
                     }
@@ -402,6 +414,15 @@ namespace Host
                         PhotonCloud.RemoteChat(name, p[3], Rest(line, 4));
                         EngineHost.Step();
                         return "remote " + name + " said on " + p[3] + ": " + Rest(line, 4);
+                    }
+                case "whisper":
+                    {
+                        // as the sender's client writes it: "sender,target,text" (what dmPhotonChat.OnPrivateMessage reads)
+                        if (p.Length < 4 || dmPhotonChat.instance == null) return "usage: remote whisper NAME TEXT (to this player)";
+                        string to = dmPhotonChat.instance.chatClient.UserId;
+                        PhotonCloud.RemotePrivateChat(name, to, name + "," + to + "," + Rest(line, 3));
+                        EngineHost.Step();
+                        return "remote " + name + " whispered to " + to + ": " + Rest(line, 3);
                     }
                 default:
                     return "error: unknown remote command: " + sub;

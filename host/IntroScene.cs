@@ -196,7 +196,7 @@ namespace Host
         static void BuildShop(GameObject c, UIMain ui)
         {
             var sp = ui.shopPanel = Node("ShopPanel", c, false);
-            var shop = sp.AddComponent<dmShopScript>();
+            var shop = c.AddComponent<dmShopScript>();   // on the always-active canvas: UIMain.Logout uses it before the shop opens
             shop.coinText = Txt("CoinText", sp);
             shop.cashText = Txt("CashText", sp);
             var tabs = Node("Tabs", sp);
@@ -249,14 +249,11 @@ namespace Host
         public static GameObject Build()
         {
             var go = Node("RoomItem", (Transform)null);
-            var bg = go.AddComponent<Image>();
+            go.AddComponent<Image>();
             go.AddComponent<Toggle>();
             var texts = new[] { Txt("text_RoomName", go), Txt("text_GameMode", go), Txt("text_PlayerCount", go) };
-            Node("lockIcon", go);
             Wire(go.AddComponent<roomInfo>(), go.transform);
-            var look = go.AddComponent<toggle_image>();
-            look.background = bg;
-            look.texts = texts;
+            go.AddComponent<toggle_image>().texts = texts;
             return go;
         }
     }

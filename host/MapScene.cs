@@ -136,9 +136,8 @@ namespace Host
 
             var dash = Node("dashboard", c);
             var names = Node("name", dash);
-            var scores = Node("score", dash);
             for (int t = 0; t < 2; t++)
-                for (int o = 0; o < 5; o++) { Txt("Name" + t + o, names); Txt("Score" + t + o, scores); }
+                for (int o = 0; o < 5; o++) Txt("Name" + t + o, names);
             var teamButtons = Node("teamSelectButton", dash);
             Btn("BlueTeamButton", teamButtons, null, "블루 팀").gameObject.tag = "BlueTeamButton";
             Btn("RedTeamButton", teamButtons, null, "레드 팀").gameObject.tag = "RedTeamButton";
@@ -155,7 +154,7 @@ namespace Host
             minimap.mySightRange = 15f;
             minimap.minimapRadius = 75f;
 
-            foreach (var n in new[] { "startGameText", "roundTimeText", "startTimeText", "roundWinnerText", "waveText", "waveBonusText", "leftZombiesText" })
+            foreach (var n in new[] { "startGameText", "timeText", "roundTimeText", "startTimeText", "roundWinnerText", "waveText", "waveBonusText", "leftZombiesText" })
                 Txt(n, c);
             var kill = Node("KillText", c);
             kill.AddComponent<dmKillTextScript>().killText = Txt("killText", kill);
@@ -176,6 +175,7 @@ namespace Host
             Btn("CancelButton", exit, null, "취소");
 
             Wire(ui, c.transform);
+            foreach (var s in ui.skillJoystick) s.isOn = true;   // inspector value: the skill buttons start enabled
             return c;
         }
 

@@ -103,11 +103,12 @@ namespace Host
             // the tiny controller: layer 0 movement, layer 1 firing (FireReady while isFireReady), events by name
             ani.AddLayerState(0, "Idle", null);
             ani.AddLayerState(0, "Dead", "isDead");
-            ani.AddLayerState(0, "Reload", "isReloading", 1.5f, "ReloadComplete", 1.5f, "reloadSpeed");
+            // the reload clip lasts 3.33 s (Player.ChangeReloadSpeed's default), its end event refills
+            ani.AddLayerState(0, "Reload", "isReloading", 3.33f, "ReloadComplete", 3.33f, "reloadSpeed");
             ani.AddLayerState(0, "UltimateAttack", "isUltimateAttack", 1f);
             ani.AddLayerState(0, "Mine", "mine", 1f);
             ani.AddLayerState(1, "Idle", null);
-            ani.AddLayerState(1, "FireReady", "isFireReady", 0.3f, "Ani_Fire_Event", 0.15f, "attackSpeed");
+            ani.AddLayerState(1, "FireReady", "isFireReady", 0.3f, "Ani_Fire_Event", 0.15f, "attackSpeed", "isZombie");   // the attack event: zombie clip only
             ani.SetFloat("reloadSpeed", 1f);
             ani.SetFloat("attackSpeed", 1f);
             ani.SetFloat("Speed", 1f);

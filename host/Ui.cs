@@ -58,7 +58,7 @@ namespace Host
             var go = Node(name, parent, active);
             go.AddComponent<Image>();
             var f = go.AddComponent<InputField>();
-            Txt("Text", go);
+            f.textComponent = Txt("Text", go);
             if (onEnd != null) f.onEndEdit.AddListener(onEnd);
             return f;
         }
@@ -80,7 +80,7 @@ namespace Host
             go.AddComponent<Image>();
             var d = go.AddComponent<Dropdown>();
             foreach (var o in options) d.options.Add(new Dropdown.OptionData(o));
-            Txt("Label", go, options.Length > 0 ? options[0] : "");
+            d.captionText = Txt("Label", go, options.Length > 0 ? options[0] : "");
             if (onChange != null) d.onValueChanged.AddListener(onChange);
             return d;
         }

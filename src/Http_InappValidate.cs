@@ -4,21 +4,16 @@ using UnityEngine;
 /// <summary>
 /// 인앱 결제 영수증을 게임 서버에 검증 요청한다. 검증에 성공해야만 캐시를 지급한다
 /// (결제가 이루어지지 않으면 서버가 거절하고 아무것도 지급하지 않는다).
-/// 호출하는 쪽이 productId / receipt / cashAmount 를 채우고 Perform() 한다.
+/// 호출하는 쪽이 receipt / cashAmount 를 채우고 Perform() 한다.
 /// </summary>
 public class Http_InappValidate : HttpBase
 {
-	public string productId = string.Empty;
 	public string receipt = string.Empty;
 	public int cashAmount;
-
-	public delegate void ValidateDelegate(bool success, string productId);
-	public static ValidateDelegate validateFinishedEvent;
 
 	protected override WWW GetWWW()
 	{
 		JSONObject js = dmAccountDataManager.instance.SessionPacket();
-		js.AddField("productId", productId ?? string.Empty);
 		js.AddField("receipt", receipt ?? string.Empty);
 		m_httpWWW = new HttpWWW_form(dmAccountDataManager.ServerUrl("inapp_validate"));
 		m_httpWWW.SetJson(js);
@@ -42,7 +37,5 @@ public class Http_InappValidate : HttpBase
 			httpProgress = HttpProgress.failed;
 			Debug.Log("인앱 결제 검증 실패, result code : " + result);
 		}
-
-		if (validateFinishedEvent != null) validateFinishedEvent(success, productId);
 	}
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 경험치와 전적을 게임 서버에 저장한다 (게임 종료 시, 콘솔 SetExp).
+/// 경험치, 코인과 전적을 게임 서버에 저장한다 (게임 종료 시, 콘솔 SetExp).
 /// </summary>
 public class Http_SaveGameData : HttpBase
 {
@@ -11,6 +11,7 @@ public class Http_SaveGameData : HttpBase
 		dmAccountDataManager acc = dmAccountDataManager.instance;
 		JSONObject js = acc.SessionPacket();
 		js.AddField("exp", (int)acc.exp);
+		js.AddField("coin", (int)acc.coin);
 		js.AddField("totalkill", (int)acc.totalkill);
 		js.AddField("totaldeath", (int)acc.totaldeath);
 		js.AddField("totalassi", (int)acc.totalassi);

@@ -8,8 +8,6 @@ public class dmBillingManager : MonoBehaviour
     public static dmBillingManager instance;
     // 콘솔 MakeValidationFail: 영수증 검증을 실패시킨다
     public static bool makeFailed;
-    // 스토어 대역: 상품 → 영수증 (null = 결제 안 됨). 기본은 언제나 결제 안 됨; 테스트 코드만 바꾼다.
-    public static System.Func<string, string> storeStandIn = productId => null;
 
     void Awake()
     {
@@ -22,15 +20,15 @@ public class dmBillingManager : MonoBehaviour
         CashUnit unit = UIMain.GetInstance().cashUnits[index];
         string productId = "cash_" + unit.amount;
         Debug.Log("결제 요청: " + productId + ", " + unit.price + " 원");
-        string receipt = storeStandIn(productId);
+        string receipt = BillingStore.Purchase(productId);
         if (string.IsNullOrEmpty(receipt))
         {
             Debug.Log("결제 실패: 결제가 완료되지 않았습니다.");
+            UnityIAPManager.OnPurchaseFailed(productId);
             if (UIMain.GetInstance().billingErrorWindow != null) UIMain.GetInstance().billingErrorWindow.SetActive(true);
             return;
         }
         Http_InappValidate v = HttpMgr.instance.inappValidate;
-        v.productId = productId;
         v.receipt = receipt;
         v.cashAmount = unit.amount;
         v.Perform();

@@ -340,7 +340,7 @@ public class dmPhotonChat : MonoBehaviour, IChatClientListener
         Debug.Log("comefrom = " + comeFrom + " , sendto = " + sendTo + " , str = " + dd);
 
         Debug.Log("private message get");
-        this.messages.Add("<color=yellow>[" + EscapeRichText(sender) + " 님의 귓말] </color>" + EscapeRichText(message.ToString()));
+        this.messages.Add("<color=yellow>[" + EscapeRichText(sender) + " 님의 귓말] </color>" + EscapeRichText(dd));
         CheckSize();
     }
 

@@ -73,9 +73,6 @@ public class dmShopScript : MonoBehaviour
     // 상점을 열 때: 레벨 해제, 아이템 정보, 잠금 상태, 선택 상태, 코인/캐시
     public void RedrawShopWithAccountData()
     {
-        if (items == null) CollectItems();
-        dmAccountDataManager acc = dmAccountDataManager.instance;
-        if (acc != null && acc.shopState != appliedState) LoadShopStateFromJson(acc.shopState);
         foreach (dmShopButtonScript b in AllItems())
         {
             b.UpdateLockState();
@@ -115,8 +112,6 @@ public class dmShopScript : MonoBehaviour
             item.isLocked = b;
             if (b) RemovePeriod(item);
         }
-        // 잠근 뒤에는 다음 불러오기를 다시 적용한다.
-        if (b) appliedState = null;
     }
 
     public void ItemButtonPressed(int tab, int item)

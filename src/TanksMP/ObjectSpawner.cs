@@ -15,23 +15,16 @@ namespace TanksMP
 
         void Start()
         {
-            if (obj == null) Spawn();
-        }
-
-        void Spawn()
-        {
-            if (prefab == null) return;
             obj = (GameObject)Instantiate(prefab, transform.position, transform.rotation);
             obj.transform.SetParent(transform);
             // Powerup.Start 전에 넘겨준다
-            Powerup p = obj.GetComponent<Powerup>();
-            if (p != null) p.spawner = this;
+            obj.GetComponent<Powerup>().spawner = this;
         }
 
         [PunRPC]
         void Destroy()
         {
-            if (obj == null || !obj.activeInHierarchy) return;
+            if (!obj.activeInHierarchy) return;
             // OnDespawn 이 소리를 내고 SetRespawn 을 부른다 (비활성 오브젝트엔 메시지가 안 가므로 먼저)
             obj.BroadcastMessage("OnDespawn", SendMessageOptions.DontRequireReceiver);
             obj.SetActive(false);
@@ -47,8 +40,6 @@ namespace TanksMP
         {
             if (respawnAt < 0f || Time.time < respawnAt) return;
             respawnAt = -1f;
-            if (obj == null) { Spawn(); return; }
-            obj.transform.position = transform.position;
             obj.SetActive(true);
         }
     }

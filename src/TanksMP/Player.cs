@@ -2633,7 +2633,7 @@ namespace TanksMP
 
         public void TestKillMessage(int a, int b)
         {
-            photonView.RPC("RPC_AddKillMsg", PhotonTargets.AllViaServer, a, b);
+            photonView.RPC("RPC_AddKillMsg", PhotonTargets.AllViaServer, (short)a, (short)PlayerExtensions.GetTeam(PhotonView.Find(a)), (short)b, (short)PlayerExtensions.GetTeam(PhotonView.Find(b)));
         }
 
         public GameMode GetMode()

@@ -12,7 +12,6 @@ namespace TanksMP
 
         public static void Add(Pool pool)
         {
-            if (pool == null || pool.prefab == null) return;
             pools[pool.prefab] = pool;
         }
 
@@ -40,21 +39,8 @@ namespace TanksMP
 
         public static void Despawn(GameObject instance, float delay)
         {
-            if (instance == null) return;
-            Pool owner = null;
-            List<GameObject> dead = null;
-            foreach (KeyValuePair<GameObject, Pool> kv in pools)
-            {
-                if (kv.Value == null) { (dead = dead ?? new List<GameObject>()).Add(kv.Key); continue; }
-                if (kv.Value.active.Contains(instance) || kv.Value.inactive.Contains(instance)) { owner = kv.Value; break; }
-            }
-            if (dead != null) foreach (GameObject k in dead) pools.Remove(k);
-            if (owner != null) owner.Despawn(instance, delay);
-            else
-            {
-                Debug.LogWarning("PoolManager.Despawn: " + instance.name + " is not pooled, destroying it");
-                Object.Destroy(instance);
-            }
+            foreach (Pool pool in pools.Values)
+                if (pool != null && pool.active.Contains(instance)) { pool.Despawn(instance, delay); return; }
         }
     }
 }

@@ -21,12 +21,11 @@ namespace TanksMP
         public GameObject dashboardSwitchButton;
         public Button[] teamSelectButton;
         public new Text[] name;
-        public Text[] score;                // 선택: 킬/데스/어시 (없으면 이름 텍스트에 붙임)
 
-        public GameObject controllers;      // 선택: 조이스틱과 버튼의 부모 (없으면 각 조이스틱)
         public dmMinimapScript minimapScript;
 
         public Text startGameText;
+        public Text timeText;               // 방의 남은 시간
         public Text roundTimeText;
         public Text startTimeText;
         public Text roundWinnerText;
@@ -39,7 +38,7 @@ namespace TanksMP
         public Text spawnDelayText;
 
         public GameObject gameOverMenu;
-        public Text gameOverText;           // 선택: 승/패 표시 (없으면 roundWinnerText)
+        public Text gameOverText;           // 승/패 (좀비 라운드의 roundWinnerText 와 따로)
         public Text ResultText;
 
         [HideInInspector] public bool isInGame;
@@ -47,6 +46,20 @@ namespace TanksMP
         void Start()
         {
             if (!isInGame) ShowTeamSelection();
+        }
+
+        // 방의 시간들: 남은 시간, 라운드/시작 시간 (hideAndStopTime 이면 비움)
+        void Update()
+        {
+            if (PhotonNetwork.room == null) return;
+            ShowTime(timeText, PhotonNetwork.room.GetTime());
+            ShowTime(roundTimeText, PhotonNetwork.room.GetRoundTime());
+            ShowTime(startTimeText, PhotonNetwork.room.GetStartTime());
+        }
+
+        static void ShowTime(Text t, int sec)
+        {
+            if (t) t.text = sec == dmTimeCode.hideAndStopTime ? string.Empty : sec / 60 + ":" + (sec % 60).ToString("00");
         }
 
         // 팀 선택 화면: 대시보드와 팀 버튼, 조작 숨김
@@ -92,9 +105,6 @@ namespace TanksMP
             if (name != null)
                 for (int i = 0; i < name.Length; i++)
                     if (name[i]) name[i].text = string.Empty;
-            if (score != null)
-                for (int i = 0; i < score.Length; i++)
-                    if (score[i]) score[i].text = string.Empty;
         }
 
         // 방의 모든 플레이어 속성으로 대시보드를 다시 채운다 (바뀐 player 포함)
@@ -120,13 +130,7 @@ namespace TanksMP
             if (team < 0 || team > 1 || order < 1 || order > 5) return;
             int slot = team * 5 + order - 1;
             if (slot >= name.Length || !name[slot]) return;
-            string kda = p.GetKill() + " / " + p.GetDeath() + " / " + p.GetAssist();
-            if (score != null && slot < score.Length && score[slot])
-            {
-                name[slot].text = p.NickName;
-                score[slot].text = kda;
-            }
-            else name[slot].text = p.NickName + "  " + kda;
+            name[slot].text = p.NickName + "  " + p.GetKill() + " / " + p.GetDeath() + " / " + p.GetAssist();
         }
 
         // 화면 좌표가 스킬 취소 이미지 사각형 안인가
@@ -151,11 +155,6 @@ namespace TanksMP
 
         public void setControllerVisible(bool b)
         {
-            if (controllers)
-            {
-                controllers.SetActive(b);
-                return;
-            }
             if (moveJoystick != null && moveJoystick.btn) moveJoystick.SetVisible(b);
             if (attackJoystick != null && attackJoystick.btn) attackJoystick.SetVisible(b);
             if (skillJoystick != null)
@@ -184,18 +183,15 @@ namespace TanksMP
         // teamIndex: 0/1 승리 팀, -1 무승부, -2 좀비 서바이벌 전멸, -3 좀비 서바이벌 클리어
         public void SetGameOverText(Team team, int teamIndex)
         {
-            Text t = gameOverText ? gameOverText : roundWinnerText;
-            if (!t) return;
             string s;
             if (teamIndex == -1) s = "무승부";
             else if (teamIndex == -2) s = "전멸! 게임 종료";
             else if (teamIndex == -3) s = "클리어!";
             else
             {
-                bool win = PhotonNetwork.player != null && PhotonNetwork.player.GetTeam() == teamIndex;
-                s = (win ? "승리!" : "패배") + "\n" + (team != null ? team.name : "Team " + teamIndex) + " 팀 승리";
+                s = (PhotonNetwork.player.GetTeam() == teamIndex ? "승리!" : "패배") + "\n" + team.name + " 팀 승리";
             }
-            t.text = s;
+            gameOverText.text = s;
         }
 
         public void ShowGameOver()

@@ -34,6 +34,8 @@ namespace TanksMP
                 if (characters[i] != null) characters[i].SetActive(characters[i] == cur);
             }
             if (zombie != null) zombie.SetActive(zombie == cur);
+            Animator ani = GetComponentInParent<Animator>();   // the avatar's animator plays the shown model's clips
+            if (ani != null) ani.SetBool("isZombie", isZombie);
             if (cur == null || isZombie) return;
             for (int i = 0; i < cur.transform.childCount; i++)
             {

@@ -31,8 +31,8 @@ namespace TanksMP
     // values = indexes of dmGameDataManager.weapons
     public enum dmWeaponKind { Rifle = 0, Pistol = 1, Sniper = 2, SubMachineGun = 3, MachineGun = 4 }
 
-    // Unity layer numbers of the shield layers (Player uses 8, 12, 13, 14, 16, 17, 18, 20)
-    public enum Layer { shieldRed = 10, shieldBlue = 11 }
+    // Unity layer numbers of the shield layers: team 0's and team 1's own layers, which Player.ShootRayCast lets that team's shots pass
+    public enum Layer { shieldRed = 17, shieldBlue = 18 }
 
     public enum MissileType { normal, HealingMissile, energyBall, laser, ironCannon }
 

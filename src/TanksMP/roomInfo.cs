@@ -9,7 +9,6 @@ namespace TanksMP
         public Text text_RoomName;
         public Text text_PlayerCount;
         public Text text_GameMode;
-        public GameObject lockIcon;
 
         public string roomName;
         public string password = "@None";
@@ -20,13 +19,12 @@ namespace TanksMP
             object pw = info.CustomProperties["PassWord"];
             password = pw as string ?? "@None";
             text_RoomName.text = info.Name;
-            if (text_PlayerCount != null) text_PlayerCount.text = info.PlayerCount + "/10";
+            if (text_PlayerCount != null) text_PlayerCount.text = info.PlayerCount + "/" + info.MaxPlayers;
             if (text_GameMode != null)
             {
                 object mode = info.CustomProperties["GameMode"];
                 text_GameMode.text = mode == null ? "" : ModeName((GameMode)mode);
             }
-            if (lockIcon != null) lockIcon.SetActive(password != "@None");
         }
 
         static string ModeName(GameMode mode)
@@ -41,6 +39,7 @@ namespace TanksMP
 
         public void EnterRoom()
         {
+            PhotonNetwork.automaticallySyncScene = true;
             PhotonNetwork.JoinRoom(roomName);
         }
     }

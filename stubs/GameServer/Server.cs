@@ -159,7 +159,7 @@ namespace GameServer
 					return r;
 				}
 				case "save_gamedata":
-					a.exp = I(q, "exp"); a.totalkill = I(q, "totalkill"); a.totaldeath = I(q, "totaldeath"); a.totalassi = I(q, "totalassi"); a.totalrecord = I(q, "totalrecord");
+					a.exp = I(q, "exp"); a.coin = I(q, "coin"); a.totalkill = I(q, "totalkill"); a.totaldeath = I(q, "totaldeath"); a.totalassi = I(q, "totalassi"); a.totalrecord = I(q, "totalrecord");
 					return R(0);
 				case "load_cursel": { var r = R(0); r["data"] = a.currSel; return r; }
 				case "save_cursel": a.currSel = S(q, "data"); return R(0);
@@ -167,7 +167,7 @@ namespace GameServer
 				case "save_coincash": a.coin = I(q, "coin"); a.cash = I(q, "cash"); return R(0);
 				case "load_shop": { var r = R(0); r["data"] = a.shopState; return r; }
 				case "save_shop": a.shopState = S(q, "data"); return R(0);
-				case "inapp_validate": { var r = R(1); r["message"] = "unpaid"; return r; }   // no payment is ever made: validation refuses
+				case "inapp_validate": return R(BillingStore.Validate(S(q, "receipt")) ? 0 : 1);   // only a paid purchase's receipt validates
 			}
 			return R(9);
 		}

@@ -83,9 +83,8 @@ namespace ExitGames.Client.Photon.Chat
         public void Disconnect()
         {
             if (State == ChatState.Uninitialized || State == ChatState.Disconnected || State == ChatState.Disconnecting) return;
-            Leave();
-            State = ChatState.Disconnecting;
-            pending.Enqueue(() => { SetState(ChatState.Disconnected); listener.OnDisconnected(); });
+            // as Photon: the client chats on until the disconnect arrives through Service()
+            pending.Enqueue(() => { Leave(); SetState(ChatState.Disconnected); listener.OnDisconnected(); });
         }
 
         void Leave()
@@ -135,13 +134,12 @@ namespace ExitGames.Client.Photon.Chat
             return true;
         }
 
-        public bool SendPrivateMessage(string target, object message)
+        // A private message to every client connected as `target` (OnPrivateMessage on its next Service()).
+        internal static void Whisper(string sender, string target, object message)
         {
-            if (!CanChat || string.IsNullOrEmpty(target) || message == null) return false;
-            string sender = UserId, channel = sender + ":" + target;
-            foreach (var c in clients.Where(c => c == this || c.UserId == target).ToArray())
+            string channel = sender + ":" + target;
+            foreach (var c in clients.Where(c => c.UserId == target).ToArray())
                 c.pending.Enqueue(() => c.listener.OnPrivateMessage(sender, message, channel));
-            return true;
         }
 
         internal static void Publish(string sender, string channelName, object message)

@@ -59,6 +59,9 @@ public static class PhotonCloud
         view.Execute(method, args, view.owner ?? PhotonNetwork.masterClient);
     }
 
+    // An event the remote player's client raises to all (OnEventCall on the next frame).
+    public static void RemoteRaiseEvent(PhotonPlayer sender, byte code, object content) => PhotonNetwork.Later(() => PhotonNetwork.Deliver(code, content, sender.ID));
+
     // The remote player leaves: its objects are destroyed, OnPhotonPlayerDisconnected (and OnMasterClientSwitched) next frame.
     public static void RemoteLeave(PhotonPlayer player)
     {
@@ -76,4 +79,7 @@ public static class PhotonCloud
 
     // A chat message from a remote user, delivered to the channel's subscribers on their next Service().
     public static void RemoteChat(string sender, string channel, string text) => ChatClient.Publish(sender, channel, text);
+
+    // A private message from a remote user to the chat user `target`, delivered on its next Service().
+    public static void RemotePrivateChat(string sender, string target, string message) => ChatClient.Whisper(sender, target, message);
 }

@@ -28,7 +28,7 @@ namespace Opencoding.CommandHandlerSystem
 
         public static void UnregisterCommandHandlers(Type type) { registered.RemoveAll(p => p.Key == type); }
 
-        // "Name arg1 arg2 ..." (an argument with spaces in double quotes); returns a short result or an error text.
+        // "Name arg1 arg2 ..." (an argument with spaces in double quotes; quotes inside a word stay); returns a short result or an error text.
         public static string Run(string line)
         {
             var words = Split(line ?? "");
@@ -89,9 +89,10 @@ namespace Opencoding.CommandHandlerSystem
             var words = new List<string>();
             var cur = new StringBuilder();
             bool quoted = false, any = false;
-            foreach (char c in line)
+            for (int i = 0; i < line.Length; i++)
             {
-                if (c == '"') { quoted = !quoted; any = true; }
+                char c = line[i];
+                if (c == '"' && (quoted ? i + 1 == line.Length || char.IsWhiteSpace(line[i + 1]) : !any)) { quoted = !quoted; any = true; }
                 else if (char.IsWhiteSpace(c) && !quoted) { if (any) words.Add(cur.ToString()); cur.Clear(); any = false; }
                 else { cur.Append(c); any = true; }
             }

@@ -135,7 +135,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        class State { public string name, boolParam, eventMethod, speedParam; public float length, eventTime; }
+        class State { public string name, boolParam, eventMethod, speedParam, eventIf; public float length, eventTime; }
         class Layer { public List<State> states = new List<State>(); public State current; public float time; public bool fired; }
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         Dictionary<int, Layer> layers = new Dictionary<int, Layer>();
@@ -163,10 +163,11 @@ namespace UnityEngine
         public void ResetTrigger(string name) => P.Remove(name);
 
         // The tiny controller: a layer's state is the first whose bool parameter is true, else its default state (boolParam null).
-        public void AddLayerState(int layer, string stateName, string boolParam, float length = 0f, string eventMethod = null, float eventTime = 0f, string speedParam = null)
+        // eventIf: a bool parameter that must be true for the event (the clip that carries it is playing, e.g. a zombie model's)
+        public void AddLayerState(int layer, string stateName, string boolParam, float length = 0f, string eventMethod = null, float eventTime = 0f, string speedParam = null, string eventIf = null)
         {
             if (!L.TryGetValue(layer, out var l)) layers[layer] = l = new Layer();
-            l.states.Add(new State { name = stateName, boolParam = boolParam, length = length, eventMethod = eventMethod, eventTime = eventTime, speedParam = speedParam });
+            l.states.Add(new State { name = stateName, boolParam = boolParam, length = length, eventMethod = eventMethod, eventTime = eventTime, speedParam = speedParam, eventIf = eventIf });
         }
 
         State Choose(Layer l) => l.states.FirstOrDefault(s => s.boolParam != null && GetBool(s.boolParam)) ?? l.states.FirstOrDefault(s => s.boolParam == null);
@@ -189,7 +190,7 @@ namespace UnityEngine
                 var s = Choose(l);
                 if (s != l.current) { l.current = s; l.time = 0f; l.fired = false; }
                 else if (s != null) l.time += Time.deltaTime * speed * Speed(s);
-                if (s != null && s.eventMethod != null && !l.fired && l.time >= s.eventTime - 1e-4f)
+                if (s != null && s.eventMethod != null && !l.fired && l.time >= s.eventTime - 1e-4f && (s.eventIf == null || GetBool(s.eventIf)))
                 {
                     l.fired = true;
                     gameObject.SendMessage(s.eventMethod, SendMessageOptions.DontRequireReceiver);

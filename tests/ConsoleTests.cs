@@ -1,0 +1,161 @@
+using System.Collections.Generic;
+using System.Linq;
+using CodeStage.AdvancedFPSCounter;
+using Opencoding.Console;
+using TanksMP;
+using UnityEngine;
+using Xunit;
+
+public class ConsoleTests : HostTest
+{
+    readonly List<string> log = new List<string>();
+    public ConsoleTests() { Application.logMessageReceived += (m, s, t) => log.Add(m); }
+
+    static dmAccountDataManager Acc => dmAccountDataManager.instance;
+    static Room R => PhotonNetwork.room;
+    static GameManager GM => GameManager.GetInstance();
+    static Player Me => GM.localPlayer;
+
+    void StartMatch(int mode = 0)
+    {
+        SignIn();
+        Run("click Canvas/MainPanel/CreateRoomButton", "select Canvas/CreateRoomPanel/Dropdown_GameMode " + mode,
+            "click Canvas/CreateRoomPanel/CreateButton", "wait 2", "remote join bob", "remote team bob 1", "remote spawn bob", "wait 3");
+    }
+
+    [Fact]
+    public void ATypedLineRunsTheLoadedScenesCommandWithConvertedArguments()
+    {
+        SignIn();
+        Run("click Canvas/MainPanel/ConsoleButton");
+        Assert.True(DebugConsole.Instance.IsVisible);
+        Assert.StartsWith("error: unknown", Run("console Nope 1"));
+        Assert.StartsWith("error: SetCoin takes 1", Run("console SetCoin"));
+        Assert.StartsWith("error: argument 1", Run("console SetCoin lots"));
+        Assert.StartsWith("error: unknown", Run("console SetAmmo 5"));   // a game-scene command
+        Assert.Equal(0, (int)Acc.coin);
+
+        Run("console SetCoin 42", "console TestLoadFromJson {\"character\":2,\"pistol\":1}", "console SetNickname \"Neo Two\"");
+        Assert.Equal(42, (int)Acc.coin);
+        Assert.Equal(new[] { 2, 0, 1 }, Acc.currentSelected.Take(3).Select(v => (int)v));
+        Assert.Equal("Neo Two", (string)Acc.nickname);
+    }
+
+    [Fact]
+    public void LobbyCommandsChangeAndSaveAccountAndShopValues()
+    {
+        SignIn();
+        Run("click Canvas/MainPanel/ShopButton", "console SetCash 20");
+        Assert.Equal("20", TextOf("Canvas/ShopPanel/CashText"));
+        Run("console GiveMoney");
+        Assert.Equal("10,000,000", TextOf("Canvas/ShopPanel/CoinText"));
+        Run("console SetAllLock false", "console SaveShopStateToJson", "console TestSaveToJson");
+        Assert.False(dmShopScript.instance.items[0, 1].isLocked);
+        Assert.Contains(log, l => l.Contains("{\"tab\":5,\"item\":3,"));
+        Assert.Contains("{\"character\":0,", log.Last());
+        Run("console SetExp 300", "wait 1");
+        Assert.Equal(3, (int)Acc.level);
+
+        Run("click Canvas/ShopPanel/ExitShopButton", "click Canvas/MainPanel/LogoutButton", "wait 1");
+        SignIn();
+        Assert.Equal("Lv. 3", TextOf("Canvas/MainPanel/LevelText"));
+        Assert.Equal(20, (int)Acc.cash);
+    }
+
+    [Fact]
+    public void FpsCounterModeTakesThreeLettersOfTOrF()
+    {
+        SignIn();
+        var fps = Object.FindObjectOfType<AFPSCounter>();
+        Run("console SetFPSCounterEnable false", "console SetFPSCounterMode TfX");
+        Assert.False(fps.enabled);
+        Assert.Equal(new[] { true, false, false }, new[] { fps.fpsCounter.Enabled, fps.memoryCounter.Enabled, fps.deviceInfoCounter.Enabled });
+        Run("console SetFPSCounterMode tt");
+        Assert.Contains("규격이 맞지않다", log.Last());
+        Assert.False(fps.memoryCounter.Enabled);
+    }
+
+    [Fact]
+    public void ChatLinesChannelsAndTheErrorMail()
+    {
+        SignIn();
+        Run("console SendEmail");
+        Assert.DoesNotContain(log, l => l.StartsWith("OpenURL"));
+        Run("console AddPhotonChatLine hello", "console SubscribeChatChannel extra", "wait 0.5");
+        Assert.Contains("hello", TextOf("Managers/ManagersCanvas/ChatPanel/ChatScrollImage/ChatTextParent/ChatText"));
+        Assert.Contains("extra", dmPhotonChat.instance.chatClient.PublicChannels);
+        Debug.LogError("boom");
+        Run("console SendEmail");
+        Assert.Contains(log, l => l.StartsWith("OpenURL: mailto:") && l.Contains("boom"));
+    }
+
+    [Fact]
+    public void GameCommandsChangeRoomProperties()
+    {
+        StartMatch();
+        Assert.StartsWith("error: unknown", Run("console SetCoin 5"));   // a lobby command
+        bool open = R.IsOpen;
+        Run("console SetWave 3", "console ChangeMaxScore 7", "console ToggleRoomIsOpen", "console SetTimeTo 100",
+            "console SetRoundTime", "console SetStartTime", "console SetAllSendRate 12", "console ChangeWorldShader 0", "console MinimapEnable false");
+        Assert.Equal(3, R.GetWave());
+        Assert.Equal(7, GM.maxScore);
+        Assert.Equal(!open, R.IsOpen);
+        Assert.Equal(100, R.GetTime());
+        Assert.Equal(2, R.CustomProperties["roundtime"]);   // GetRoundTime reads 0 in team deathmatch
+        Assert.Equal(2, R.GetStartTime());
+        Assert.Equal(12, PhotonNetwork.sendRateOnSerialize);
+        Assert.Equal("Mobile/Diffuse_UFOW", Object.FindObjectOfType<dmMapProperties>().WorldMaterials[0].shader.name);
+        Assert.False(GM.ui.minimapScript.gameObject.activeSelf);
+
+        int points = Obj("Canvas").transform.childCount;
+        Run("console spawnCanvasObject 0 2", "console spawnPhotonObject 1 2");
+        Assert.Equal(points + 2, Obj("Canvas").transform.childCount);
+        Assert.Equal(2, Object.FindObjectsOfType<dmArmorZoneScript>().Length);
+        Run("console DestroyAllSpawnedPhotonObject", "wait 0.1");
+        Assert.Empty(Object.FindObjectsOfType<dmArmorZoneScript>());
+
+        Run("console QuitRoom", "wait 1");
+        Assert.Equal("Intro", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void GameCommandsChangeTheLocalPlayer()
+    {
+        StartMatch();
+        Run("console ChangeMovingSpeed 7.5", "console ChangeAttackRange 12", "console SetKill 5", "console SetHealth 50",
+            "console SetAmmo 7", "console EnableSeeThrough true", "console tp");
+        Assert.Equal(7.5f, (float)Me.moveSpeed);
+        Assert.Equal(12f, (float)Me.attackRange);
+        Assert.Equal(5, Me.photonView.GetKill());
+        Assert.Equal(50, Me.photonView.GetHealth());
+        Assert.Equal(7, (int)Me.ammo);
+        Assert.Equal(new Color(1, 1, 1, 1), Me.characterRenderers[0].material.GetColor("_SeeThroughColor"));
+        Assert.Equal(new Vector3(37, 0, 37), Me.transform.position);
+        Run("console TestMode");
+        Assert.Equal(1000000, Me.photonView.GetHealth());
+        Assert.Equal(999999, (int)Me.ammo);
+    }
+
+    [Fact]
+    public void AddKillTextShowsBothViewsWithTheirTeamColors()
+    {
+        StartMatch();
+        var bob = Object.FindObjectsOfType<Player>().First(p => p != Me);
+        Run("console AddKillText " + Me.photonView.viewID + " " + bob.photonView.viewID, "wait 0.1");
+        Assert.Contains("<color=blue>Tester</color>  =>  <color=red>bob</color>", TextOf("Canvas/KillText/killText"));
+    }
+
+    [Fact]
+    public void ZombieCommandsChangeFactionSightAndZombieState()
+    {
+        StartMatch(mode: 1);
+        Run("wait 12", "console SetPlayerFaction 1", "console SetCharacterRangeAndAdapt 15");
+        Assert.Equal(1, Me._Revealer.Faction);
+        Assert.Equal(15f, Me._Revealer.VisionRange);
+        Assert.Equal(15f, dmMinimapScript.instance.mySightRange);
+        Run("console ChangeToZombie true");
+        Assert.True(Me.photonView.GetIsZombie());
+        Run("console raiseEventTest ResetZombieModeRound", "wait 1");
+        Assert.False(Me.photonView.GetIsZombie());
+    }
+}

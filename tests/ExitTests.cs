@@ -1,0 +1,164 @@
+using System.Collections.Generic;
+using Host;
+using TanksMP;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class ExitTests : HostTest
+{
+    const string Box = "Managers/ManagersCanvas/MessageBox";
+
+    [Fact]
+    public void EscapeTwiceInTheLobbyExitsAndMailsTheErrors()
+    {
+        SignIn();
+        var log = new List<string>();
+        Application.logMessageReceived += (m, s, t) => log.Add(m);
+        Run("key Escape");
+        Assert.True(Active("Canvas/BackButtonAgainPanel"));
+        Run("wait 1.1");
+        Assert.False(Active("Canvas/BackButtonAgainPanel"));
+        Debug.LogError("something broke");
+        Run("key Escape", "wait 0.5", "key Escape");
+        Assert.True(Active("Managers/ManagersCanvas/LoadingWindow"));
+        Assert.False(GameHost.Quit);
+        Run("wait 0.6");
+        Assert.True(GameHost.Quit);
+        Assert.False(PhotonNetwork.connected);
+        Assert.Contains(log, l => l.StartsWith("OpenURL: mailto:") && l.Contains("something%20broke"));
+    }
+
+    [Fact]
+    public void QuittingSignedInSavesTheSelectionsAndEndsTheSession()
+    {
+        SignIn();
+        string session = dmAccountDataManager.instance.session;
+        dmAccountDataManager.instance.currentSelected[1] = 2;
+        Run("key Escape", "key Escape", "wait 1");
+        Assert.True(GameHost.Quit);
+        Assert.Contains("\"result\":5", AccountTests.Post("load_cursel", "{\"id\":\"tester\",\"session\":\"" + session + "\"}"));
+        string login = AccountTests.Post("login", "{\"id\":\"tester\",\"pw\":\"" + dmEncrypt.Encrypt("tester", 10) + "\"}");
+        session = login.Substring(login.IndexOf("\"session\":\"") + 11).Split('"')[0];
+        Assert.Contains("\\u0022rifle\\u0022:2", AccountTests.Post("load_cursel", "{\"id\":\"tester\",\"session\":\"" + session + "\"}"));
+    }
+
+    [Fact]
+    public void ALostConnectionInTheLobbyShowsAnErrorAndOkExits()
+    {
+        SignIn();
+        Run("remote drop", "wait 0.5");
+        Assert.Equal("연결 오류.", TextOf(Box + "/Frame/MessageText"));
+        // every lobby UIMain this process made stays subscribed to the static event: one message each
+        for (int i = 0; i < 100 && Active(Box); i++) Run("click " + Box + "/OkButton");
+        Run("wait 1");
+        Assert.True(GameHost.Quit);
+    }
+
+    [Fact]
+    public void QuickPlayWithoutAnAnswerTimesOut()
+    {
+        // a new id before its nickname: Photon is not connected, quick play gets no answer
+        Run("click Canvas/IntroPanel/StartButton", "wait 1", "click Canvas/LoginPanel/TestIDButton",
+            "type Canvas/TestIDInputPanel/IdInputField someone", "click Canvas/TestIDInputPanel/ConnectButton", "wait 1",
+            "click Canvas/MainPanel/QuickPlayButton", "wait 9.5");
+        Assert.True(Active("Managers/ManagersCanvas/LoadingWindow"));
+        Assert.False(Active(Box));
+        Run("wait 0.6");
+        Assert.False(Active("Managers/ManagersCanvas/LoadingWindow"));
+        Assert.Equal("연결 오류.", TextOf(Box + "/Frame/MessageText"));
+    }
+
+    [Fact]
+    public void AFailedConnectionShowsTheError()
+    {
+        PhotonCloud.FailNextConnect = true;
+        SignIn();
+        Run("wait 0.5");
+        Assert.Equal("연결 오류.", TextOf(Box + "/Frame/MessageText"));
+        Assert.False(PhotonNetwork.connected);
+    }
+
+    [Fact]
+    public void KickMeInAGameLeavesToTheLobby()
+    {
+        SignIn();
+        Run("click Canvas/MainPanel/QuickPlayButton", "wait 3");
+        Assert.Equal("Map1", SceneManager.GetActiveScene().name);
+        Run("console KickMe", "wait 2");
+        Assert.Equal("Intro", SceneManager.GetActiveScene().name);
+        Assert.True(Active("Canvas/MainPanel"));
+    }
+
+    [Fact]
+    public void MessagesQueueAndTheCallbackRunsOnce()
+    {
+        var box = dmMessageBoxManager.instance;
+        int called = 0;
+        box.AddMessage("first", () => called++);
+        box.AddMessage("second");
+        Assert.Equal("first", TextOf(Box + "/Frame/MessageText"));
+        Run("click " + Box + "/OkButton");
+        Assert.Equal("second", TextOf(Box + "/Frame/MessageText"));
+        Assert.Equal(0, called);
+        Run("click " + Box + "/OkButton");
+        Assert.False(Active(Box));
+        Assert.Equal(1, called);
+        box.OkButtonPressed();
+        Assert.Equal(1, called);
+
+        box.AddMessage("wait", false);
+        Assert.True(Active(Box));
+        Assert.False(Active(Box + "/OkButton"));
+
+        box.SetBlockTouchPanelEnable(true);
+        box.LoadingWindowEnabled(true);
+        Assert.True(Active("Managers/ManagersCanvas/BlockTouchPanel"));
+        Assert.True(Active("Managers/ManagersCanvas/LoadingWindow"));
+        box.SetBlockTouchPanelEnable(false);
+        dmLoadingScript.instance.SetEnable(false);
+        Assert.False(Active("Managers/ManagersCanvas/BlockTouchPanel"));
+        Assert.False(Active("Managers/ManagersCanvas/LoadingWindow"));
+    }
+
+    [Fact]
+    public void EncryptionHelpersRoundTrip()
+    {
+        var enc = new GameObject("Encryptor").AddComponent<Encryptor>();
+        Run("wait 0.02");
+        Assert.Equal("hello", Encryptor.Encrypt("hello"));
+        Assert.Equal("hello", Encryptor.Decrypt("hello"));
+        enc.encrypt = true;
+        string c = Encryptor.Encrypt("hello");
+        Assert.NotEqual("hello", c);
+        Assert.Equal("hello", Encryptor.Decrypt(c));
+        Assert.NotEqual(c, Encryptor.Encrypt("hello", "zyxw9876"));
+        Assert.Equal("hello", Encryptor.Decrypt(Encryptor.Encrypt("hello", "zyxw9876"), "zyxw9876"));
+        Assert.Equal(6, Encryptor.Encrypt("hello", "zyxw9876", 6).Length);
+        Assert.Equal("hel", Encryptor.Decrypt(Encryptor.Encrypt("hello", "zyxw9876"), "zyxw9876", 3));
+
+        string t = HttpWWW_form.Encrypt("{\"id\":\"한글\"}");
+        Assert.NotEqual("{\"id\":\"한글\"}", t);
+        Assert.Equal("{\"id\":\"한글\"}", HttpWWW_form.Decrypt(t));
+    }
+}
+
+public class ExitNoInternetTests : HostTest
+{
+    public ExitNoInternetTests()
+    {
+        GameHost.Stop();
+        EngineHost.Reset();
+        GameHost.NoInternet = true;
+        GameHost.Start();
+    }
+
+    [Fact]
+    public void NoInternetAtStartSaysSoAndOkQuitsAtOnce()
+    {
+        Run("wait 0.2");
+        Assert.Equal("인터넷 연결이 되지 않습니다.", TextOf("Managers/ManagersCanvas/MessageBox/Frame/MessageText"));
+        Run("click Managers/ManagersCanvas/MessageBox/OkButton");
+        Assert.True(GameHost.Quit);
+    }
+}

@@ -1,0 +1,178 @@
+using System.Linq;
+using ExitGames.Client.Photon;
+using TanksMP;
+using UnityEngine;
+using Xunit;
+
+// Team deathmatch: the signed-in creator (Tester) and remote players in the stand-in cloud.
+public class MatchTests : HostTest
+{
+    static Room R => PhotonNetwork.room;
+    static GameManager GM => GameManager.GetInstance();
+    static Player Me => GM.localPlayer;
+    const string Blue = "click Canvas/dashboard/teamSelectButton/BlueTeamButton", Over = "Canvas/gameOverMenu/gameOverText";
+
+    void CreateRoom(bool autoTeam = true)
+    {
+        SignIn();
+        Run("click Canvas/MainPanel/CreateRoomButton", "type Canvas/CreateRoomPanel/InputField_roomName R",
+            "toggle Canvas/CreateRoomPanel/Toggle_AutoTeam " + (autoTeam ? "on" : "off"), "click Canvas/CreateRoomPanel/CreateButton");
+    }
+
+    void StartWithBob() => Run("wait 2", "remote join bob", "remote team bob 1", "remote spawn bob", "wait 6");
+
+    [Fact]
+    public void ArrivingAsCreatorSetsUpTheMapAndJoinsATeam()
+    {
+        PlayerPrefs.SetFloat("MusicVolume", 0.5f);
+        CreateRoom();
+        Run("wait 2");
+        var audio = Camera.main.GetComponent<AudioSource>();
+        Assert.True(audio.enabled && audio.isPlaying && GM.bgm.Contains(audio.clip) && audio.volume == 0.5f);
+        Assert.True(GM.isHaptic && !GM.isFogMode);
+        Assert.Equal("Mobile/Diffuse", Object.FindObjectOfType<dmMapProperties>().WorldMaterials[0].shader.name);
+        Assert.Equal("Minimap1", GM.ui.minimapScript.minimap.sprite.name);
+        Assert.Equal("Player(Clone)_1", Me.name);
+        Assert.True(Me.photonView.GetTeam() == 0 && Me.transform.position.x < -10 && GM.ui.isInGame);
+    }
+
+    [Fact]
+    public void TeamChoiceByButton_AFullTeamDisablesItsButton()
+    {
+        CreateRoom(autoTeam: false);
+        Run("wait 1");
+        for (int i = 0; i < 5; i++) Run("remote join a" + i, "remote team a" + i + " 0");
+        Assert.Contains("not interactable", Run("wait 0.5", Blue));
+        Run("click Canvas/dashboard/teamSelectButton/RedTeamButton", "wait 1");
+        Assert.True(PhotonNetwork.player.GetTeam() == 1 && PhotonNetwork.player.GetOrder() == 1 && GM.ui.isInGame);
+        Assert.Equal(new[] { 5, 1 }, R.GetSize());
+        Assert.False(Active("Canvas/dashboard/teamSelectButton/RedTeamButton"));
+        Assert.True(Me.transform.position.x > 10);
+    }
+
+    [Fact]
+    public void AutoTeamChoosesTheSmallerTeam()
+    {
+        CreateRoom();
+        while (R == null || R.CustomProperties["size"] == null) Run("wait 0.02");
+        R.SetSize(0, 2);   // before the choice: the blue team is larger
+        Run("wait 2");
+        Assert.Equal(1, PhotonNetwork.player.GetTeam());
+        Assert.Equal(new[] { 2, 1 }, R.GetSize());
+    }
+
+    [Fact]
+    public void DashboardListsPlayersByTeamAndOrder_TheSwitchButtonTogglesIt()
+    {
+        CreateRoom();
+        Run("wait 2", "remote join bob", "remote team bob 1", "wait 0.5");
+        Assert.Equal("Tester  0 / 0 / 0", TextOf("Canvas/dashboard/name/Name00"));
+        Assert.Equal("bob  0 / 0 / 0", TextOf("Canvas/dashboard/name/Name10"));
+        Run("click Canvas/dashboardSwitchButton");
+        Assert.False(Active("Canvas/dashboard"));
+        Run("click Canvas/dashboardSwitchButton");
+        Assert.True(Active("Canvas/dashboard"));
+    }
+
+    [Fact]
+    public void TheGameStartsWhenBothTeamsHaveAPlayer_TheTimeRunsDownToADraw()
+    {
+        CreateRoom();
+        Run("wait 4");
+        Run("remote join bob", "remote team bob 1", "remote spawn bob", "wait 1.5");
+        Assert.Equal("게임을 시작합니다.", TextOf("Canvas/startGameText"));
+        Run("wait 3");
+        Assert.Equal("", TextOf("Canvas/startGameText"));
+        Assert.False(Active("Canvas/dashboard"));
+        Assert.Equal(GameStateForMaster.Playing, R.GetGameState());
+        int t = R.GetTime();
+        string screen = Run("wait 3", "screen");
+        Assert.Contains("Canvas/timeText: " + (t - 3) / 60 + ":" + ((t - 3) % 60).ToString("00"), screen);
+        Assert.DoesNotContain("roundTimeText", screen);   // team deathmatch hides round and start time
+        Run("console SetTimeTo 2", "wait 3");
+        Assert.False(R.IsOpen);
+        Assert.Equal("무승부", TextOf(Over));
+    }
+
+    [Fact]
+    public void AKillScoresForTheTeam_ReachingMaxScoreEndsTheGameWithRewards()
+    {
+        CreateRoom();
+        StartWithBob();
+        var acc = dmAccountDataManager.instance;
+        int coin = acc.coin, exp = acc.exp;
+        Run("console ChangeMaxScore 1", "console SetKill 3", "remote move bob -12 " + Me.transform.position.z);
+        for (int i = 0; i < 30 && R.IsOpen; i++) Run("remote fire bob");
+        Assert.Equal(new[] { 0, 1 }, R.GetScore());
+        Assert.Equal("패배\nRed 팀 승리", TextOf(Over));
+        // kills 3, deaths 1: exp 3*10 - 1*3 = 27 (x3 gained), coin 270
+        Assert.Equal("270코인 획득!\n81 경험치 획득!", TextOf("Canvas/gameOverMenu/ResultText"));
+        Assert.True(acc.coin == coin + 270 && acc.exp == exp + 81 && acc.totalkill == 3 && acc.totaldeath == 1);
+        Run("wait 3.5");
+        Assert.True(Active("Canvas/gameOverMenu"));
+        acc.coin = 0;   // the game server kept the reward
+        HttpMgr.instance.loadCoinCash.Perform();
+        Run("wait 0.5");
+        Assert.Equal(coin + 270, (int)acc.coin);
+    }
+
+    [Fact]
+    public void GameOverRulesAndTheRewardPerMode()
+    {
+        CreateRoom();
+        Run("wait 2");
+        Assert.False(GM.IsGameOver());   // an empty team ends nothing before the start
+        R.SetGameState(GameStateForMaster.Playing);
+        Assert.True(GM.IsGameOver());
+        R.SetSize(1, 1);
+        Assert.False(GM.IsGameOver());
+        GM.maxScore = 2;
+        R.AddScore(1); R.AddScore(1);
+        Assert.True(GM.IsGameOver());
+        GM.maxScore = 30;
+        R.SetTime(0);
+        Assert.True(GM.IsGameOver());
+        Me.photonView.SetKill(10);
+        foreach (var (mode, result) in new[] { (GameMode.TeamDeathmatch, "1000코인 획득!\n300 경험치 획득!"),
+            (GameMode.Zombie, "300코인 획득!\n90 경험치 획득!"), (GameMode.ZombieSurvival, "100코인 획득! + 0 보너스\n30 경험치 획득! + 0 보너스") })
+        {
+            R.SetCustomProperties(new Hashtable { { "GameMode", mode } });
+            GM.DisplayGameOver(1);
+            Assert.Equal(result, TextOf("Canvas/gameOverMenu/ResultText"));
+        }
+    }
+
+    [Fact]
+    public void PlayersJoiningAndLeaving_ReorderTheTeam_AndAnEmptiedTeamEndsTheGame()
+    {
+        CreateRoom(autoTeam: false);
+        Run("wait 1", "remote join amy", "remote team amy 0", Blue, "wait 1");
+        Assert.Equal(2, PhotonNetwork.player.GetOrder());
+        Run("remote join bob", "remote team bob 1", "remote spawn bob", "wait 6", "remote leave amy", "wait 1");
+        Assert.Matches("amy 님이 접속했습니다.*amy 님이 나갔습니다.", Run("screen"));
+        Assert.Equal(1, PhotonNetwork.player.GetOrder());
+        Assert.True(R.IsOpen);
+        Run("remote leave bob", "wait 1");
+        Assert.Equal(new[] { 1, 0 }, R.GetSize());
+        Assert.False(R.IsOpen);
+        Assert.Equal("무승부", TextOf(Over));   // the winner goes by score only
+    }
+
+    [Fact]
+    public void EscapeTogglesTheExitPanel_NotOnceTheRoomIsClosed_AndItsButtonLeaves()
+    {
+        CreateRoom();
+        Run("wait 2", "key Escape");
+        Assert.True(Active("Canvas/ExitGamePanel"));
+        Run("key Escape");
+        Assert.False(Active("Canvas/ExitGamePanel"));
+        Run("console SetRoomIsOpen false", "key Escape", "wait 0.1");
+        Assert.False(Active("Canvas/ExitGamePanel"));
+        R.IsOpen = true;
+        NetworkManagerCustom.GetInstance().SendMessage("OnApplicationPause", true);
+        Assert.True(Active("Canvas/ExitGamePanel"));
+        Run("click Canvas/ExitGamePanel/LeaveButton", "wait 2");
+        Assert.Null(PhotonNetwork.room);
+        Assert.Equal("Intro", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+}

@@ -1,0 +1,150 @@
+using TanksMP;
+using UnityEngine;
+using Xunit;
+
+public class ZombieTests : HostTest
+{
+    const string Me = "Player(Clone)_1", Bob = "Player(Clone)_2";
+    static Player P(string path) => Obj(path).GetComponent<Player>();
+    static Room R => PhotonNetwork.room;
+    static UnityEngine.UI.Text Label(string path) => Obj(path).GetComponent<UnityEngine.UI.Text>();
+
+    // a zombie-mode room with a remote second player; the master resets the first round
+    void StartRound()
+    {
+        SignIn();
+        Run("click Canvas/MainPanel/CreateRoomButton", "type Canvas/CreateRoomPanel/InputField_roomName zroom",
+            "select Canvas/CreateRoomPanel/Dropdown_GameMode 1", "click Canvas/CreateRoomPanel/CreateButton", "wait 3",
+            "remote join Bob", "remote team Bob 1", "remote spawn Bob", "wait 5");
+    }
+
+    // the zombie attacks with the attack joystick: zombie attack state → Ani_Fire_Event → attack collider
+    void Attack() => Run("touch Canvas/controllers/attackJoystick/btn 700 90", "drag Canvas/controllers/attackJoystick/btn 720 90",
+        "wait 0.5", "release Canvas/controllers/attackJoystick/btn 720 90");
+
+    [Fact]
+    public void ARoundMakesEveryoneHumanThenTurnsARandomPlayerIntoAZombie()
+    {
+        StartRound();
+        Assert.Equal(GameStateForMaster.Playing, R.GetGameState());
+        Assert.InRange(R.GetRoundTime(), 85, 90);
+        Assert.InRange(R.GetStartTime(), 5, 10);
+        Assert.False(P(Me).GetView().GetIsZombie() || P(Bob).GetView().GetIsZombie());
+        Run("console SetStartTime", "wait 2.5");
+        var z = P(Me).GetView().GetIsZombie() ? P(Me) : P(Bob);
+        Assert.True(z.GetView().GetIsZombie());
+        Assert.Equal(1.5f, (float)z.attackRange);
+        Assert.Equal(0f, (float)z.damage);
+        Assert.Equal(16, z.gameObject.layer);
+        Assert.Equal(1, z.Faction);
+        Assert.True(z.zombieBreath.enabled);
+        Assert.Equal(dmTimeCode.hideAndStopTime, R.GetStartTime());
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void AZombieAttackInfectsATouchedHumanAndTheZombiesWinTheRound()
+    {
+        StartRound();
+        Run("console ChangeToZombie true", "remote move Bob " + P(Me).transform.position.x + " " + (P(Me).transform.position.z + 1));
+        Attack();
+        Assert.True(P(Bob).GetView().GetIsZombie());
+        Assert.Equal(1, P(Me).GetView().GetKill());
+        Assert.Equal(1, P(Bob).GetView().GetDeath());
+        Assert.Contains("Tester", TextOf("Canvas/KillText/killText"));
+        Assert.Equal("Zombie Win.", TextOf("Canvas/roundWinnerText"));
+        Assert.Equal(1, R.GetScore()[1]);
+        Assert.True(GameManager.GetInstance().CheckIsZombieRoundOver());
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void RoundTimeUpIsAHumanWinAndTheNextRoundFollowsUntilTheGameTimeEnds()
+    {
+        StartRound();
+        Run("console tp", "console SetRoundTime", "wait 2.5");
+        Assert.Equal("Human Win.", TextOf("Canvas/roundWinnerText"));
+        Assert.Equal(new[] { 1, 0 }, R.GetScore());
+        Assert.Equal(2, P(Me).GetView().GetKill());
+        Run("wait 3.5");
+        Assert.Equal("", TextOf("Canvas/roundWinnerText"));
+        Assert.InRange(R.GetRoundTime(), 85, 90);
+        Assert.InRange(P(Me).transform.position.x, -23f, -17f);   // back in the team spawn area
+        Run("console SetTime", "wait 3");
+        Assert.Equal("60코인 획득!\n18 경험치 획득!", TextOf("Canvas/gameOverMenu/ResultText"));   // 2 kills x 0.3
+        Run("wait 3");
+        Assert.True(Active("Canvas/gameOverMenu"));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void AvatarsOutOfTheLocalFactionsSightHideAndTheConsoleChangesFactionAndRange()
+    {
+        StartRound();
+        Run("console ChangeToZombie true", "remote move Bob 20 0", "wait 0.5");
+        Assert.Equal(1, FogOfWar.RevealFaction);
+        Assert.Equal((1, 8f, 0, 12f), (P(Me)._Revealer.Faction, P(Me)._Revealer.VisionRange, P(Bob)._Revealer.Faction, P(Bob)._Revealer.VisionRange));
+        Assert.False(Active(Bob + "/HideObject"));
+        Run("remote move Bob " + P(Me).transform.position.x + " " + (P(Me).transform.position.z + 4), "wait 0.3");
+        Assert.True(Active(Bob + "/HideObject"));
+        Run("remote move Bob 20 0", "console SetCharacterRangeAndAdapt 50", "wait 0.5");
+        Assert.True(Active(Bob + "/HideObject"));
+        Assert.Equal(50f, dmMinimapScript.instance.mySightRange);
+        Run("console SetMapFaction 0", "console SetPlayerFaction 0", "wait 0.3");
+        Assert.Equal(0, FogOfWar.RevealFaction);
+        Assert.Equal(0, P(Me)._Revealer.Faction);
+        var said = new System.Collections.Generic.List<string>();
+        EngineHost.Output = said.Add;
+        Run("log", "console GetMapFaction");
+        EngineHost.LogToOutput = false;
+        Assert.Contains("0", said);
+    }
+
+    [Fact]
+    public void TheDashboardAndMinimapShowZombiesAsTeamOneInRed()
+    {
+        StartRound();
+        Run("console ChangeToZombie true", "wait 1");
+        Assert.Equal(1, P(Me).GetView().GetTeam());
+        Assert.Equal(0, P(Bob).GetView().GetTeam());
+        Assert.Equal(Color.red, Label("Canvas/dashboard/name/Name00").color);
+        Assert.Equal(Color.blue, Label("Canvas/dashboard/name/Name10").color);
+        Assert.Equal(1, dmMinimapScript.instance.myTeamIndex);
+    }
+
+    [Fact]
+    public void RoundRules_NoInfectionBetweenRoundsAndAScoreEndsTheGame()
+    {
+        StartRound();
+        var gm = GameManager.GetInstance();
+        Assert.True(gm.CheckIsThereNoZombie());
+        Assert.False(gm.CheckIsZombieRoundOver());
+        Run("remote move Bob " + P(Me).transform.position.x + " " + (P(Me).transform.position.z + 1));
+        Attack();   // a human's attack infects nobody
+        Assert.False(P(Bob).GetView().GetIsZombie());
+        Run("console SetRoundTime", "wait 2.5", "console ChangeToZombie true");
+        Assert.False(gm.CheckIsThereNoZombie() || gm.CheckIsZombieRoundOver());
+        Attack();   // the round is over: no infection
+        Assert.False(P(Bob).GetView().GetIsZombie());
+        Assert.True(R.IsOpen);
+        Run("console ChangeMaxScore 1", "wait 3");   // the next round's reset finds the score reached
+        Assert.False(R.IsOpen);
+        Assert.Contains("Blue", TextOf("Canvas/gameOverMenu/gameOverText"));
+    }
+
+    [Fact]
+    public void FogOfWarRevealsByFactionWithinVisionRange()
+    {
+        var a = new GameObject("a");
+        var r = new Revealer(5f, 1, 0f, a);
+        FogOfWar.RegisterRevealer(r);
+        Assert.True(FogOfWar.IsPositionRevealedByFaction(new Vector3(3, 9, 4), 1));
+        Assert.False(FogOfWar.IsPositionRevealedByFaction(new Vector3(3, 0, 4.1f), 1));
+        Assert.False(FogOfWar.IsPositionRevealedByFaction(Vector3.zero, 0));
+        a.SetActive(false);
+        Assert.False(FogOfWar.IsPositionRevealedByFaction(Vector3.zero, 1));
+        a.SetActive(true);
+        FogOfWar.UnRegisterRevealer(r);
+        Assert.False(FogOfWar.IsPositionRevealedByFaction(Vector3.zero, 1));
+    }
+}
