@@ -80,6 +80,17 @@ public class ExitTests : HostTest
     }
 
     [Fact]
+    public void NoAnswerFromPhotonWithinTwentySecondsShowsTheError()
+    {
+        PhotonCloud.NoAnswer = true;
+        SignIn();
+        Run("wait 19");
+        Assert.False(Active(Box));
+        Run("wait 1.5");
+        Assert.Equal("연결 오류.", TextOf(Box + "/Frame/MessageText"));
+    }
+
+    [Fact]
     public void KickMeInAGameLeavesToTheLobby()
     {
         SignIn();

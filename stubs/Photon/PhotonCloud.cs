@@ -8,6 +8,7 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 public static class PhotonCloud
 {
     public static bool FailNextConnect;     // the next ConnectToRegion fails (OnFailedToConnectToPhoton)
+    public static bool NoAnswer;            // the cloud does not answer a ConnectToRegion
     public static int LobbyPlayers;         // extra players counted in countOfPlayers
 
     static PhotonCloud() { EngineHost.Resetting += ClearCloud; }
@@ -15,7 +16,7 @@ public static class PhotonCloud
     // Also done by EngineHost.Reset (each part clears itself on EngineHost.Resetting).
     public static void Reset() { PhotonNetwork.Clear(); ClearCloud(); ChatClient.ClearChat(); }
 
-    static void ClearCloud() { FailNextConnect = false; LobbyPlayers = 0; }
+    static void ClearCloud() { FailNextConnect = NoAnswer = false; LobbyPlayers = 0; }
 
     // The connection breaks: OnConnectionFail, OnLeftRoom (in a room), OnDisconnectedFromPhoton on the next frame.
     public static void DropConnection() => PhotonNetwork.Drop(DisconnectCause.DisconnectByServerTimeout);
@@ -43,8 +44,6 @@ public static class PhotonCloud
         PhotonNetwork.Later(() => PhotonNetwork.Send("OnPhotonPlayerConnected", p));
         return p;
     }
-
-    public static void RemoteSetProperties(PhotonPlayer player, Hashtable props) => player?.SetCustomProperties(props);
 
     public static GameObject RemoteInstantiate(PhotonPlayer owner, string prefabPath, Vector3 position, Quaternion rotation)
     {

@@ -59,7 +59,6 @@ public static class PhotonNetwork
     public static bool isMasterClient => current != null && current.masterId == local.ID && current.players.Contains(local);
     public static PhotonPlayer masterClient => current?.players.FirstOrDefault(p => p.ID == current.masterId);
     public static PhotonPlayer[] playerList => current == null ? new[] { local } : current.players.OrderBy(p => p.ID).ToArray();
-    public static PhotonPlayer[] otherPlayers => playerList.Where(p => p != local).ToArray();
     public static double time => Time.time;
     public static int GetPing() => 30;
     public static int countOfRooms => connected ? rooms.Count : 0;
@@ -130,12 +129,12 @@ public static class PhotonNetwork
     internal static void LogException(Exception e) => Debug.LogException(e);
 
     // ---- connection ----
-    public static bool ConnectUsingSettings(string version) => ConnectToRegion(CloudRegionCode.kr, version);
     public static bool ConnectToRegion(CloudRegionCode region, string version)
     {
         if (state != St.Disconnected) { Debug.LogWarning("ConnectToRegion() failed. Can only connect while in state 'Disconnected'. Current state: " + state); return false; }
         gameVersion = version;
         state = St.Connecting; session++;
+        if (PhotonCloud.NoAnswer) return true;
         if (PhotonCloud.FailNextConnect || Application.internetReachability == NetworkReachability.NotReachable)
         {
             PhotonCloud.FailNextConnect = false;

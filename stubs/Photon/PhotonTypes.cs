@@ -41,7 +41,6 @@ public class AuthenticationValues
 {
     public CustomAuthenticationType AuthType = CustomAuthenticationType.None;
     public string UserId { get; set; }
-    public string AuthGetParameters { get; set; }
     public AuthenticationValues() { }
     public AuthenticationValues(string userId) { UserId = userId; }
 }
@@ -51,7 +50,6 @@ public class PunRPC : Attribute { }
 
 public class ServerSettings
 {
-    public string AppID = "pun-standin-app";
     public string ChatAppID = "chat-standin-app";
 }
 
@@ -73,7 +71,6 @@ public class RaiseEventOptions
 {
     public static RaiseEventOptions Default => new RaiseEventOptions();
     public EventCaching CachingOption;
-    public byte InterestGroup;
     public int[] TargetActors;
     public ReceiverGroup Receivers;
 }
@@ -92,11 +89,9 @@ public class PhotonStream
     int read;
     public PhotonStream(bool write, object[] incoming) { isWriting = write; if (incoming != null) data.AddRange(incoming); }
     public bool isWriting { get; private set; }
-    public bool isReading => !isWriting;
     public int Count => data.Count;
     public void SendNext(object obj) => data.Add(obj);
     public object ReceiveNext() => read < data.Count ? data[read++] : null;
-    public object PeekNext() => read < data.Count ? data[read] : null;
     public object[] ToArray() => data.ToArray();
 }
 
@@ -109,7 +104,6 @@ public class PhotonPlayer
     public string NickName { get; set; }
     public string UserId { get; set; }
     public ExitGames.Client.Photon.Hashtable CustomProperties { get; internal set; } = new ExitGames.Client.Photon.Hashtable();
-    public bool IsMasterClient => PhotonNetwork.room != null && PhotonNetwork.room.masterId == id && PhotonNetwork.room.players.Contains(this);
 
     public void SetCustomProperties(ExitGames.Client.Photon.Hashtable propertiesToSet, ExitGames.Client.Photon.Hashtable expectedValues = null, bool webForward = false)
     {
@@ -160,7 +154,6 @@ public class Room : RoomInfo
     public new int MaxPlayers { get => maxPlayers; set => maxPlayers = value; }
     public new bool IsOpen { get => open; set => open = value; }
     public new bool IsVisible { get => visible; set => visible = value; }
-    public string[] PropertiesListedInLobby { get => lobbyProps; set => lobbyProps = value ?? new string[0]; }
 
     public void SetCustomProperties(ExitGames.Client.Photon.Hashtable propertiesToSet, ExitGames.Client.Photon.Hashtable expectedValues = null, bool webForward = false)
     {

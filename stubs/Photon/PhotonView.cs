@@ -47,7 +47,6 @@ public class PhotonView : Photon.MonoBehaviour
         get => id;
         set { Unregister(); id = value; ownerActor = value / PhotonNetwork.MAX_VIEW_IDS; Register(); }
     }
-    public int ownerId { get => ownerActor; set => ownerActor = value; }
     public bool isSceneView => ownerActor == 0;
     public PhotonPlayer owner => PhotonPlayer.Find(ownerActor);
     bool isOwnerActive => ownerActor != 0 && owner != null;

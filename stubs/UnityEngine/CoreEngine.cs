@@ -55,7 +55,7 @@ namespace UnityEngine
         internal static Scene active = new Scene("", -1);
         static SceneEntry pendingScene;
 
-        class Inv { public MonoBehaviour mb; public string name; public double time; public float rate; public bool dead; }
+        class Inv { public MonoBehaviour mb; public string name; public double time; public bool dead; }
         class SceneEntry { public string name; public int index; public Action build; }
         class PrefabEntry { public Func<GameObject> build; public GameObject asset; }
         static readonly List<SceneEntry> scenes = new List<SceneEntry>();
@@ -89,7 +89,6 @@ namespace UnityEngine
             var n = (string)key;
             return scenes.Find(s => s.name == n) ?? scenes.Find(s => string.Equals(s.name, n, StringComparison.OrdinalIgnoreCase));
         }
-        internal static int SceneCount => scenes.Count;
         internal static void RequestScene(object key)
         {
             var e = FindScene(key);
@@ -151,7 +150,6 @@ namespace UnityEngine
             var e = pendingScene; pendingScene = null;
             foreach (var r in roots.ToArray()) if (!r.dontDestroy) DestroyNow(r);
             active = new Scene(e.name, e.index);
-            Time.levelStart = Time.t;
             suspend++;
             try { e.build?.Invoke(); }
             catch (Exception ex) { Debug.LogException(ex); }
@@ -364,8 +362,8 @@ namespace UnityEngine
         internal static void StopCoroutines(MonoBehaviour mb) { foreach (var c in coroutines) if (ReferenceEquals(c.owner, mb)) c.done = true; }
 
         // ---- Invoke ----
-        internal static void AddInvoke(MonoBehaviour mb, string name, float delay, float rate) =>
-            invokes.Add(new Inv { mb = mb, name = name, time = Time.t + delay, rate = rate });
+        internal static void AddInvoke(MonoBehaviour mb, string name, float delay) =>
+            invokes.Add(new Inv { mb = mb, name = name, time = Time.t + delay });
         static void RunInvokes()
         {
             foreach (var i in invokes.ToArray())
@@ -373,7 +371,7 @@ namespace UnityEngine
                 if (i.dead) continue;
                 if (i.mb.destroyed) { i.dead = true; continue; }
                 if (Time.t + 1e-4 < i.time) continue;
-                if (i.rate < 0) i.dead = true; else i.time += i.rate > 0 ? i.rate : EngineHost.FrameTime;
+                i.dead = true;
                 var m = Method(i.mb.GetType(), i.name, 0);
                 if (m == null) Debug.LogError("Trying to Invoke method: " + i.mb.GetType().Name + "." + i.name + " couldn't be called.");
                 else InvokeMethod(i.mb, m, null);
@@ -548,16 +546,12 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name, int buildIndex) { sceneName = name; index = buildIndex; }
         public string name => sceneName ?? "";
         public int buildIndex => sceneName == null ? -1 : index;
-        public bool isLoaded => IsValid();
-        public bool IsValid() => index >= 0 && !string.IsNullOrEmpty(sceneName);
-        public GameObject[] GetRootGameObjects() => Engine.roots.FindAll(g => !g.dontDestroy).ToArray();
         public override string ToString() => name;
     }
 
     public static class SceneManager
     {
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static int sceneCountInBuildSettings => Engine.SceneCount;
         public static Scene GetActiveScene() => Engine.active;
         public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName);
         public static void LoadScene(int sceneBuildIndex) => Engine.RequestScene(sceneBuildIndex);

@@ -112,7 +112,6 @@ namespace UnityEngine
             return null;
         }
         public static GameObject FindWithTag(string tag) { foreach (var g in Engine.ActiveObjects()) if (g.tagName == tag) return g; return null; }
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             var r = new List<GameObject>();

@@ -10,19 +10,15 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double t, ut, levelStart;
+        internal static double t;
         static int frames;
         public static float time => (float)t;
-        public static float unscaledTime => (float)ut;
-        public static float realtimeSinceStartup => (float)ut;
-        public static float timeSinceLevelLoad => (float)(t - levelStart);
         public static float deltaTime => EngineHost.FrameTime * timeScale;
-        public static float unscaledDeltaTime => EngineHost.FrameTime;
         public static float fixedDeltaTime { get; set; } = EngineHost.FrameTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount => frames;
-        internal static void Advance() { frames++; t += deltaTime; ut += EngineHost.FrameTime; }
-        internal static void Reset() { t = ut = levelStart = 0; frames = 0; timeScale = 1f; fixedDeltaTime = EngineHost.FrameTime; }
+        internal static void Advance() { frames++; t += deltaTime; }
+        internal static void Reset() { t = 0; frames = 0; timeScale = 1f; fixedDeltaTime = EngineHost.FrameTime; }
     }
 
     public static class Random
@@ -46,17 +42,6 @@ namespace UnityEngine
                 }
             }
         }
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    var v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-                    if (v.sqrMagnitude <= 1f) return v;
-                }
-            }
-        }
     }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -71,13 +56,10 @@ namespace UnityEngine
         }
         public static void Log(object message) { var s = Str(message); Out(s, s, "", LogType.Log); }
         public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) { var s = Str(message); Out("Warning: " + s, s, "", LogType.Warning); }
         public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) { var s = Str(message); EngineHost.Errors.Add(s); Out("Error: " + s, s, "", LogType.Error); }
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception)
         {
             var s = exception == null ? "Null" : exception.ToString();
@@ -123,8 +105,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Ensure(); data[key] = value; }
         public static void SetFloat(string key, float value) { Ensure(); data[key] = value; }
         public static void SetString(string key, string value) { Ensure(); data[key] = value ?? ""; }
-        public static void DeleteKey(string key) { Ensure(); data.Remove(key); }
-        public static void DeleteAll() { Ensure(); data.Clear(); }
         public static void Save()
         {
             if (string.IsNullOrEmpty(file)) return;
@@ -140,8 +120,6 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
-
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -156,18 +134,9 @@ namespace UnityEngine
         internal static void ClearHandlers() => logMessageReceived = null;
         public static string version = "1.0";
         public static string identifier = "com.example.game";
-        public static string productName = "Game";
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static bool isMobilePlatform => false;
-        public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static string persistentDataPath
-        {
-            get { var p = Path.Combine(Path.GetTempPath(), "game-standin-data"); Directory.CreateDirectory(p); return p; }
-        }
         public static void Quit()
         {
             if (Engine.quit) return;
@@ -181,8 +150,6 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier => "standin-device-0001";
-        public static string deviceModel => "StandIn";
-        public static string operatingSystem => Environment.OSVersion.ToString();
     }
 
     public enum KeyCode
@@ -200,8 +167,6 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> pending = new HashSet<KeyCode>(), now = new HashSet<KeyCode>();
         public static bool GetKeyDown(KeyCode key) => now.Contains(key);
         public static bool GetKeyUp(KeyCode key) => now.Contains(key);
-        public static bool GetKey(KeyCode key) => now.Contains(key);
-        public static bool anyKeyDown => now.Count > 0;
     }
 
     public static class Resources
@@ -223,7 +188,6 @@ namespace UnityEngine
         public string text { get; } = "";
         public byte[] bytes { get; } = new byte[0];
         public string error { get; }
-        public bool isDone => true;
         public float progress => 1f;
 
         public WWW(string url) : this(url, (WWWForm)null) { }
@@ -257,7 +221,6 @@ namespace UnityEngine
         readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
         public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString(CultureInfo.InvariantCulture));
-        public Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
         public byte[] data
         {
             get

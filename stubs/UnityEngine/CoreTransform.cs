@@ -57,9 +57,6 @@ namespace UnityEngine
             parentTr.kids.Remove(this);
             parentTr.kids.Insert(System.Math.Max(0, System.Math.Min(index, parentTr.kids.Count)), this);
         }
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public bool IsChildOf(Transform p) { for (var t = this; !(t is null); t = t.parentTr) if (ReferenceEquals(t, p)) return true; return false; }
         public Transform Find(string n)
         {
             var t = this;
@@ -104,10 +101,6 @@ namespace UnityEngine
             var v = Quaternion.Inverse(lr) * ((parentTr is null ? p : parentTr.InverseTransformPoint(p)) - lp);
             return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public void Translate(Vector3 d) => position = position + rotation * d;
-        public void Rotate(Vector3 euler) => lr = lr * Quaternion.Euler(euler);
 
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
         public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);

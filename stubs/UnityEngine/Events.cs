@@ -13,8 +13,6 @@ namespace UnityEngine.Events
         internal List<Delegate> listeners = new List<Delegate>();
         protected void Add(Delegate d) { if (d != null) listeners.Add(d); }
         protected void Remove(Delegate d) { int i = listeners.LastIndexOf(d); if (i >= 0) listeners.RemoveAt(i); }
-        public void RemoveAllListeners() => listeners.Clear();
-        public int GetListenerCount() => listeners.Count;
         protected Delegate[] Snapshot() => listeners.ToArray();
     }
 
@@ -46,8 +44,6 @@ namespace UnityEngine.EventSystems
     {
         public Vector2 position;
         public Vector2 pressPosition;
-        public Vector2 delta;
-        public int pointerId;
         public Camera pressEventCamera;
         public PointerEventData() { }
         public PointerEventData(Vector2 position, Camera pressEventCamera = null) { this.position = position; pressPosition = position; this.pressEventCamera = pressEventCamera; }

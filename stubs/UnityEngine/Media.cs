@@ -9,7 +9,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public int cullingMask = -1;
-        public float fieldOfView = 60f;
         // The first active, enabled Camera tagged "MainCamera".
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c != null && c.enabled && c.gameObject.activeInHierarchy && c.gameObject.tag == "MainCamera");
     }
@@ -30,7 +29,7 @@ namespace UnityEngine
         static AudioSource() { EngineHost.Resetting += () => PlayedClips.Clear(); }
         public AudioClip clip;
         public float volume = 1f, pitch = 1f;
-        public bool loop, mute, playOnAwake = true;
+        public bool loop, mute;
         public bool isPlaying { get; private set; }
         void Record(AudioClip c) => PlayedClips.Add(gameObject.name + ": " + (c != null ? c.name : "(none)"));
         public void Play() { isPlaying = clip != null; Record(clip); }
@@ -69,7 +68,6 @@ namespace UnityEngine
         public Color GetColor(string prop) => colors.TryGetValue(prop, out var c) ? c : Color.white;
         public void SetFloat(string prop, float f) => floats[prop] = f;
         public float GetFloat(string prop) => floats.TryGetValue(prop, out var f) ? f : 0f;
-        public bool HasProperty(string prop) => colors.ContainsKey(prop) || floats.ContainsKey(prop);
     }
 
     public class Renderer : Component
@@ -123,7 +121,6 @@ namespace UnityEngine
         public void Stop() { playing = false; }
         public void Clear() { }
         public bool isPlaying => playing && (loop || Time.time - startTime < duration);
-        public bool isStopped => !isPlaying;
     }
 
     public struct AnimatorStateInfo
@@ -159,8 +156,6 @@ namespace UnityEngine
         public float GetFloat(string name) => P.TryGetValue(name, out var v) && v is float f ? f : 0f;
         public void SetInteger(string name, int v) => P[name] = v;
         public int GetInteger(string name) => P.TryGetValue(name, out var v) && v is int i ? i : 0;
-        public void SetTrigger(string name) => P[name] = true;
-        public void ResetTrigger(string name) => P.Remove(name);
 
         // The tiny controller: a layer's state is the first whose bool parameter is true, else its default state (boolParam null).
         // eventIf: a bool parameter that must be true for the event (the clip that carries it is playing, e.g. a zombie model's)

@@ -7,13 +7,11 @@ using UnityEngine.Events;
 
 namespace UnityEngine
 {
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-
     public class RectTransform : Transform
     {
         public Vector2 anchoredPosition;
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
     }
 
@@ -29,7 +27,7 @@ namespace UnityEngine
     }
 
     [RequireComponent(typeof(RectTransform))]
-    public class Canvas : Behaviour { public int sortingOrder; }
+    public class Canvas : Behaviour { }
 
     public class CanvasGroup : Behaviour
     {
@@ -60,9 +58,6 @@ namespace UnityEngine
             color = new Color((v >> 24) / 255f, ((v >> 16) & 0xFF) / 255f, ((v >> 8) & 0xFF) / 255f, (v & 0xFF) / 255f);
             return true;
         }
-        static string B(float f) => ((int)Math.Round(Mathf.Clamp01(f) * 255f)).ToString("X2");
-        public static string ToHtmlStringRGB(Color c) => B(c.r) + B(c.g) + B(c.b);
-        public static string ToHtmlStringRGBA(Color c) => B(c.r) + B(c.g) + B(c.b) + B(c.a);
     }
 }
 
@@ -85,7 +80,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public RectTransform rectTransform => UiRect.Of(this);
     }
 
@@ -94,8 +88,6 @@ namespace UnityEngine.UI
         public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
         public Type type;
-        public float fillAmount = 1f;
-        public bool preserveAspect;
         public void SetNativeSize() { }
     }
 
@@ -103,7 +95,6 @@ namespace UnityEngine.UI
     {
         public string text = "";
         public int fontSize = 14;
-        public FontStyle fontStyle;
     }
 
     public static class LayoutUtility
@@ -121,10 +112,8 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
         public RectTransform rectTransform => UiRect.Of(this);
         public virtual void Select() { }
-        public bool IsInteractable() => interactable;
     }
 
     public class Button : Selectable
@@ -137,7 +126,6 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
-        public Graphic graphic;
         bool on;
         ToggleGroup grp;
         public ToggleGroup group
@@ -147,7 +135,6 @@ namespace UnityEngine.UI
         }
         internal bool Live => this != null && enabled && gameObject.activeInHierarchy;
         public bool isOn { get => on; set => Set(value, true); }
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
         void Set(bool value, bool notify)
         {
             if (on == value) return;
@@ -165,8 +152,6 @@ namespace UnityEngine.UI
         // Toggles count as members while active and enabled (Unity unregisters disabled toggles).
         IEnumerable<Toggle> Members() => Object.FindObjectsOfType<Toggle>().Where(t => t != null && t.group == this && t.Live);
         public IEnumerable<Toggle> ActiveToggles() => Members().Where(t => t.isOn).ToList();
-        public bool AnyTogglesOn() => ActiveToggles().Any();
-        public void SetAllTogglesOff() { bool keep = allowSwitchOff; allowSwitchOff = true; foreach (var t in Members().ToList()) t.isOn = false; allowSwitchOff = keep; }
         internal void NotifyToggleOn(Toggle on) { foreach (var t in Members().ToList()) if (t != on) t.isOn = false; }
     }
 
@@ -195,8 +180,6 @@ namespace UnityEngine.UI
             }
         }
         public void RefreshShownValue() { if (captionText != null && val >= 0 && val < options.Count) captionText.text = options[val].text; }
-        public void AddOptions(List<string> list) { options.AddRange(list.Select(s => new OptionData(s))); RefreshShownValue(); }
-        public void ClearOptions() { options.Clear(); val = 0; }
     }
 
     public class InputField : Selectable
@@ -223,7 +206,6 @@ namespace UnityEngine.UI
             }
         }
         public void ActivateInputField() { isFocused = true; }
-        public void DeactivateInputField() { isFocused = false; }
     }
 
     public class Slider : Selectable
@@ -232,10 +214,7 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged = new SliderEvent();
         float min = 0f, max = 1f, val;
         public bool wholeNumbers;
-        public float minValue { get => min; set { min = value; Set(val); } }
-        public float maxValue { get => max; set { max = value; Set(val); } }
         public float value { get => val; set => Set(value); }
-        public float normalizedValue => max == min ? 0f : (val - min) / (max - min);
         void Set(float v)
         {
             v = Mathf.Clamp(v, min, max);
