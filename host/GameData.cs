@@ -1,7 +1,5 @@
 // The host's loader of the game data file (src/Data/gamedata.json): what Unity would deserialize into the inspector fields.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text.Json;
@@ -65,16 +63,8 @@ namespace Host
                 foreach (var e in v.EnumerateArray()) arr.SetValue(To(e, et), i++);
                 return arr;
             }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                var list = (IList)Activator.CreateInstance(t);
-                foreach (var e in v.EnumerateArray()) list.Add(To(e, t.GetGenericArguments()[0]));
-                return list;
-            }
             if (t == typeof(AudioClip)) return new AudioClip(v.GetString());
             if (t == typeof(Sprite)) return new Sprite(v.GetString());
-            if (t == typeof(Material)) return new Material(v.GetString());
-            if (t == typeof(Shader)) return Shader.Find(v.GetString());
             if (t == typeof(GameObject)) return Resources.Load(v.GetString()) as GameObject;
             if (t == typeof(string)) return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
             if (v.ValueKind == JsonValueKind.Object)

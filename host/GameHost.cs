@@ -340,18 +340,14 @@ namespace Host
                         // what TeamButtonPusshed does on that client
                         PlayerExtensions.SetTeam(pl, team);
                         PlayerExtensions.SetTimeForOrder(pl);
-                        int size = 0, order = 1;
+                        var nmc = NetworkManagerCustom.GetInstance();
+                        RoomExtensions.SetSize(PhotonNetwork.room, team, nmc.GetSizeOfTeam(team));
+                        int order = 1;
                         float mine = PlayerExtensions.GetTimeForOrder(pl);
                         foreach (var o in PhotonNetwork.playerList)
-                        {
-                            if (PlayerExtensions.GetActualTeam(o) != team) continue;
-                            size++;
-                            if (o != pl && PlayerExtensions.GetTimeForOrder(o) != -1 && mine > PlayerExtensions.GetTimeForOrder(o)) order++;
-                        }
-                        RoomExtensions.SetSize(PhotonNetwork.room, team, size);
+                            if (o != pl && PlayerExtensions.GetActualTeam(o) == team && PlayerExtensions.GetTimeForOrder(o) != -1 && mine > PlayerExtensions.GetTimeForOrder(o)) order++;
                         PlayerExtensions.SetOrder(pl, order);
-                        var nmc = NetworkManagerCustom.GetInstance();
-                        if (nmc != null) PhotonCloud.RemoteRpc(nmc.photonView, "updateDashBoard", pl);
+                        PhotonCloud.RemoteRpc(nmc.photonView, "updateDashBoard", pl);
                         EngineHost.Step();
                         return "remote " + name + " chose team " + team + " (order " + order + ")";
                     }

@@ -23,7 +23,7 @@ namespace Host
 
         public static void BuildCamera()
         {
-            var cam = Go("Main Camera", null, true, typeof(Camera), typeof(AudioSource));
+            var cam = Go("Main Camera", null, typeof(Camera), typeof(AudioSource));
             cam.tag = "MainCamera";
             cam.GetComponent<AudioSource>().clip = new AudioClip("LobbyMusic");
         }
@@ -156,7 +156,7 @@ namespace Host
             ui.InputField_password = Field("InputField_password", cr);
             ui.Dropdown_PlayTime = Drop("Dropdown_PlayTime", cr, new[] { "5분", "7분", "10분", "15분", "20분" });
             ui.Dropdown_GameMode = Drop("Dropdown_GameMode", cr, new[] { "팀 데스매치", "좀비", "좀비 서바이벌" }, v => ui.ModeDropdownChanged());
-            ui.Toggle_AutoTeam = Tgl("Toggle_AutoTeam", cr, true, null, "자동 팀");
+            ui.Toggle_AutoTeam = Tgl("Toggle_AutoTeam", cr, true, "자동 팀");
             var maps = GameData.Section("maps");
             ui.mapDatas = (MapData[])GameData.To(maps, typeof(MapData[]));
             ui.mapImage = Img("MapImage", cr);
@@ -188,8 +188,8 @@ namespace Host
             ui.volumeSlider = Sld("VolumeSlider", st, 1f, v => ui.OnMusicVolumeChanged());
             ui.musicToggle = Tgl("MusicToggle", st, true);
             ui.recordToggle = Tgl("RecordToggle", st, false);
-            ui.isDynamicJoystickToggle = Tgl("IsDynamicJoystickToggle", st, false, null, "다이나믹 조이스틱");
-            ui.isHapticToggle = Tgl("IsHapticToggle", st, true, null, "진동");
+            ui.isDynamicJoystickToggle = Tgl("IsDynamicJoystickToggle", st, false, "다이나믹 조이스틱");
+            ui.isHapticToggle = Tgl("IsHapticToggle", st, true, "진동");
             Btn("ExitButton", st, ui.ExitSettingButtonPressed, "나가기");
         }
 
@@ -200,7 +200,6 @@ namespace Host
             shop.coinText = Txt("CoinText", sp);
             shop.cashText = Txt("CashText", sp);
             var tabs = Node("Tabs", sp);
-            shop.tabsRoot = tabs.transform;
             int t = 0;
             foreach (var tab in GameData.Section("shop").EnumerateArray())
             {
@@ -251,7 +250,7 @@ namespace Host
             var go = Node("RoomItem", (Transform)null);
             go.AddComponent<Image>();
             go.AddComponent<Toggle>();
-            var texts = new[] { Txt("text_RoomName", go), Txt("text_GameMode", go), Txt("text_PlayerCount", go) };
+            var texts = new[] { Txt("text_RoomName", go), Txt("text_GameMode", go), Txt("text_Map", go), Txt("text_PlayerCount", go) };
             Wire(go.AddComponent<roomInfo>(), go.transform);
             go.AddComponent<toggle_image>().texts = texts;
             return go;

@@ -11,10 +11,10 @@ namespace Host
         public static void Build(int map)
         {
             // camera first: GameManager and UIMain-like scripts read Camera.main in Awake
-            var cam = Go("Main Camera", null, true, typeof(Camera), typeof(AudioSource));
+            var cam = Go("Main Camera", null, typeof(Camera), typeof(AudioSource));
             cam.tag = "MainCamera";
             cam.transform.position = new Vector3(0, 12, -10);
-            Go("AudioListener", cam.transform, true, typeof(AudioListener));
+            Go("AudioListener", cam.transform, typeof(AudioListener));
             var follow = cam.AddComponent<FollowTarget>();
             follow.distance = 10f;
             follow.height = 12f;
@@ -76,8 +76,6 @@ namespace Host
             Hook(canvas, "GameOverLeaveButton", gm.leaveRoom);
             Hook(canvas, "CancelButton", () => gm.exitGamePanel.SetActive(false));
             Hook(canvas, "InstantReviveButton", () => gm.isInstantReviveButtonPressed = true);
-            Hook(canvas, "BlueTeamButton", () => NetworkManagerCustom.GetInstance().TeamButtonPusshed(0));
-            Hook(canvas, "RedTeamButton", () => NetworkManagerCustom.GetInstance().TeamButtonPusshed(1));
             Hook(canvas, "dashboardSwitchButton", ui.SwitchDashboard);
             foreach (var root in new[] { gmGo, canvas, cam }) Inspector(root);
         }
@@ -121,10 +119,10 @@ namespace Host
             ui = c.AddComponent<UIGame>();
 
             var controls = Node("controllers", c);
-            Stick(controls, "moveJoystick", new Vector3(90, 90, 0), false, true);
-            Stick(controls, "attackJoystick", new Vector3(700, 90, 0), true, false);
+            Stick(controls, "moveJoystick", new Vector3(90, 90, 0), false);
+            Stick(controls, "attackJoystick", new Vector3(700, 90, 0), true);
             var skills = Node("skillJoystick", controls);
-            for (int i = 0; i < 3; i++) Stick(skills, "Skill" + i, new Vector3(560 + 70 * i, 200, 0), true, false);
+            for (int i = 0; i < 3; i++) Stick(skills, "Skill" + i, new Vector3(560 + 70 * i, 200, 0), true);
             Btn("reloadBtn", controls, null, "재장전").transform.localPosition = new Vector3(780, 200, 0);
             var auto = Btn("AutoButton", controls, null);
             Img("autoModeStateImage", auto.gameObject, true, "AutoOn");
@@ -180,7 +178,7 @@ namespace Host
         }
 
         // a joystick: holder (shown/hidden, positioned) / btn (dmJoystick + CanvasGroup, child 0 = ball), cooltime text, icon
-        static void Stick(GameObject parent, string name, Vector3 pos, bool skill, bool touchZone)
+        static void Stick(GameObject parent, string name, Vector3 pos, bool skill)
         {
             var holder = Node(name, parent);
             holder.transform.localPosition = pos;
@@ -193,7 +191,6 @@ namespace Host
             j.onTouchUp = new dmJoystick.OnTouchUpHandler();
             j.onMove = new dmJoystick.OnMoveHandler();
             j.TouchZone = Img("TouchZone", holder);
-            j.TouchZone.enabled = touchZone && false;
             if (skill)
             {
                 Txt("cooltimeText", holder);

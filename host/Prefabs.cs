@@ -11,7 +11,7 @@ namespace Host
         public static void RegisterAll()
         {
             // effects first: the data file and the other prefabs refer to them
-            foreach (var n in new[] { "ShotFX", "MuzzleFX", "BulletFX", "HitFX", "ExplosionFX", "SpawnFX", "ZombieFX", "HealingHitFX", "RunFX", "ShieldFX", "EnergyBallFX", "LaserFX", "MineFX", "HealFX", "ArmorFX", "DashFX", "ReloadFX", "PowerFX", "PowerupFX" })
+            foreach (var n in new[] { "ShotFX", "MuzzleFX", "BulletFX", "HitFX", "ExplosionFX", "SpawnFX", "ZombieFX", "HealingHitFX", "RunFX", "ShieldFX", "EnergyBallFX", "LaserFX", "MineFX", "HealFX", "ArmorFX", "DashFX", "ReloadFX", "PowerFX" })
             {
                 string name = n;
                 EngineHost.RegisterPrefab("Effects/" + name, () => Effect(name));
@@ -76,12 +76,13 @@ namespace Host
         public static dmCharacterManager CharacterModels(GameObject parent)
         {
             var models = Go("Models", parent.transform);
+            var m = models.AddComponent<dmCharacterManager>();
             var data = GameData.Section("gameData");
-            int chars = data.GetProperty("characterList").GetArrayLength();
+            m.characters = new GameObject[data.GetProperty("characterList").GetArrayLength()];
             int weapons = data.GetProperty("weapons")[0].GetProperty("weapon").GetArrayLength();
-            for (int i = 0; i < chars; i++)
+            for (int i = 0; i < m.characters.Length; i++)
             {
-                var c = Go("Character" + i, models.transform);
+                var c = m.characters[i] = Go("Character" + i, models.transform);
                 for (int j = 0; j < weapons; j++)
                 {
                     var w = Go("Weapon" + j, c.transform);
@@ -89,8 +90,9 @@ namespace Host
                 }
                 Go("BodyRotatePosition", c.transform);
             }
-            Go("BodyRotatePosition", Go("Zombie", models.transform).transform);
-            return models.AddComponent<dmCharacterManager>();
+            m.zombie = Go("Zombie", models.transform);
+            Go("BodyRotatePosition", m.zombie.transform);
+            return m;
         }
 
         static GameObject PlayerPrefab()

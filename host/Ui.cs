@@ -11,12 +11,11 @@ namespace Host
 {
     public static class Ui
     {
-        public static GameObject Go(string name, Transform parent = null, bool active = true, params Type[] comps)
+        public static GameObject Go(string name, Transform parent = null, params Type[] comps)
         {
             var go = new GameObject(name);
             if (parent != null) go.transform.SetParent(parent, false);
             foreach (var t in comps) go.AddComponent(t);
-            if (!active) go.SetActive(false);
             return go;
         }
 
@@ -43,9 +42,9 @@ namespace Host
             return i;
         }
 
-        public static Button Btn(string name, GameObject parent, UnityAction onClick, string label = null, bool active = true)
+        public static Button Btn(string name, GameObject parent, UnityAction onClick, string label = null)
         {
-            var go = Node(name, parent, active);
+            var go = Node(name, parent);
             go.AddComponent<Image>();
             var b = go.AddComponent<Button>();
             if (onClick != null) b.onClick.AddListener(onClick);
@@ -63,14 +62,13 @@ namespace Host
             return f;
         }
 
-        public static Toggle Tgl(string name, GameObject parent, bool on, UnityAction<bool> onChange = null, string label = null)
+        public static Toggle Tgl(string name, GameObject parent, bool on, string label = null)
         {
             var go = Node(name, parent);
             go.AddComponent<Image>();
             var t = go.AddComponent<Toggle>();
             t.isOn = on;
             if (label != null) Txt("Label", go, label);
-            if (onChange != null) t.onValueChanged.AddListener(onChange);
             return t;
         }
 

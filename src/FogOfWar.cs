@@ -15,8 +15,7 @@ public static class FogOfWar
 
 	public static void RegisterRevealer(Revealer revealer)
 	{
-		if (revealer != null && !revealers.Contains(revealer))
-			revealers.Add(revealer);
+		revealers.Add(revealer);
 	}
 
 	public static void UnRegisterRevealer(Revealer revealer)
@@ -29,7 +28,7 @@ public static class FogOfWar
 	{
 		foreach (Revealer r in revealers)
 		{
-			if (r.Faction != faction || r.RevealerObject == null || !r.RevealerObject.activeInHierarchy)
+			if (r.Faction != faction || !r.RevealerObject.activeInHierarchy)
 				continue;
 			Vector3 p = r.RevealerObject.transform.position;
 			float dx = p.x - position.x, dz = p.z - position.z;

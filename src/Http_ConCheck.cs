@@ -13,8 +13,5 @@ public class Http_ConCheck : HttpBase
 		return base.GetWWW();
 	}
 
-	protected override void ReceiveData(Dictionary<string, object> _data)
-	{
-		if (connectionSuccessEvent != null) connectionSuccessEvent();
-	}
+	protected override void ReceiveData(Dictionary<string, object> _data) { }
 }

@@ -8,13 +8,13 @@ using UnityEngine;
 /// </summary>
 public class Http_InappValidate : HttpBase
 {
-	public string receipt = string.Empty;
+	public string receipt;
 	public int cashAmount;
 
 	protected override WWW GetWWW()
 	{
 		JSONObject js = dmAccountDataManager.instance.SessionPacket();
-		js.AddField("receipt", receipt ?? string.Empty);
+		js.AddField("receipt", receipt);
 		m_httpWWW = new HttpWWW_form(dmAccountDataManager.ServerUrl("inapp_validate"));
 		m_httpWWW.SetJson(js);
 		return base.GetWWW();
@@ -23,19 +23,13 @@ public class Http_InappValidate : HttpBase
 	protected override void ReceiveData(Dictionary<string, object> _data)
 	{
 		int result = HttpMgr.GetConvertInt(_data, "result");
-		bool success = result == 0 && !dmBillingManager.makeFailed;
-
-		if (success)
+		if (result != 0 || dmBillingManager.makeFailed)
 		{
-			httpProgress = HttpProgress.Successed;
-			dmAccountDataManager.instance.cash += cashAmount;
-			HttpMgr.instance.saveCoinCash.Perform();
-			if (dmShopScript.instance != null) dmShopScript.instance.UpdateUI();
-		}
-		else
-		{
-			httpProgress = HttpProgress.failed;
 			Debug.Log("인앱 결제 검증 실패, result code : " + result);
+			return;
 		}
+		dmAccountDataManager.instance.cash += cashAmount;
+		HttpMgr.instance.saveCoinCash.Perform();
+		dmShopScript.instance.UpdateUI();
 	}
 }

@@ -17,6 +17,5 @@ public class Http_LoadCoinCash : HttpBase
 	{
 		dmAccountDataManager.instance.coin = HttpMgr.GetConvertInt(_data, "coin");
 		dmAccountDataManager.instance.cash = HttpMgr.GetConvertInt(_data, "cash");
-		if (dmShopScript.instance != null) dmShopScript.instance.UpdateUI();
 	}
 }

@@ -17,9 +17,6 @@ public class Http_LoadCurrSel : HttpBase
 	protected override void ReceiveData(Dictionary<string, object> _data)
 	{
 		dmAccountDataManager.instance.LoadCurrSelectedFromJson(HttpMgr.GetConvertString(_data, "data"));
-
-		UIMain ui = UIMain.GetInstance();
-		if (ui != null && ui.currWindow == Windows.Main && ui.characterManager != null)
-			ui.characterManager.UpdateCharacter(-1, -1, false);
+		UIMain.GetInstance().characterManager.UpdateCharacter(-1, -1, false);
 	}
 }

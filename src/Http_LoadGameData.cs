@@ -23,9 +23,6 @@ public class Http_LoadGameData : HttpBase
 		acc.totalassi = HttpMgr.GetConvertInt(_data, "totalassi");
 		acc.totalrecord = HttpMgr.GetConvertInt(_data, "totalrecord");
 		acc.SetLevelWithExp();
-
-		UIMain ui = UIMain.GetInstance();
-		if (ui != null && ui.currWindow == Windows.Main)
-			ui.LevelText.text = "Lv. " + acc.GetOnlyLevelWithExp().ToString();
+		UIMain.GetInstance().LevelText.text = "Lv. " + acc.GetOnlyLevelWithExp().ToString();
 	}
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 상점 상태(잠금, 기간제 만료일 JSON)를 불러와 dmAccountDataManager.shopState 에 두고 상점에 적용시킨다.
+/// 상점 상태(잠금, 기간제 만료일 JSON)를 불러와 dmAccountDataManager.shopState 에 두고 상점에 적용한다.
 /// </summary>
 public class Http_LoadShopState : HttpBase
 {
@@ -17,7 +17,6 @@ public class Http_LoadShopState : HttpBase
 	{
 		string state = HttpMgr.GetConvertString(_data, "data");
 		dmAccountDataManager.instance.shopState = state;
-		if (dmShopScript.instance != null)
-			dmShopScript.instance.SendMessage("LoadShopStateFromJson", state, SendMessageOptions.DontRequireReceiver);
+		dmShopScript.instance.LoadShopStateFromJson(state);
 	}
 }

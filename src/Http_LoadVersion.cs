@@ -9,10 +9,8 @@ public class Http_LoadVersion : HttpBase
 {
 	protected override WWW GetWWW()
 	{
-		JSONObject js = new JSONObject();
-		js.AddField("version", Application.version);
 		m_httpWWW = new HttpWWW_form(dmAccountDataManager.ServerUrl("version"));
-		m_httpWWW.SetJson(js);
+		m_httpWWW.SetJson(new JSONObject());
 		return base.GetWWW();
 	}
 
@@ -21,19 +19,14 @@ public class Http_LoadVersion : HttpBase
 		UIMain ui = UIMain.GetInstance();
 		string latest = HttpMgr.GetConvertString(_data, "version");
 
-		if (HttpMgr.GetConvertInt(_data, "result") == 0 && latest == Application.version)
+		if (latest == Application.version)
 		{
-			httpProgress = HttpProgress.Successed;
 			ui.hasVersionChecked = true;
 			ui.ChangeWindow(Windows.Login);
 		}
 		else
 		{
-			httpProgress = HttpProgress.failed;
-			ui.hasShowDoUpdate = true;
 			ui.updateNeededText.text = "업데이트가 필요합니다. (현재 버전 " + Application.version + ", 최신 버전 " + latest + ")";
-			ui.updateNeededText.gameObject.SetActive(true);
-			Debug.Log("버전 불일치 : " + Application.version + " / " + latest);
 		}
 	}
 }

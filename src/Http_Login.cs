@@ -28,7 +28,7 @@ public class Http_Login : HttpBase
 			dmAccountDataManager.instance.nickname = HttpMgr.GetConvertString(_data, "nickname");
 			dmAccountDataManager.instance.session = HttpMgr.GetConvertString(_data, "session");
 
-			if (ui.currWindow != Windows.Main) ui.ChangeWindow(Windows.Main);
+			ui.ChangeWindow(Windows.Main);
 			ui.SetTitleNickName();
 
 			LoadAccountData();
@@ -36,7 +36,6 @@ public class Http_Login : HttpBase
 		else if (result == 1)
 		{
 			// 가입되지 않은 계정 : 닉네임을 정해서 가입
-			httpProgress = HttpProgress.failed;
 			ui.ShowNicknameSetting();
 		}
 		else

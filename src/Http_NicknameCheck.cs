@@ -24,7 +24,6 @@ public class Http_NicknameCheck : HttpBase
 		}
 		else
 		{
-			httpProgress = HttpProgress.failed;
 			dmAccountDataManager.instance.nickname = string.Empty;
 			dmMessageBoxManager.instance.AddMessage("이미 사용중인 닉네임입니다.");
 		}

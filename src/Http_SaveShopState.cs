@@ -9,7 +9,7 @@ public class Http_SaveShopState : HttpBase
 	protected override WWW GetWWW()
 	{
 		JSONObject js = dmAccountDataManager.instance.SessionPacket();
-		js.AddField("data", dmAccountDataManager.instance.shopState ?? string.Empty);
+		js.AddField("data", dmAccountDataManager.instance.shopState);
 		m_httpWWW = new HttpWWW_form(dmAccountDataManager.ServerUrl("save_shop"));
 		m_httpWWW.SetJson(js);
 		return base.GetWWW();

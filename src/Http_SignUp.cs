@@ -20,7 +20,6 @@ public class Http_SignUp : HttpBase
 
 	protected override void ReceiveData(Dictionary<string, object> _data)
 	{
-		dmAccountDataManager.instance.nickname = HttpMgr.GetConvertString(_data, "nickname");
 		dmAccountDataManager.instance.session = HttpMgr.GetConvertString(_data, "session");
 		UIMain.GetInstance().SetTitleNickName();
 		Http_Login.LoadAccountData();

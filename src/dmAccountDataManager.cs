@@ -12,7 +12,7 @@ public class dmAccountDataManager : MonoBehaviour
 	public static dmAccountDataManager instance;
 
 	// 슬롯 순서: 캐릭터, 라이플, 권총, 저격총, SM, 기관총 (NetworkManagerCustom.SetPlayerPropsFromAccountData)
-	public static readonly string[] selectionKeys = { "character", "rifle", "pistol", "sniper", "sm", "machinegun" };
+	static readonly string[] selectionKeys = { "character", "rifle", "pistol", "sniper", "sm", "machinegun" };
 	public const int MaxLevel = 50;
 
 	public ObscuredString id = string.Empty;
@@ -30,30 +30,21 @@ public class dmAccountDataManager : MonoBehaviour
 	public ObscuredInt totalassi = 0;
 	public ObscuredInt totalrecord = 0;
 	public ObscuredInt performanceScore = 0;       // 기기 성능 점수 (낮을수록 빠름, 마스터 선정용)
-	public ObscuredInt[] currentSelected = NewSelection();
+	public ObscuredInt[] currentSelected = new ObscuredInt[selectionKeys.Length];
 	public string shopState = string.Empty;        // 상점 상태 JSON (dmShopScript 가 읽고 쓴다)
 
 	void Awake()
 	{
-		if (instance != null && instance != this) return;
 		instance = this;
 	}
 
-	static ObscuredInt[] NewSelection()
-	{
-		ObscuredInt[] s = new ObscuredInt[selectionKeys.Length];
-		for (int i = 0; i < s.Length; i++) s[i] = 0;
-		return s;
-	}
-
 	// 레벨 n 에 필요한 누적 경험치: 50 * n * (n - 1)  (Lv.2 = 100, Lv.3 = 300, Lv.4 = 600 ...)
-	public static int ExpForLevel(int lv)
+	static int ExpForLevel(int lv)
 	{
-		lv = Math.Clamp(lv, 1, MaxLevel);
 		return 50 * lv * (lv - 1);
 	}
 
-	public static int LevelFromExp(int e)
+	static int LevelFromExp(int e)
 	{
 		int lv = 1;
 		while (lv < MaxLevel && e >= ExpForLevel(lv + 1)) lv++;
@@ -75,14 +66,14 @@ public class dmAccountDataManager : MonoBehaviour
 
 	public void SetExp(int val)
 	{
-		exp = Math.Max(0, val);
+		exp = val;
 	}
 
 	/// <summary> 레벨을 정하고 경험치를 그 레벨의 시작값으로 맞춘다. </summary>
 	public void SetLevel(int val)
 	{
-		level = Math.Clamp(val, 1, MaxLevel);
-		exp = ExpForLevel(level);
+		level = val;
+		exp = ExpForLevel(val);
 	}
 
 	public void SetLevelWithExp()
@@ -99,16 +90,12 @@ public class dmAccountDataManager : MonoBehaviour
 
 	public void LoadCurrSelectedFromJson(string json)
 	{
-		if (string.IsNullOrEmpty(json)) return;
+		// 새 계정은 빈 문자열: 그대로 둔다
 		Dictionary<string, object> d = Json.Deserialize(json) as Dictionary<string, object>;
-		if (d == null)
-		{
-			Debug.LogWarning("LoadCurrSelectedFromJson: not a JSON object: " + json);
-			return;
-		}
+		if (d == null) return;
 		for (int i = 0; i < selectionKeys.Length; i++)
 		{
-			if (d.ContainsKey(selectionKeys[i]) && d[selectionKeys[i]] != null)
+			if (d.ContainsKey(selectionKeys[i]))
 				currentSelected[i] = Convert.ToInt32(d[selectionKeys[i]]);
 		}
 	}
@@ -119,7 +106,6 @@ public class dmAccountDataManager : MonoBehaviour
 		pw = string.Empty;
 		nickname = string.Empty;
 		session = string.Empty;
-		loginState = LoginState.NotLoggedIn;
 		coin = 0;
 		cash = 0;
 		exp = 0;
@@ -128,16 +114,14 @@ public class dmAccountDataManager : MonoBehaviour
 		totaldeath = 0;
 		totalassi = 0;
 		totalrecord = 0;
-		currentSelected = NewSelection();
+		currentSelected = new ObscuredInt[selectionKeys.Length];
 		shopState = string.Empty;
 	}
 
 	// Http_* 공용: 게임 서버 주소와 세션 패킷
 	public static string ServerUrl(string endpoint)
 	{
-		string ip = HttpMgr.instance.ip;
-		if (!ip.StartsWith("http")) ip = "http://" + ip;
-		return ip.TrimEnd('/') + "/" + endpoint;
+		return HttpMgr.instance.ip + "/" + endpoint;
 	}
 
 	public JSONObject SessionPacket()

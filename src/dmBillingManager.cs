@@ -25,7 +25,7 @@ public class dmBillingManager : MonoBehaviour
         {
             Debug.Log("결제 실패: 결제가 완료되지 않았습니다.");
             UnityIAPManager.OnPurchaseFailed(productId);
-            if (UIMain.GetInstance().billingErrorWindow != null) UIMain.GetInstance().billingErrorWindow.SetActive(true);
+            UIMain.GetInstance().billingErrorWindow.SetActive(true);
             return;
         }
         Http_InappValidate v = HttpMgr.instance.inappValidate;

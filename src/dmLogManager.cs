@@ -6,10 +6,9 @@ using UnityEngine;
 public class dmLogManager : MonoBehaviour
 {
     public static dmLogManager instance;
-    public string mailAddress = "developer@example.com";
+    const string mailAddress = "developer@example.com";
 
     private StringBuilder errorLog = new StringBuilder();
-    private int errorCount;
 
     void Awake()
     {
@@ -17,25 +16,17 @@ public class dmLogManager : MonoBehaviour
         Application.logMessageReceived += OnLogMessage;
     }
 
-    void OnDestroy()
-    {
-        Application.logMessageReceived -= OnLogMessage;
-    }
-
     void OnLogMessage(string condition, string stackTrace, LogType type)
     {
         if (type != LogType.Error && type != LogType.Exception && type != LogType.Assert) return;
-        errorCount++;
-        errorLog.Append('[').Append(type).Append("] ").Append(condition).Append('\n');
-        if (!string.IsNullOrEmpty(stackTrace)) errorLog.Append(stackTrace).Append('\n');
+        errorLog.Append('[').Append(type).Append("] ").Append(condition).Append('\n').Append(stackTrace);
     }
 
     public void SendDebugLogViaEmailIfThereIsError()
     {
-        if (errorCount == 0) return;
-        string subject = "[" + Application.version + "] error log (" + errorCount + ")";
+        if (errorLog.Length == 0) return;
+        string subject = "[" + Application.version + "] error log";
         Application.OpenURL("mailto:" + mailAddress + "?subject=" + Uri.EscapeDataString(subject) + "&body=" + Uri.EscapeDataString(errorLog.ToString()));
         errorLog.Length = 0;
-        errorCount = 0;
     }
 }

@@ -19,9 +19,9 @@ public class dmPerformanceTestManager : MonoBehaviour
 
     public void ShowSpawnObjectsList()
     {
-        for (int i = 0; canvasObjects != null && i < canvasObjects.Length; i++)
+        for (int i = 0; i < canvasObjects.Length; i++)
             Debug.Log("canvas " + i + ": " + canvasObjects[i].name);
-        for (int i = 0; photonObjectNames != null && i < photonObjectNames.Length; i++)
+        for (int i = 0; i < photonObjectNames.Length; i++)
             Debug.Log("photon " + i + ": " + photonObjectNames[i]);
     }
 
@@ -46,9 +46,7 @@ public class dmPerformanceTestManager : MonoBehaviour
     public void DestroyAllSpawnedPhotonObject()
     {
         foreach (GameObject go in spawned)
-        {
-            if (go != null) PhotonNetwork.Destroy(go.GetComponent<PhotonView>());
-        }
+            PhotonNetwork.Destroy(go.GetComponent<PhotonView>());
         spawned.Clear();
     }
 }

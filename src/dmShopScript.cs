@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using ANMiniJSON;
+using CodeStage.AntiCheat.ObscuredTypes;
 using TanksMP;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,36 +13,16 @@ public class dmShopScript : MonoBehaviour
 {
     public static dmShopScript instance;
 
-    // 탭들의 부모 (각 탭의 sibling index = tab index, 버튼의 sibling index = item index)
-    public Transform tabsRoot;
     public Text coinText;
     public Text cashText;
 
+    // [탭의 sibling index, 버튼의 sibling index]
     public dmShopButtonScript[,] items;
-
-    // 마지막으로 적용한 dmAccountDataManager.shopState
-    private string appliedState = string.Empty;
 
     void Awake()
     {
         instance = this;
-        CollectItems();
-    }
-
-    void Update()
-    {
-        // Http_LoadShopState 가 받아 온 상태를 적용한다.
-        dmAccountDataManager acc = dmAccountDataManager.instance;
-        if (acc != null && items != null && acc.shopState != appliedState)
-        {
-            LoadShopStateFromJson(acc.shopState);
-        }
-    }
-
-    public void CollectItems()
-    {
-        Transform root = tabsRoot != null ? tabsRoot : transform;
-        dmShopButtonScript[] all = root.GetComponentsInChildren<dmShopButtonScript>(true);
+        dmShopButtonScript[] all = GetComponentsInChildren<dmShopButtonScript>(true);
         int tabs = 0, count = 0;
         foreach (dmShopButtonScript b in all)
         {
@@ -55,19 +36,19 @@ public class dmShopScript : MonoBehaviour
         }
     }
 
+    // 게임 씬에서 로비로 돌아왔을 때: 계정에 남아 있는 상점 상태를 새 버튼들에 적용한다 (처음 시작할 때는 비어 있다)
+    void Start()
+    {
+        string state = dmAccountDataManager.instance.shopState;
+        if (state != string.Empty) LoadShopStateFromJson(state);
+    }
+
     IEnumerable<dmShopButtonScript> AllItems()
     {
-        if (items == null) yield break;
         foreach (dmShopButtonScript b in items)
         {
             if (b != null) yield return b;
         }
-    }
-
-    int CurrentSelected(int tab)
-    {
-        var sel = dmAccountDataManager.instance.currentSelected;
-        return tab < sel.Length ? (int)sel[tab] : -1;
     }
 
     // 상점을 열 때: 레벨 해제, 아이템 정보, 잠금 상태, 선택 상태, 코인/캐시
@@ -84,25 +65,18 @@ public class dmShopScript : MonoBehaviour
 
     public void UpdateAllItemButtonState()
     {
-        for (int t = 0; items != null && t < items.GetLength(0); t++)
+        foreach (dmShopButtonScript b in AllItems())
         {
-            for (int i = 0; i < items.GetLength(1); i++)
-            {
-                dmShopButtonScript b = items[t, i];
-                if (b == null) continue;
-                b.UpdateButtonWithLockState();
-                b.SetButtonSelectedState(dmAccountDataManager.instance != null && CurrentSelected(t) == i);
-            }
+            b.UpdateButtonWithLockState();
+            b.SetButtonSelectedState(dmAccountDataManager.instance.currentSelected[b.GetTabIndex()] == b.GetItemIndex());
         }
     }
 
     public void UpdateUI()
     {
         dmAccountDataManager acc = dmAccountDataManager.instance;
-        if (acc == null) return;
-        int coin = acc.coin, cash = acc.cash;
-        if (coinText != null) coinText.text = string.Format("{0:n0}", coin);
-        if (cashText != null) cashText.text = string.Format("{0:n0}", cash);
+        coinText.text = string.Format("{0:n0}", (int)acc.coin);
+        cashText.text = string.Format("{0:n0}", (int)acc.cash);
     }
 
     public void SetAllIslocked(bool b)
@@ -110,7 +84,7 @@ public class dmShopScript : MonoBehaviour
         foreach (dmShopButtonScript item in AllItems())
         {
             item.isLocked = b;
-            if (b) RemovePeriod(item);
+            if (b) dmPeriodItemManager.instance.RemoveItemOfIndex(item.GetTabIndex(), item.GetItemIndex());
         }
     }
 
@@ -128,25 +102,22 @@ public class dmShopScript : MonoBehaviour
             return;
         }
 
-        int price = b.price;
         if (b.buyType == BuyType.coin)
         {
-            int coin = acc.coin;
-            if (coin < price) { dmMessageBoxManager.instance.AddMessage("코인이 부족합니다."); return; }
-            acc.coin = coin - price;
+            if (acc.coin < b.price) { dmMessageBoxManager.instance.AddMessage("코인이 부족합니다."); return; }
+            acc.coin = acc.coin - b.price;
         }
         else if (b.buyType == BuyType.cash)
         {
-            int cash = acc.cash;
-            if (cash < price) { dmMessageBoxManager.instance.AddMessage("캐시가 부족합니다."); return; }
-            acc.cash = cash - price;
+            if (acc.cash < b.price) { dmMessageBoxManager.instance.AddMessage("캐시가 부족합니다."); return; }
+            acc.cash = acc.cash - b.price;
         }
 
         b.isLocked = false;
         if (b.buyPeriod == BuyPeriod.period)
         {
             b.expiredTime = DateTime.Now.AddDays(b.buyPeriodLength);
-            if (dmPeriodItemManager.instance != null) dmPeriodItemManager.instance.AddItem(tab, item, b.expiredTime);
+            dmPeriodItemManager.instance.AddItem(tab, item, b.expiredTime);
         }
         dmMessageBoxManager.instance.AddMessage(b.itemName + " 구매 완료!");
 
@@ -159,12 +130,13 @@ public class dmShopScript : MonoBehaviour
     public void ItemExpired(int tab, int item)
     {
         dmShopButtonScript b = items[tab, item];
+        ObscuredInt[] sel = dmAccountDataManager.instance.currentSelected;
         b.isLocked = true;
         b.UpdateLockState();
-        if (CurrentSelected(tab) == item && b.isLocked)
+        if (sel[tab] == item && b.isLocked)
         {
             // 장착 중이던 아이템이면 탭의 첫 아이템으로
-            dmAccountDataManager.instance.currentSelected[tab] = 0;
+            sel[tab] = 0;
             HttpMgr.instance.saveCurrSel.Perform();
         }
         SaveShopState();
@@ -173,15 +145,8 @@ public class dmShopScript : MonoBehaviour
 
     void SaveShopState()
     {
-        appliedState = SaveShopStateToJson();
-        dmAccountDataManager.instance.shopState = appliedState;
+        dmAccountDataManager.instance.shopState = SaveShopStateToJson();
         HttpMgr.instance.saveShopState.Perform();
-    }
-
-    void RemovePeriod(dmShopButtonScript b)
-    {
-        if (dmPeriodItemManager.instance != null && dmPeriodItemManager.instance.IsExist(b.GetTabIndex(), b.GetItemIndex()))
-            dmPeriodItemManager.instance.RemoveItemOfIndex(b.GetTabIndex(), b.GetItemIndex());
     }
 
     // {"items":[{"tab":0,"item":1,"expired":""}, ...]} : 잠금 해제된 아이템 (기간제는 만료 시각)
@@ -203,29 +168,21 @@ public class dmShopScript : MonoBehaviour
 
     public void LoadShopStateFromJson(string json)
     {
-        appliedState = json;
-        foreach (dmShopButtonScript b in AllItems())
+        SetAllIslocked(true);
+        // 빈 문자열(새 계정, 로그아웃 뒤)이면 모두 잠근 채로
+        Dictionary<string, object> data = Json.Deserialize(json) as Dictionary<string, object>;
+        if (data != null)
         {
-            b.isLocked = true;
-            RemovePeriod(b);
-        }
-        Dictionary<string, object> data = string.IsNullOrEmpty(json) ? null : Json.Deserialize(json) as Dictionary<string, object>;
-        List<object> list = data != null && data.ContainsKey("items") ? data["items"] as List<object> : null;
-        if (list != null)
-        {
-            foreach (object o in list)
+            foreach (object o in (List<object>)data["items"])
             {
-                Dictionary<string, object> e = o as Dictionary<string, object>;
-                if (e == null) continue;
+                Dictionary<string, object> e = (Dictionary<string, object>)o;
                 int t = Convert.ToInt32(e["tab"]), i = Convert.ToInt32(e["item"]);
-                if (t >= items.GetLength(0) || i >= items.GetLength(1) || items[t, i] == null) continue;
                 dmShopButtonScript b = items[t, i];
                 b.isLocked = false;
-                string exp = e.ContainsKey("expired") ? e["expired"] as string : null;
-                if (b.buyPeriod == BuyPeriod.period && !string.IsNullOrEmpty(exp))
+                if (b.buyPeriod == BuyPeriod.period)
                 {
-                    b.expiredTime = DateTime.Parse(exp, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
-                    if (dmPeriodItemManager.instance != null) dmPeriodItemManager.instance.AddItem(t, i, b.expiredTime);
+                    b.expiredTime = DateTime.Parse((string)e["expired"], CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+                    dmPeriodItemManager.instance.AddItem(t, i, b.expiredTime);
                 }
             }
         }

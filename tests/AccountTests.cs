@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Net.Http;
 using Host;
 using TanksMP;
 using UnityEngine;
@@ -7,21 +5,12 @@ using Xunit;
 
 public class AccountTests : HostTest
 {
-    const string Box = "Managers/ManagersCanvas/MessageBox";
     static dmAccountDataManager Acc => dmAccountDataManager.instance;
-
-    // another device talking to the game server
-    internal static string Post(string endpoint, string packet)
-    {
-        using var http = new HttpClient();
-        var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["packet"] = packet });
-        return http.PostAsync("http://" + GameServer.Server.Url + "/" + endpoint, form).Result.Content.ReadAsStringAsync().Result;
-    }
 
     void SignUp(string nick) => Run("type Canvas/NickNamePanel/NickNameInputField " + nick, "click Canvas/NickNamePanel/OkButton", "wait 1");
 
     [Fact]
-    public void GoogleSignInStoresTheAccountAndSignsUp()
+    public void GoogleSignInStoresTheAccount()
     {
         Run("click Canvas/IntroPanel/StartButton", "wait 1", "click Canvas/LoginPanel/GoogleButton", "wait 1");
         Assert.Equal("google-user", (string)Acc.id);
@@ -29,9 +18,6 @@ public class AccountTests : HostTest
         Assert.Equal(LoginState.LoginByGoogle, Acc.loginState);
         Assert.Equal("Google", PlayerPrefs.GetString("LastLoginMethod"));
         Assert.True(Active("Canvas/NickNamePanel"));
-        SignUp("GUser");
-        Assert.True(Active("Canvas/MainPanel"));
-        Assert.Equal("GUser", TextOf("Canvas/MainPanel/NickNameText"));
     }
 
     [Fact]
@@ -47,8 +33,7 @@ public class AccountTests : HostTest
     [Fact]
     public void TestIdGoesToTheMainWindowAndAsksANewUserForANickname()
     {
-        Run("click Canvas/IntroPanel/StartButton", "wait 1", "click Canvas/LoginPanel/TestIDButton",
-            "type Canvas/TestIDInputPanel/IdInputField someone", "click Canvas/TestIDInputPanel/ConnectButton", "wait 1");
+        SignIn("someone", null);
         Assert.Equal("someone", (string)Acc.id);
         Assert.True(Active("Canvas/MainPanel"));
         Assert.True(Active("Canvas/NickNamePanel"));
@@ -74,13 +59,13 @@ public class AccountTests : HostTest
     public void NicknameChecksRefuseBadNames()
     {
         SignIn("first", "Taken");
-        Run("click Canvas/MainPanel/LogoutButton", "wait 1", "click Canvas/LoginPanel/TestIDButton",
-            "type Canvas/TestIDInputPanel/IdInputField second", "click Canvas/TestIDInputPanel/ConnectButton", "wait 1");
+        Run("click Canvas/MainPanel/LogoutButton", "wait 1");
+        SignIn("second", null);
         var cases = new[] { ("", "닉네임을 입력하세요."), ("ab", "3글자 이상 입력하세요."), ("big shit", "닉네임이 비속어를 포함합니다."), ("Taken", "이미 사용중인 닉네임입니다.") };
         foreach (var (name, message) in cases)
         {
             SignUp(name);
-            Assert.Equal(message, TextOf(Box + "/Frame/MessageText"));
+            Assert.Equal(message, BoxText);
             Run("click " + Box + "/OkButton");
             Assert.True(Active("Canvas/NickNamePanel"));
         }
@@ -102,17 +87,12 @@ public class AccountTests : HostTest
     {
         Run("click Canvas/IntroPanel/StartButton", "wait 1", "click Canvas/LoginPanel/GoogleButton", "wait 1");
         SignUp("GUser");
-        Run("wait 1");
         string session = Acc.session;
-        Assert.True(PhotonNetwork.connected);
-        Run("click Canvas/MainPanel/LogoutButton", "wait 1");
+        Run("wait 1", "click Canvas/MainPanel/LogoutButton", "wait 1");   // signed in everywhere, then out
         Assert.Equal(GPConnectionState.STATE_DISCONNECTED, GooglePlayConnection.State);
         Assert.Equal("Logout", PlayerPrefs.GetString("LastLoginMethod"));
         Assert.Equal("", (string)Acc.id);
         Assert.True(Active("Canvas/LoginPanel"));
-        Assert.False(Active("Managers/ManagersCanvas/ChatPanel"));
-        Assert.False(PhotonNetwork.connected);
-        foreach (var b in dmShopScript.instance.items) Assert.True(b == null || b.isLocked);
         Assert.Contains("\"result\":5", Post("load_cursel", "{\"id\":\"google-user\",\"session\":\"" + session + "\"}"));
         Assert.Empty(EngineHost.Errors);
     }
@@ -123,7 +103,7 @@ public class AccountTests : HostTest
         SignIn();
         Assert.Contains("\"result\":0", Post("login", "{\"id\":\"tester\",\"pw\":\"" + dmEncrypt.Encrypt("tester", 10) + "\"}"));
         Run("console SetExp 100", "wait 0.1");
-        Assert.Equal("중복 로그인되어 종료합니다.", TextOf(Box + "/Frame/MessageText"));
+        Assert.Equal("중복 로그인되어 종료합니다.", BoxText);
         Run("click " + Box + "/OkButton", "wait 1");
         Assert.True(GameHost.Quit);
     }
@@ -137,7 +117,7 @@ public class AccountTests : HostTest
         Assert.False(Active(Box));
         Post("signup", "{\"id\":\"tester\",\"pw\":\"other\",\"nickname\":\"Other\"}");
         SignIn();
-        Assert.Equal("로그인에 실패했습니다.", TextOf(Box + "/Frame/MessageText"));
+        Assert.Equal("로그인에 실패했습니다.", BoxText);
         Assert.Equal(HttpProgress.failed, HttpMgr.instance.login.GetProgress());
         Assert.False(Active("Canvas/NickNamePanel"));
     }

@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using ExitGames.Client.Photon.Chat;
-using UnityEngine;
 using Xunit;
 
 // Photon Chat over the stand-in cloud: the lobby and room channels, the chat panel in the managers' canvas.
@@ -35,12 +33,10 @@ public class ChatTests : HostTest
         string before = Text;
         Run("type " + P + "ChatInputField ###$$$", "type " + P + "ChatInputField  ", "wait 0.1");
         Assert.Equal(before, Text);
-        var log = new List<string>();
-        Application.logMessageReceived += (m, s, t) => log.Add(m);
         Chat.chatClient.Unsubscribe(new[] { "Lobby" });
-        Run("type " + P + "ChatInputField lost", "wait 0.1", "remote say Bob Lobby anyone", "wait 0.1");
+        Run("type " + P + "ChatInputField lost", "wait 0.1");
         Assert.Equal(before, Text);
-        Assert.Contains("채널이 없다", log);
+        Assert.Contains("채널이 없다", Log);
     }
 
     [Fact]

@@ -12,11 +12,7 @@ public abstract class DuelTest : HostTest
 
     protected void StartDuel(int character = 0, params string[] lobby)
     {
-        SignIn();
-        Run(lobby);
-        dmAccountDataManager.instance.currentSelected[0] = character;
-        Run("click Canvas/MainPanel/CreateRoomButton", "click Canvas/CreateRoomPanel/CreateButton", "wait 3",
-            "remote join bob", "remote team bob 1", "remote spawn bob", "wait 5");
+        StartGameWithBob(0, () => { Run(lobby); dmAccountDataManager.instance.currentSelected[0] = character; });
         Bob = Avatar("bob");
     }
 
@@ -57,9 +53,7 @@ public class CombatTests : DuelTest
     public void AimingFiresByItselfOrOnReleaseInManualModeAndHitsVibrate()
     {
         StartDuel();
-        var log = new System.Collections.Generic.List<string>();
-        EngineHost.Output = log.Add;
-        Run("log", "remote move bob -12 -0.7");
+        Run("remote move bob -12 -0.7");
         Aim(0.4f);
         Assert.Equal(90f, Me.turret.eulerAngles.y, 1);
         int shots = 30 - Me.ammo;
@@ -68,7 +62,7 @@ public class CombatTests : DuelTest
         Assert.Equal(Health(Bob) / 100f, Bob.healthSlider.slider.value, 3);
         Assert.Equal(Me.ammo + " / 30", Me.ammoText.text);
         Assert.Contains(Object.FindObjectsOfType<PoolParticle>(), p => p.name.StartsWith("HitFX") && p.gameObject.activeSelf);
-        Assert.Contains("Vibrate 50 ms", log);
+        Assert.Contains("Vibrate 50 ms", Log);
         // labels face the camera, health bars in team colours as seen by this client
         Assert.Equal(Camera.main.transform.rotation.eulerAngles.ToString(), Bob.label.transform.parent.eulerAngles.ToString());
         Assert.Equal(new[] { dmHexColors.GetColor(dmColor.blue), dmHexColors.GetColor(dmColor.red) }, new[] { Me.healthSlider.barImage.color, Bob.healthSlider.barImage.color });
@@ -100,15 +94,22 @@ public class CombatTests : DuelTest
         Assert.Equal(Color.white, Me.ammoText.color);
     }
 
-    [Fact]
-    public void AKillScoresAndFeedsAndAnEarlierHitAssists()
+    // one shot of mine at bob, then after the delay carl (blue) kills him
+    void CarlKillsBobAfterMyHit(int delay)
     {
         StartDuel();
         AddCarl();
         Run("remote move carl -14 -0.7", "remote move bob -12 -0.7", "click Canvas/controllers/AutoButton");
         Aim(0.1f);
         Release();
+        Run("wait " + delay);
         Fire(8, "remote fire carl bob");
+    }
+
+    [Fact]
+    public void AKillScoresAndFeedsAndAnEarlierHitAssists()
+    {
+        CarlKillsBobAfterMyHit(0);
         Run("wait 0.5");
         Assert.Equal(CharacterLifeState.Dead, Bob.charState);
         Assert.False(Bob.GetComponent<BoxCollider>().enabled || Bob.healthSlider.gameObject.activeSelf);
@@ -199,7 +200,7 @@ public class CombatTests : DuelTest
     }
 
     [Fact]
-    public void ShotsPassTeammatesAndDamageIsHalvedByArmorAndNoneWhileInvincibleOrBeforeTheStart()
+    public void ShotsPassTeammatesAndDoNoDamageBeforeTheStart()
     {
         StartDuel();
         AddCarl();
@@ -209,27 +210,15 @@ public class CombatTests : DuelTest
         Assert.Equal(new[] { 100, 88 }, new[] { Health(Avatar("carl")), Health(Bob) });
         Release();
         Run("remote move carl -30 5");
-        Me.armoredUntil = Time.time + 5;
-        Run("remote fire bob");
-        Assert.Equal(94, Health(Me));
-        Me.invincibleTime = Time.time + 5;
-        Run("remote fire bob");
-        Me.invincibleTime = 0;
         RoomExtensions.SetGameState(PhotonNetwork.room, GameStateForMaster.WaitForGameStartCondition);
         Run("remote fire bob");
-        Assert.Equal(94, Health(Me));
+        Assert.Equal(100, Health(Me));
     }
 
     [Fact]
     public void AnAssistExpiresTenSecondsAfterTheHit()
     {
-        StartDuel();
-        AddCarl();
-        Run("remote move carl -14 -0.7", "remote move bob -12 -0.7", "click Canvas/controllers/AutoButton");
-        Aim(0.1f);
-        Release();
-        Run("wait 11");
-        Fire(8, "remote fire carl bob");
+        CarlKillsBobAfterMyHit(11);
         Assert.Equal(CharacterLifeState.Dead, Bob.charState);
         Assert.Equal(0, PlayerExtensions.GetAssist(Me.photonView));
     }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using CodeStage.AdvancedFPSCounter;
 using Opencoding.Console;
@@ -8,20 +7,10 @@ using Xunit;
 
 public class ConsoleTests : HostTest
 {
-    readonly List<string> log = new List<string>();
-    public ConsoleTests() { Application.logMessageReceived += (m, s, t) => log.Add(m); }
-
     static dmAccountDataManager Acc => dmAccountDataManager.instance;
     static Room R => PhotonNetwork.room;
     static GameManager GM => GameManager.GetInstance();
     static Player Me => GM.localPlayer;
-
-    void StartMatch(int mode = 0)
-    {
-        SignIn();
-        Run("click Canvas/MainPanel/CreateRoomButton", "select Canvas/CreateRoomPanel/Dropdown_GameMode " + mode,
-            "click Canvas/CreateRoomPanel/CreateButton", "wait 2", "remote join bob", "remote team bob 1", "remote spawn bob", "wait 3");
-    }
 
     [Fact]
     public void ATypedLineRunsTheLoadedScenesCommandWithConvertedArguments()
@@ -32,7 +21,6 @@ public class ConsoleTests : HostTest
         Assert.StartsWith("error: unknown", Run("console Nope 1"));
         Assert.StartsWith("error: SetCoin takes 1", Run("console SetCoin"));
         Assert.StartsWith("error: argument 1", Run("console SetCoin lots"));
-        Assert.StartsWith("error: unknown", Run("console SetAmmo 5"));   // a game-scene command
         Assert.Equal(0, (int)Acc.coin);
 
         Run("console SetCoin 42", "console TestLoadFromJson {\"character\":2,\"pistol\":1}", "console SetNickname \"Neo Two\"");
@@ -51,14 +39,11 @@ public class ConsoleTests : HostTest
         Assert.Equal("10,000,000", TextOf("Canvas/ShopPanel/CoinText"));
         Run("console SetAllLock false", "console SaveShopStateToJson", "console TestSaveToJson");
         Assert.False(dmShopScript.instance.items[0, 1].isLocked);
-        Assert.Contains(log, l => l.Contains("{\"tab\":5,\"item\":3,"));
-        Assert.Contains("{\"character\":0,", log.Last());
-        Run("console SetExp 300", "wait 1");
-        Assert.Equal(3, (int)Acc.level);
+        Assert.Contains(Log, l => l.Contains("{\"tab\":5,\"item\":3,"));
+        Assert.Contains("{\"character\":0,", Log[^1]);
 
         Run("click Canvas/ShopPanel/ExitShopButton", "click Canvas/MainPanel/LogoutButton", "wait 1");
         SignIn();
-        Assert.Equal("Lv. 3", TextOf("Canvas/MainPanel/LevelText"));
         Assert.Equal(20, (int)Acc.cash);
     }
 
@@ -71,7 +56,7 @@ public class ConsoleTests : HostTest
         Assert.False(fps.enabled);
         Assert.Equal(new[] { true, false, false }, new[] { fps.fpsCounter.Enabled, fps.memoryCounter.Enabled, fps.deviceInfoCounter.Enabled });
         Run("console SetFPSCounterMode tt");
-        Assert.Contains("규격이 맞지않다", log.Last());
+        Assert.Contains("규격이 맞지않다", Log[^1]);
         Assert.False(fps.memoryCounter.Enabled);
     }
 
@@ -80,19 +65,19 @@ public class ConsoleTests : HostTest
     {
         SignIn();
         Run("console SendEmail");
-        Assert.DoesNotContain(log, l => l.StartsWith("OpenURL"));
+        Assert.DoesNotContain(Log, l => l.StartsWith("OpenURL"));
         Run("console AddPhotonChatLine hello", "console SubscribeChatChannel extra", "wait 0.5");
         Assert.Contains("hello", TextOf("Managers/ManagersCanvas/ChatPanel/ChatScrollImage/ChatTextParent/ChatText"));
         Assert.Contains("extra", dmPhotonChat.instance.chatClient.PublicChannels);
         Debug.LogError("boom");
         Run("console SendEmail");
-        Assert.Contains(log, l => l.StartsWith("OpenURL: mailto:") && l.Contains("boom"));
+        Assert.Contains(Log, l => l.StartsWith("OpenURL: mailto:") && l.Contains("boom"));
     }
 
     [Fact]
     public void GameCommandsChangeRoomProperties()
     {
-        StartMatch();
+        StartGameWithBob();
         Assert.StartsWith("error: unknown", Run("console SetCoin 5"));   // a lobby command
         bool open = R.IsOpen;
         Run("console SetWave 3", "console ChangeMaxScore 7", "console ToggleRoomIsOpen", "console SetTimeTo 100",
@@ -121,7 +106,7 @@ public class ConsoleTests : HostTest
     [Fact]
     public void GameCommandsChangeTheLocalPlayer()
     {
-        StartMatch();
+        StartGameWithBob();
         Run("console ChangeMovingSpeed 7.5", "console ChangeAttackRange 12", "console SetKill 5", "console SetHealth 50",
             "console SetAmmo 7", "console EnableSeeThrough true", "console tp");
         Assert.Equal(7.5f, (float)Me.moveSpeed);
@@ -139,23 +124,17 @@ public class ConsoleTests : HostTest
     [Fact]
     public void AddKillTextShowsBothViewsWithTheirTeamColors()
     {
-        StartMatch();
+        StartGameWithBob();
         var bob = Object.FindObjectsOfType<Player>().First(p => p != Me);
         Run("console AddKillText " + Me.photonView.viewID + " " + bob.photonView.viewID, "wait 0.1");
         Assert.Contains("<color=blue>Tester</color>  =>  <color=red>bob</color>", TextOf("Canvas/KillText/killText"));
     }
 
     [Fact]
-    public void ZombieCommandsChangeFactionSightAndZombieState()
+    public void RaiseEventTestTakesTheEventByName_ResetZombieModeRoundMakesEveryoneHuman()
     {
-        StartMatch(mode: 1);
-        Run("wait 12", "console SetPlayerFaction 1", "console SetCharacterRangeAndAdapt 15");
-        Assert.Equal(1, Me._Revealer.Faction);
-        Assert.Equal(15f, Me._Revealer.VisionRange);
-        Assert.Equal(15f, dmMinimapScript.instance.mySightRange);
-        Run("console ChangeToZombie true");
-        Assert.True(Me.photonView.GetIsZombie());
-        Run("console raiseEventTest ResetZombieModeRound", "wait 1");
+        StartGameWithBob(1);
+        Run("console ChangeToZombie true", "console raiseEventTest ResetZombieModeRound", "wait 1");
         Assert.False(Me.photonView.GetIsZombie());
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Host;
 using TanksMP;
 using UnityEngine;
@@ -7,14 +6,10 @@ using Xunit;
 
 public class ExitTests : HostTest
 {
-    const string Box = "Managers/ManagersCanvas/MessageBox";
-
     [Fact]
     public void EscapeTwiceInTheLobbyExitsAndMailsTheErrors()
     {
         SignIn();
-        var log = new List<string>();
-        Application.logMessageReceived += (m, s, t) => log.Add(m);
         Run("key Escape");
         Assert.True(Active("Canvas/BackButtonAgainPanel"));
         Run("wait 1.1");
@@ -26,7 +21,7 @@ public class ExitTests : HostTest
         Run("wait 0.6");
         Assert.True(GameHost.Quit);
         Assert.False(PhotonNetwork.connected);
-        Assert.Contains(log, l => l.StartsWith("OpenURL: mailto:") && l.Contains("something%20broke"));
+        Assert.Contains(Log, l => l.StartsWith("OpenURL: mailto:") && l.Contains("something%20broke"));
     }
 
     [Fact]
@@ -37,10 +32,10 @@ public class ExitTests : HostTest
         dmAccountDataManager.instance.currentSelected[1] = 2;
         Run("key Escape", "key Escape", "wait 1");
         Assert.True(GameHost.Quit);
-        Assert.Contains("\"result\":5", AccountTests.Post("load_cursel", "{\"id\":\"tester\",\"session\":\"" + session + "\"}"));
-        string login = AccountTests.Post("login", "{\"id\":\"tester\",\"pw\":\"" + dmEncrypt.Encrypt("tester", 10) + "\"}");
+        Assert.Contains("\"result\":5", Post("load_cursel", "{\"id\":\"tester\",\"session\":\"" + session + "\"}"));
+        string login = Post("login", "{\"id\":\"tester\",\"pw\":\"" + dmEncrypt.Encrypt("tester", 10) + "\"}");
         session = login.Substring(login.IndexOf("\"session\":\"") + 11).Split('"')[0];
-        Assert.Contains("\\u0022rifle\\u0022:2", AccountTests.Post("load_cursel", "{\"id\":\"tester\",\"session\":\"" + session + "\"}"));
+        Assert.Contains("\\u0022rifle\\u0022:2", Post("load_cursel", "{\"id\":\"tester\",\"session\":\"" + session + "\"}"));
     }
 
     [Fact]
@@ -48,25 +43,21 @@ public class ExitTests : HostTest
     {
         SignIn();
         Run("remote drop", "wait 0.5");
-        Assert.Equal("연결 오류.", TextOf(Box + "/Frame/MessageText"));
-        // every lobby UIMain this process made stays subscribed to the static event: one message each
-        for (int i = 0; i < 100 && Active(Box); i++) Run("click " + Box + "/OkButton");
-        Run("wait 1");
+        Assert.Equal("연결 오류.", BoxText);
+        Run("click " + Box + "/OkButton", "wait 1");
         Assert.True(GameHost.Quit);
     }
 
     [Fact]
     public void QuickPlayWithoutAnAnswerTimesOut()
     {
-        // a new id before its nickname: Photon is not connected, quick play gets no answer
-        Run("click Canvas/IntroPanel/StartButton", "wait 1", "click Canvas/LoginPanel/TestIDButton",
-            "type Canvas/TestIDInputPanel/IdInputField someone", "click Canvas/TestIDInputPanel/ConnectButton", "wait 1",
-            "click Canvas/MainPanel/QuickPlayButton", "wait 9.5");
+        SignIn("someone", null);   // a new id before its nickname: Photon is not connected, quick play gets no answer
+        Run("click Canvas/MainPanel/QuickPlayButton", "wait 9.5");
         Assert.True(Active("Managers/ManagersCanvas/LoadingWindow"));
         Assert.False(Active(Box));
         Run("wait 0.6");
         Assert.False(Active("Managers/ManagersCanvas/LoadingWindow"));
-        Assert.Equal("연결 오류.", TextOf(Box + "/Frame/MessageText"));
+        Assert.Equal("연결 오류.", BoxText);
     }
 
     [Fact]
@@ -75,7 +66,7 @@ public class ExitTests : HostTest
         PhotonCloud.FailNextConnect = true;
         SignIn();
         Run("wait 0.5");
-        Assert.Equal("연결 오류.", TextOf(Box + "/Frame/MessageText"));
+        Assert.Equal("연결 오류.", BoxText);
         Assert.False(PhotonNetwork.connected);
     }
 
@@ -87,7 +78,7 @@ public class ExitTests : HostTest
         Run("wait 19");
         Assert.False(Active(Box));
         Run("wait 1.5");
-        Assert.Equal("연결 오류.", TextOf(Box + "/Frame/MessageText"));
+        Assert.Equal("연결 오류.", BoxText);
     }
 
     [Fact]
@@ -108,9 +99,9 @@ public class ExitTests : HostTest
         int called = 0;
         box.AddMessage("first", () => called++);
         box.AddMessage("second");
-        Assert.Equal("first", TextOf(Box + "/Frame/MessageText"));
+        Assert.Equal("first", BoxText);
         Run("click " + Box + "/OkButton");
-        Assert.Equal("second", TextOf(Box + "/Frame/MessageText"));
+        Assert.Equal("second", BoxText);
         Assert.Equal(0, called);
         Run("click " + Box + "/OkButton");
         Assert.False(Active(Box));
@@ -156,20 +147,14 @@ public class ExitTests : HostTest
 
 public class ExitNoInternetTests : HostTest
 {
-    public ExitNoInternetTests()
-    {
-        GameHost.Stop();
-        EngineHost.Reset();
-        GameHost.NoInternet = true;
-        GameHost.Start();
-    }
+    public ExitNoInternetTests() : base(noInternet: true) { }
 
     [Fact]
     public void NoInternetAtStartSaysSoAndOkQuitsAtOnce()
     {
         Run("wait 0.2");
-        Assert.Equal("인터넷 연결이 되지 않습니다.", TextOf("Managers/ManagersCanvas/MessageBox/Frame/MessageText"));
-        Run("click Managers/ManagersCanvas/MessageBox/OkButton");
+        Assert.Equal("인터넷 연결이 되지 않습니다.", BoxText);
+        Run("click " + Box + "/OkButton");
         Assert.True(GameHost.Quit);
     }
 }

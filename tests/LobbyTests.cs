@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using TanksMP;
 using UnityEngine;
@@ -10,13 +9,13 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 // The main window over the stand-in cloud: connect, settings, map choice, create / find / quick play, leave, links.
 public class LobbyTests : HostTest
 {
-    const string Box = "Managers/ManagersCanvas/MessageBox", Main = "click Canvas/MainPanel/", Cr = "Canvas/CreateRoomPanel/",
+    const string Main = "click Canvas/MainPanel/", Cr = "Canvas/CreateRoomPanel/",
         Fr = "Canvas/FindRoomPanel/", Item = Fr + "RoomList/RoomItem(Clone)", Set = "Canvas/SettingPanel/";
     static Room R => PhotonNetwork.room;
     static string Scene => SceneManager.GetActiveScene().name;
     static bool On(string path) => Obj(path).GetComponent<Toggle>().isOn;
 
-    string Message() { var t = TextOf(Box + "/Frame/MessageText"); Run("click " + Box + "/OkButton"); return t; }
+    string Message() { var t = BoxText; Run("click " + Box + "/OkButton"); return t; }
     void Lobby() { SignIn(); Run("wait 1"); }
     void Leave() => Run("key Escape", "click Canvas/ExitGamePanel/LeaveButton", "wait 2");
     void Enter(int item) => Run("toggle " + Item + "[" + item + "] on", "click " + Fr + "EnterButton", "wait 0.5");
@@ -114,7 +113,7 @@ public class LobbyTests : HostTest
         Assert.True(Active(Fr + "Text_NoRoom"));
         Run("remote room Open", "remote room Locked Zombie secret", "wait 0.1");
         Assert.False(Active(Fr + "Text_NoRoom"));
-        Assert.Equal("Locked", TextOf(Item + "[1]/text_RoomName"));
+        Assert.Equal(("Locked", "사막 기지"), (TextOf(Item + "[1]/text_RoomName"), TextOf(Item + "[1]/text_Map")));
         Run("click " + Fr + "EnterButton");
         Assert.Equal("방을 선택하세요.", Message());
         Run("toggle " + Item + "[1] on", "click " + Fr + "RefreshButton");
@@ -176,10 +175,9 @@ public class LobbyTests : HostTest
     public void RateAndFacebookButtonsOpenTheirAddresses()
     {
         Lobby();
-        var log = new List<string>();
-        Application.logMessageReceived += (m, s, t) => log.Add(m);
+        Log.Clear();
         Run(Main + "RateButton", Main + "FacebookHomeButton");
         Assert.Equal(new[] { "OpenURL: http://play.google.com/store/apps/details?id=" + Application.identifier,
-            "OpenURL: http://www.facebook.com/examplegame/?ref=bookmarks" }, log);
+            "OpenURL: http://www.facebook.com/examplegame/?ref=bookmarks" }, Log);
     }
 }

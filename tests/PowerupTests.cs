@@ -10,17 +10,10 @@ public class PowerupTests : HostTest
     static Player Bob => Object.FindObjectsOfType<Player>().First(p => p != GM.localPlayer);
     static ObjectSpawner Spawner(string name) => Obj(name).GetComponent<ObjectSpawner>();
 
-    void StartWithBob()
-    {
-        SignIn();
-        Run("click Canvas/MainPanel/CreateRoomButton", "type Canvas/CreateRoomPanel/InputField_roomName R", "click Canvas/CreateRoomPanel/CreateButton",
-            "wait 2", "remote join bob", "remote team bob 1", "remote spawn bob", "wait 6");
-    }
-
     [Fact]
     public void AShotSpawnsPooledEffectsThatReturnAfterTheirDuration()
     {
-        StartWithBob();
+        StartGameWithBob();
         Run("remote move bob -12 " + GM.localPlayer.transform.position.z, "remote fire bob");
         var pools = Object.FindObjectsOfType<Pool>();
         Assert.NotEmpty(pools);
@@ -37,7 +30,7 @@ public class PowerupTests : HostTest
     [Fact]
     public void WalkingOverAPowerupAppliesIt_ItHidesAndRespawnsAfterTheDelay()
     {
-        StartWithBob();
+        StartGameWithBob();
         var s = Spawner("BulletSpawner");
         var bullet = s.obj.GetComponent<PowerupBullet>();
         Run("remote move bob -6 -5", "wait 0.1");
@@ -54,7 +47,7 @@ public class PowerupTests : HostTest
     [Fact]
     public void EachPowerupsRefusalRule()
     {
-        StartWithBob();
+        StartGameWithBob();
         var health = Spawner("HealthSpawner").obj.GetComponent<PowerupHealth>();
         var bullet = Spawner("BulletSpawner").obj.GetComponent<PowerupBullet>();
         var shield = Spawner("ShieldSpawner").obj.GetComponent<PowerupShield>();

@@ -6,8 +6,7 @@ using Xunit;
 
 public class ShopTests : HostTest
 {
-    const string Tab0 = "Canvas/ShopPanel/Tabs/Tab0/Viewport/Content/";
-    const string Box = "Managers/ManagersCanvas/MessageBox/";
+    const string Tab0 = "Canvas/ShopPanel/Tabs/Tab0/Viewport/Content/", Ok = "click " + Box + "/OkButton";
 
     static dmAccountDataManager Acc => dmAccountDataManager.instance;
     static dmShopButtonScript Item(int tab, int item) => dmShopScript.instance.items[tab, item];
@@ -52,19 +51,19 @@ public class ShopTests : HostTest
     {
         OpenShop(coin: 600);
         Run("click " + Tab0 + "Item2", "wait 1");   // cash item, no cash
-        Assert.Equal("캐시가 부족합니다.", TextOf(Box + "Frame/MessageText"));
+        Assert.Equal("캐시가 부족합니다.", BoxText);
         Assert.True(Item(0, 2).isLocked);
-        Run("click " + Box + "OkButton", "click " + Tab0 + "Item1", "wait 1");   // 500 coin
+        Run(Ok, "click " + Tab0 + "Item1", "wait 1");   // 500 coin
         Assert.False(Item(0, 1).isLocked);
         Assert.False(Active(Tab0 + "Item1/lockedPanel"));
         Assert.Equal(100, (int)Acc.coin);
         Assert.Equal("100", TextOf("Canvas/ShopPanel/CoinText"));
-        Run("click " + Box + "OkButton", "click " + Tab0 + "Item4", "wait 1");   // 300 coin
-        Assert.Equal("코인이 부족합니다.", TextOf(Box + "Frame/MessageText"));
+        Run(Ok, "click " + Tab0 + "Item4", "wait 1");   // 300 coin
+        Assert.Equal("코인이 부족합니다.", BoxText);
         Assert.True(Item(0, 4).isLocked);
         Assert.Equal(100, (int)Acc.coin);
 
-        Run("click " + Box + "OkButton", "click Canvas/ShopPanel/ExitShopButton", "console SetLevel 5", "click Canvas/MainPanel/ShopButton");
+        Run(Ok, "click Canvas/ShopPanel/ExitShopButton", "console SetLevel 5", "click Canvas/MainPanel/ShopButton");
         Assert.False(Item(0, 3).isLocked);
         Assert.False(Active(Tab0 + "Item3/lockedPanel"));
     }
@@ -73,7 +72,7 @@ public class ShopTests : HostTest
     public void PressingAnUnlockedItemEquipsItAndTheLobbyShowsIt()
     {
         OpenShop(coin: 500);
-        Run("click " + Tab0 + "Item1", "click " + Box + "OkButton", "click " + Tab0 + "Item1", "wait 1");
+        Run("click " + Tab0 + "Item1", Ok, "click " + Tab0 + "Item1", "wait 1");
         Assert.Equal(1, (int)Acc.currentSelected[0]);
         Assert.True(Selected(0, 1));
         Assert.False(Selected(0, 0));
@@ -86,8 +85,8 @@ public class ShopTests : HostTest
     public void PeriodItemsCountDownAndExpireBackToTheFirstItem()
     {
         OpenShop(coin: 300);
-        Run("click " + Tab0 + "Item4", "click " + Box + "OkButton", "click " + Tab0 + "Item4", "wait 1.5");
-        Assert.Equal(0, (int)(Item(0, 4).expiredTime.Date - DateTime.Now.AddDays(7).Date).TotalDays);
+        Run("click " + Tab0 + "Item4", Ok, "click " + Tab0 + "Item4", "wait 1.5");
+        Assert.InRange(Item(0, 4).expiredTime - DateTime.Now, TimeSpan.FromDays(7) - TimeSpan.FromMinutes(1), TimeSpan.FromDays(7));
         Assert.Equal("06일", TextOf(Tab0 + "Item4/periodPanel/periodText"));
         Assert.Equal(4, (int)Acc.currentSelected[0]);
 
@@ -108,7 +107,7 @@ public class ShopTests : HostTest
     public void ShopStateAndExpiriesComeBackAfterSigningInAgain()
     {
         OpenShop(coin: 1000);
-        Run("click " + Tab0 + "Item1", "click " + Box + "OkButton", "click " + Tab0 + "Item1", "click " + Tab0 + "Item4", "click " + Box + "OkButton", "wait 1");
+        Run("click " + Tab0 + "Item1", Ok, "click " + Tab0 + "Item1", "click " + Tab0 + "Item4", Ok, "wait 1");
         DateTime expiry = Item(0, 4).expiredTime;
         Run("click Canvas/ShopPanel/ExitShopButton", "click Canvas/MainPanel/LogoutButton", "wait 1");
         Assert.True(Item(0, 1).isLocked);

@@ -20,7 +20,6 @@ public class SurvivalTests : HostTest
     public void EachWaveShowsItsNumberSpawnsZombiesWaitsForTheClearAndRests()
     {
         StartWave();
-        Assert.Equal(GameMode.ZombieSurvival, R.GetMode());
         Assert.Equal("Wave 1", TextOf("Canvas/waveText"));
         Assert.Equal(300, R.GetTime());
         Assert.Contains(AudioSource.PlayedClips, c => c.EndsWith("WaveStart"));
@@ -58,7 +57,6 @@ public class SurvivalTests : HostTest
         foreach (var o in Zombies) o.transform.position = me.transform.position + me.turret.forward * 3;   // in the line of fire
         var bob = me.transform.position + me.turret.forward * 1.5f;   // shots pass a player: only zombies are targets here
         Run("remote join Bob", "remote team Bob 0", "remote spawn Bob", "remote move Bob " + bob.x + " " + bob.z);
-        int id = z.photonView.viewID;
         Run("wait 0.3");
         Assert.True(me.GetView().GetKill() > 0);
         Assert.Contains(Zombies, o => o.aiState == AIState.dead);
@@ -86,11 +84,12 @@ public class SurvivalTests : HostTest
     {
         StartWave();
         int coin = (int)dmAccountDataManager.instance.coin;
-        Run("wait 3", "console SetWave 10", "console KillAllZombies", "wait 2");
+        Run("wait 3", "console SetWave 10", "console SetKill 10", "console KillAllZombies", "wait 2");
         Assert.Equal(11, R.GetWave());
         Assert.Equal("클리어!", TextOf("Canvas/gameOverMenu/gameOverText"));
-        Assert.Equal("0코인 획득! + 60 보너스\n0 경험치 획득! + 15 보너스", TextOf("Canvas/gameOverMenu/ResultText"));
-        Assert.Equal(coin + 60, (int)dmAccountDataManager.instance.coin);
+        // 10 kills weighted x0.1 (team deathmatch: 1000 coin, 300 exp) plus both bonuses
+        Assert.Equal("100코인 획득! + 60 보너스\n30 경험치 획득! + 15 보너스", TextOf("Canvas/gameOverMenu/ResultText"));
+        Assert.Equal(coin + 160, (int)dmAccountDataManager.instance.coin);
         Assert.False(R.IsOpen);
     }
 

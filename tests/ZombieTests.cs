@@ -9,15 +9,6 @@ public class ZombieTests : HostTest
     static Room R => PhotonNetwork.room;
     static UnityEngine.UI.Text Label(string path) => Obj(path).GetComponent<UnityEngine.UI.Text>();
 
-    // a zombie-mode room with a remote second player; the master resets the first round
-    void StartRound()
-    {
-        SignIn();
-        Run("click Canvas/MainPanel/CreateRoomButton", "type Canvas/CreateRoomPanel/InputField_roomName zroom",
-            "select Canvas/CreateRoomPanel/Dropdown_GameMode 1", "click Canvas/CreateRoomPanel/CreateButton", "wait 3",
-            "remote join Bob", "remote team Bob 1", "remote spawn Bob", "wait 5");
-    }
-
     // the zombie attacks with the attack joystick: zombie attack state → Ani_Fire_Event → attack collider
     void Attack() => Run("touch Canvas/controllers/attackJoystick/btn 700 90", "drag Canvas/controllers/attackJoystick/btn 720 90",
         "wait 0.5", "release Canvas/controllers/attackJoystick/btn 720 90");
@@ -25,7 +16,7 @@ public class ZombieTests : HostTest
     [Fact]
     public void ARoundMakesEveryoneHumanThenTurnsARandomPlayerIntoAZombie()
     {
-        StartRound();
+        StartGameWithBob(1);   // the master resets the first round
         Assert.Equal(GameStateForMaster.Playing, R.GetGameState());
         Assert.InRange(R.GetRoundTime(), 85, 90);
         Assert.InRange(R.GetStartTime(), 5, 10);
@@ -45,8 +36,8 @@ public class ZombieTests : HostTest
     [Fact]
     public void AZombieAttackInfectsATouchedHumanAndTheZombiesWinTheRound()
     {
-        StartRound();
-        Run("console ChangeToZombie true", "remote move Bob " + P(Me).transform.position.x + " " + (P(Me).transform.position.z + 1));
+        StartGameWithBob(1);
+        Run("console ChangeToZombie true", "remote move bob " + P(Me).transform.position.x + " " + (P(Me).transform.position.z + 1));
         Attack();
         Assert.True(P(Bob).GetView().GetIsZombie());
         Assert.Equal(1, P(Me).GetView().GetKill());
@@ -61,7 +52,7 @@ public class ZombieTests : HostTest
     [Fact]
     public void RoundTimeUpIsAHumanWinAndTheNextRoundFollowsUntilTheGameTimeEnds()
     {
-        StartRound();
+        StartGameWithBob(1);
         Run("console tp", "console SetRoundTime", "wait 2.5");
         Assert.Equal("Human Win.", TextOf("Canvas/roundWinnerText"));
         Assert.Equal(new[] { 1, 0 }, R.GetScore());
@@ -80,30 +71,27 @@ public class ZombieTests : HostTest
     [Fact]
     public void AvatarsOutOfTheLocalFactionsSightHideAndTheConsoleChangesFactionAndRange()
     {
-        StartRound();
-        Run("console ChangeToZombie true", "remote move Bob 20 0", "wait 0.5");
+        StartGameWithBob(1);
+        Run("console ChangeToZombie true", "remote move bob 20 0", "wait 0.5");
         Assert.Equal(1, FogOfWar.RevealFaction);
         Assert.Equal((1, 8f, 0, 12f), (P(Me)._Revealer.Faction, P(Me)._Revealer.VisionRange, P(Bob)._Revealer.Faction, P(Bob)._Revealer.VisionRange));
         Assert.False(Active(Bob + "/HideObject"));
-        Run("remote move Bob " + P(Me).transform.position.x + " " + (P(Me).transform.position.z + 4), "wait 0.3");
+        Run("remote move bob " + P(Me).transform.position.x + " " + (P(Me).transform.position.z + 4), "wait 0.3");
         Assert.True(Active(Bob + "/HideObject"));
-        Run("remote move Bob 20 0", "console SetCharacterRangeAndAdapt 50", "wait 0.5");
+        Run("remote move bob 20 0", "console SetCharacterRangeAndAdapt 50", "wait 0.5");
         Assert.True(Active(Bob + "/HideObject"));
         Assert.Equal(50f, dmMinimapScript.instance.mySightRange);
         Run("console SetMapFaction 0", "console SetPlayerFaction 0", "wait 0.3");
         Assert.Equal(0, FogOfWar.RevealFaction);
         Assert.Equal(0, P(Me)._Revealer.Faction);
-        var said = new System.Collections.Generic.List<string>();
-        EngineHost.Output = said.Add;
-        Run("log", "console GetMapFaction");
-        EngineHost.LogToOutput = false;
-        Assert.Contains("0", said);
+        Run("console GetMapFaction");
+        Assert.Equal("0", Log[^1]);
     }
 
     [Fact]
     public void TheDashboardAndMinimapShowZombiesAsTeamOneInRed()
     {
-        StartRound();
+        StartGameWithBob(1);
         Run("console ChangeToZombie true", "wait 1");
         Assert.Equal(1, P(Me).GetView().GetTeam());
         Assert.Equal(0, P(Bob).GetView().GetTeam());
@@ -115,11 +103,11 @@ public class ZombieTests : HostTest
     [Fact]
     public void RoundRules_NoInfectionBetweenRoundsAndAScoreEndsTheGame()
     {
-        StartRound();
+        StartGameWithBob(1);
         var gm = GameManager.GetInstance();
         Assert.True(gm.CheckIsThereNoZombie());
         Assert.False(gm.CheckIsZombieRoundOver());
-        Run("remote move Bob " + P(Me).transform.position.x + " " + (P(Me).transform.position.z + 1));
+        Run("remote move bob " + P(Me).transform.position.x + " " + (P(Me).transform.position.z + 1));
         Attack();   // a human's attack infects nobody
         Assert.False(P(Bob).GetView().GetIsZombie());
         Run("console SetRoundTime", "wait 2.5", "console ChangeToZombie true");

@@ -8,18 +8,16 @@ namespace TanksMP
     /// </summary>
     public class AIPathCustom : Photon.MonoBehaviour
     {
-        public AIState aiState = AIState.idle;
+        public AIState aiState = AIState.alive;
         public float maxHealth = 100f;
         public float speed = 3f;
-        public float attackRange = 1.5f;
-        public float attackInterval = 1f;
         public int attackDamage = 10;
-        public float removeDelay = 1f;          // 죽는 동작 뒤 제거까지
-        [HideInInspector] public float health;
         [HideInInspector] public Player target;
 
+        private float attackRange = 1.5f;
+        private float attackInterval = 1f;
+        private float health;
         private float nextAttack;
-        private float nextRetarget;
 
         void Awake()
         {
@@ -30,16 +28,8 @@ namespace TanksMP
         {
             if (aiState == AIState.dead || !PhotonNetwork.isMasterClient) return;
 
-            if (Time.time >= nextRetarget || !IsAlive(target))
-            {
-                target = FindTarget();
-                nextRetarget = Time.time + 0.5f;
-            }
-            if (target == null)
-            {
-                aiState = AIState.idle;
-                return;
-            }
+            target = FindTarget();
+            if (target == null) return;
 
             Vector3 d = target.transform.position - transform.position;
             d.y = 0f;
@@ -48,26 +38,14 @@ namespace TanksMP
 
             if (dist > attackRange)
             {
-                aiState = AIState.chase;
                 float step = System.Math.Min(speed * Time.deltaTime, dist - attackRange * 0.9f);
                 transform.position = transform.position + d * (step / dist);
             }
-            else
+            else if (Time.time >= nextAttack)
             {
-                aiState = AIState.attack;
-                if (Time.time >= nextAttack)
-                {
-                    nextAttack = Time.time + attackInterval;
-                    GameManager gm = GameManager.GetInstance();
-                    if (gm && gm.audioResources != null) AudioManager.Play3D(gm.audioResources.ZombieAttack, transform.position, 0f);
-                    target.TakeDamageFromAI(attackDamage);
-                }
+                nextAttack = Time.time + attackInterval;
+                target.TakeDamageFromAI(attackDamage);
             }
-        }
-
-        static bool IsAlive(Player p)
-        {
-            return p != null && p.gameObject.activeInHierarchy && p.charState != CharacterLifeState.Dead;
         }
 
         Player FindTarget()
@@ -77,7 +55,7 @@ namespace TanksMP
             foreach (Object o in FindObjectsOfType(typeof(Player)))
             {
                 Player p = (Player)o;
-                if (!IsAlive(p)) continue;
+                if (p.charState == CharacterLifeState.Dead) continue;
                 float sq = (p.transform.position - transform.position).sqrMagnitude;
                 if (sq < bestDist) { bestDist = sq; best = p; }
             }
@@ -87,7 +65,6 @@ namespace TanksMP
         // 플레이어의 사격이 맞았을 때 (쏜 클라이언트에서 호출; 판정은 마스터)
         public void TakeDamageByRaycast(int attackerViewID, float damage)
         {
-            if (aiState == AIState.dead) return;
             if (PhotonNetwork.isMasterClient) RPC_TakeDamage(attackerViewID, damage);
             else photonView.RPC("RPC_TakeDamage", PhotonTargets.MasterClient, attackerViewID, damage);
         }
@@ -98,12 +75,11 @@ namespace TanksMP
             if (aiState == AIState.dead) return;
             health -= damage;
             if (health > 0f) return;
-            PhotonView attacker = PhotonView.Find(attackerViewID);
-            if (attacker != null) attacker.AddKill(1);
+            PhotonView.Find(attackerViewID).AddKill(1);
             RPC_Kill();
         }
 
-        // 즉시 죽인다 (콘솔 KillAllZombies, 체력 0)
+        // 즉시 죽인다 (콘솔 KillAllZombies, 체력 0). 죽은 좀비는 1초 뒤 네트워크에서 제거된다
         public void RPC_Kill()
         {
             if (aiState == AIState.dead) return;
@@ -111,7 +87,7 @@ namespace TanksMP
             if (PhotonNetwork.isMasterClient)
             {
                 photonView.RPC("RPC_Dead", PhotonTargets.Others);
-                Invoke("RemoveFromNetwork", removeDelay);
+                Invoke("RemoveFromNetwork", 1f);
             }
         }
 
@@ -119,9 +95,6 @@ namespace TanksMP
         void RPC_Dead()
         {
             aiState = AIState.dead;
-            health = 0f;
-            GameManager gm = GameManager.GetInstance();
-            if (gm && gm.audioResources != null) AudioManager.Play3D(gm.audioResources.ZombieDead, transform.position, 0f);
         }
 
         void RemoveFromNetwork()

@@ -11,7 +11,6 @@ namespace TanksMP
         public GameObject prefab;
         public float respawnTime = 10f;
         [HideInInspector] public GameObject obj;
-        private float respawnAt = -1f;
 
         void Start()
         {
@@ -24,22 +23,19 @@ namespace TanksMP
         [PunRPC]
         void Destroy()
         {
-            if (!obj.activeInHierarchy) return;
             // OnDespawn 이 소리를 내고 SetRespawn 을 부른다 (비활성 오브젝트엔 메시지가 안 가므로 먼저)
             obj.BroadcastMessage("OnDespawn", SendMessageOptions.DontRequireReceiver);
             obj.SetActive(false);
         }
 
-        // delay 가 0 이하면 respawnTime 뒤에 다시 나타난다
+        // respawnTime (+ delay) 뒤에 다시 나타난다
         public void SetRespawn(float delay)
         {
-            respawnAt = Time.time + (delay > 0f ? delay : respawnTime);
+            Invoke("Respawn", respawnTime + delay);
         }
 
-        void Update()
+        void Respawn()
         {
-            if (respawnAt < 0f || Time.time < respawnAt) return;
-            respawnAt = -1f;
             obj.SetActive(true);
         }
     }

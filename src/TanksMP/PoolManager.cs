@@ -15,32 +15,24 @@ namespace TanksMP
             pools[pool.prefab] = pool;
         }
 
-        static Pool GetPool(GameObject prefab)
-        {
-            Pool pool;
-            if (pools.TryGetValue(prefab, out pool) && pool != null) return pool;
-            pools.Remove(prefab);
-            // Awake 는 prefab 이 비어 있어 등록하지 않으므로 여기서 등록한다
-            pool = new GameObject(prefab.name + "Pool").AddComponent<Pool>();
-            pool.prefab = prefab;
-            Add(pool);
-            return pool;
-        }
-
         public static GameObject Spawn(GameObject prefab, Vector3 position, Quaternion rotation)
         {
-            if (prefab == null)
+            Pool pool;
+            // 씬이 바뀌면 풀도 없어진다
+            if (!pools.TryGetValue(prefab, out pool) || pool == null)
             {
-                Debug.LogWarning("PoolManager.Spawn: prefab is null");
-                return null;
+                // Awake 는 prefab 이 비어 있어 등록하지 않으므로 여기서 등록한다
+                pool = new GameObject(prefab.name + "Pool").AddComponent<Pool>();
+                pool.prefab = prefab;
+                Add(pool);
             }
-            return GetPool(prefab).Spawn(position, rotation);
+            return pool.Spawn(position, rotation);
         }
 
         public static void Despawn(GameObject instance, float delay)
         {
             foreach (Pool pool in pools.Values)
-                if (pool != null && pool.active.Contains(instance)) { pool.Despawn(instance, delay); return; }
+                if (pool.active.Contains(instance)) { pool.Despawn(instance, delay); return; }
         }
     }
 }

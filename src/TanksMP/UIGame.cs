@@ -43,9 +43,11 @@ namespace TanksMP
 
         [HideInInspector] public bool isInGame;
 
+        // 팀 선택 화면: 대시보드와 팀 버튼 (씬의 처음 상태), 조작 숨김
         void Start()
         {
-            if (!isInGame) ShowTeamSelection();
+            dashboardSwitchButton.SetActive(false);
+            setControllerVisible(false);
         }
 
         // 방의 시간들: 남은 시간, 라운드/시작 시간 (hideAndStopTime 이면 비움)
@@ -59,84 +61,48 @@ namespace TanksMP
 
         static void ShowTime(Text t, int sec)
         {
-            if (t) t.text = sec == dmTimeCode.hideAndStopTime ? string.Empty : sec / 60 + ":" + (sec % 60).ToString("00");
-        }
-
-        // 팀 선택 화면: 대시보드와 팀 버튼, 조작 숨김
-        void ShowTeamSelection()
-        {
-            if (dashboard) dashboard.SetActive(true);
-            if (dashboardSwitchButton) dashboardSwitchButton.SetActive(false);
-            SetTeamButtonsVisible(true);
-            setControllerVisible(false);
-            if (gameOverMenu) gameOverMenu.SetActive(false);
+            t.text = sec == dmTimeCode.hideAndStopTime ? string.Empty : sec / 60 + ":" + (sec % 60).ToString("00");
         }
 
         public void SetUIWithCurrState(GameUIState state)
         {
-            if (state != GameUIState.InGame)
-            {
-                isInGame = false;
-                ShowTeamSelection();
-                return;
-            }
             isInGame = true;
-            SetTeamButtonsVisible(false);
-            if (dashboardSwitchButton) dashboardSwitchButton.SetActive(true);
+            for (int i = 0; i < teamSelectButton.Length; i++)
+                teamSelectButton[i].gameObject.SetActive(false);
+            dashboardSwitchButton.SetActive(true);
             setControllerVisible(true);
             MinimapEnable(true);
-        }
-
-        void SetTeamButtonsVisible(bool b)
-        {
-            if (teamSelectButton == null) return;
-            for (int i = 0; i < teamSelectButton.Length; i++)
-                if (teamSelectButton[i]) teamSelectButton[i].gameObject.SetActive(b);
         }
 
         // 대시보드 전환 버튼
         public void SwitchDashboard()
         {
-            if (dashboard) dashboard.SetActive(!dashboard.activeInHierarchy);
+            dashboard.SetActive(!dashboard.activeInHierarchy);
         }
 
         public void ResetDashBoard()
         {
-            if (name != null)
-                for (int i = 0; i < name.Length; i++)
-                    if (name[i]) name[i].text = string.Empty;
+            for (int i = 0; i < name.Length; i++)
+                name[i].text = string.Empty;
         }
 
-        // 방의 모든 플레이어 속성으로 대시보드를 다시 채운다 (바뀐 player 포함)
+        // 방의 모든 플레이어 속성으로 대시보드를 다시 채운다
         public void OnTeamDataChanged(PhotonPlayer player)
         {
             ResetDashBoard();
-            PhotonPlayer[] players = PhotonNetwork.playerList;
-            bool found = false;
-            if (players != null)
-                for (int i = 0; i < players.Length; i++)
-                {
-                    if (players[i] == player) found = true;
-                    WriteEntry(players[i]);
-                }
-            if (!found) WriteEntry(player);
-        }
-
-        void WriteEntry(PhotonPlayer p)
-        {
-            if (p == null || name == null) return;
-            int team = p.GetActualTeam();
-            int order = p.GetOrder();
-            if (team < 0 || team > 1 || order < 1 || order > 5) return;
-            int slot = team * 5 + order - 1;
-            if (slot >= name.Length || !name[slot]) return;
-            name[slot].text = p.NickName + "  " + p.GetKill() + " / " + p.GetDeath() + " / " + p.GetAssist();
+            foreach (PhotonPlayer p in PhotonNetwork.playerList)
+            {
+                // 팀을 아직 고르지 않은 플레이어는 자리가 없다
+                int team = p.GetActualTeam();
+                int order = p.GetOrder();
+                if (team < 0 || team > 1 || order < 1 || order > 5) continue;
+                name[team * 5 + order - 1].text = p.NickName + "  " + p.GetKill() + " / " + p.GetDeath() + " / " + p.GetAssist();
+            }
         }
 
         // 화면 좌표가 스킬 취소 이미지 사각형 안인가
         public bool IsFingerPosToCancelImage(Vector2 pos)
         {
-            if (!skillCancelImage) return false;
             RectTransform rt = skillCancelImage.rectTransform;
             Vector2 c = rt.anchoredPosition;
             Vector2 s = rt.sizeDelta;
@@ -145,39 +111,36 @@ namespace TanksMP
 
         public void MinimapEnable(bool b)
         {
-            if (minimapScript) minimapScript.gameObject.SetActive(b);
+            minimapScript.gameObject.SetActive(b);
         }
 
         public void ResetMinimap()
         {
-            if (minimapScript) minimapScript.AssignAgain();
+            minimapScript.AssignAgain();
         }
 
         public void setControllerVisible(bool b)
         {
-            if (moveJoystick != null && moveJoystick.btn) moveJoystick.SetVisible(b);
-            if (attackJoystick != null && attackJoystick.btn) attackJoystick.SetVisible(b);
-            if (skillJoystick != null)
-                for (int i = 0; i < skillJoystick.Length; i++)
-                    if (skillJoystick[i] != null && skillJoystick[i].btn) skillJoystick[i].SetVisible(b);
+            moveJoystick.SetVisible(b);
+            attackJoystick.SetVisible(b);
+            for (int i = 0; i < skillJoystick.Length; i++)
+                skillJoystick[i].SetVisible(b);
         }
 
         public void SetDeathText(string killerName, Team team)
         {
-            if (!deathText) return;
-            string teamName = team != null ? " (" + team.name + ")" : string.Empty;
-            deathText.text = killerName + teamName + "에게 처치당했습니다.";
+            deathText.text = killerName + " (" + team.name + ")에게 처치당했습니다.";
         }
 
         public void SetSpawnDelay(float time)
         {
-            if (spawnDelayText) spawnDelayText.text = (int)System.Math.Ceiling(time) + "초 후 부활";
+            spawnDelayText.text = (int)System.Math.Ceiling(time) + "초 후 부활";
         }
 
         public void DisableDeath()
         {
-            if (deathText) deathText.text = string.Empty;
-            if (spawnDelayText) spawnDelayText.text = string.Empty;
+            deathText.text = string.Empty;
+            spawnDelayText.text = string.Empty;
         }
 
         // teamIndex: 0/1 승리 팀, -1 무승부, -2 좀비 서바이벌 전멸, -3 좀비 서바이벌 클리어
@@ -196,12 +159,12 @@ namespace TanksMP
 
         public void ShowGameOver()
         {
-            if (gameOverMenu) gameOverMenu.SetActive(true);
+            gameOverMenu.SetActive(true);
         }
 
         public void showKillMessage(string a, string b)
         {
-            if (dmKillTextScript.instance) dmKillTextScript.instance.AddKillText(a + "  =>  " + b);
+            dmKillTextScript.instance.AddKillText(a + "  =>  " + b);
         }
     }
 }

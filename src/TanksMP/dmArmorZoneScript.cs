@@ -8,8 +8,8 @@ namespace TanksMP
     public class dmArmorZoneScript : Photon.MonoBehaviour
     {
         public float despawnDelay = 5f;
-        public float radius = 3f;
-        [HideInInspector] public int ownerTeam = -1;
+        private float radius = 3f;
+        private int ownerTeam;
         private bool activated;
 
         [PunRPC]
@@ -26,7 +26,7 @@ namespace TanksMP
             foreach (Object o in FindObjectsOfType(typeof(Player)))
             {
                 Player p = (Player)o;
-                if (p.charState == CharacterLifeState.Dead || p.GetView().GetTeam() != ownerTeam) continue;
+                if (p.GetView().GetTeam() != ownerTeam) continue;
                 Vector3 d = p.transform.position - transform.position;
                 d.y = 0f;
                 if (d.sqrMagnitude <= radius * radius) p.armoredUntil = Time.time + 0.1f;
@@ -35,7 +35,6 @@ namespace TanksMP
 
         void Remove()
         {
-            activated = false;
             NetworkManagerCustom.pDestroy(photonView);
         }
     }

@@ -3,11 +3,11 @@ using UnityEngine;
 namespace TanksMP
 {
     /// <summary>
-    /// 보이기만 하는 투사체: from 에서 to 까지 speed 로 날아간다 (힐링 미사일).
+    /// 보이기만 하는 투사체: from 에서 to 까지 speed 로 날아간다 (힐링 미사일). 풀 반환은 PoolParticle 이 한다.
     /// </summary>
     public class dmDummyProjectile : MonoBehaviour
     {
-        public float speed = 40f;
+        private float speed = 40f;
         [HideInInspector] public bool arrived = true;
         private Vector3 from, to;
         private float t, duration;
@@ -17,10 +17,9 @@ namespace TanksMP
             this.from = from;
             this.to = to;
             transform.position = from;
-            duration = speed > 0f ? (to - from).magnitude / speed : 0f;
+            duration = (to - from).magnitude / speed;
             t = 0f;
             arrived = false;
-            if (duration <= 0f) Arrive();
         }
 
         void Update()
@@ -28,15 +27,7 @@ namespace TanksMP
             if (arrived) return;
             t += Time.deltaTime / duration;
             transform.position = Vector3.Lerp(from, to, System.Math.Min(t, 1f));
-            if (t >= 1f) Arrive();
-        }
-
-        void Arrive()
-        {
-            arrived = true;
-            transform.position = to;
-            // PoolParticle 이 있으면 그쪽이 반환한다
-            if (GetComponent<PoolParticle>() == null) PoolManager.Despawn(gameObject, 0f);
+            arrived = t >= 1f;
         }
     }
 }

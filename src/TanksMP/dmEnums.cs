@@ -21,12 +21,12 @@ namespace TanksMP
 
     public enum GameUIState { InGame }
 
-    public enum AIState { idle, chase, attack, dead }
+    public enum AIState { alive, dead }
 
     // Dead = 0: charState 0 means dead
     public enum CharacterLifeState { Dead = 0, Alived = 1 }
 
-    public enum dmColor { red, blue, green, yellow, white, black }
+    public enum dmColor { red, blue }
 
     // values = indexes of dmGameDataManager.weapons
     public enum dmWeaponKind { Rifle = 0, Pistol = 1, Sniper = 2, SubMachineGun = 3, MachineGun = 4 }

@@ -15,15 +15,7 @@ namespace TanksMP
     {
         public static Color GetColor(dmColor c)
         {
-            switch (c)
-            {
-                case dmColor.red: return new Color(0.91f, 0.26f, 0.24f, 1f);
-                case dmColor.blue: return new Color(0.20f, 0.48f, 0.93f, 1f);
-                case dmColor.green: return new Color(0.30f, 0.75f, 0.35f, 1f);
-                case dmColor.yellow: return new Color(0.98f, 0.82f, 0.20f, 1f);
-                case dmColor.black: return new Color(0f, 0f, 0f, 1f);
-                default: return new Color(1f, 1f, 1f, 1f);
-            }
+            return c == dmColor.red ? new Color(0.91f, 0.26f, 0.24f, 1f) : new Color(0.20f, 0.48f, 0.93f, 1f);
         }
     }
 
@@ -32,10 +24,10 @@ namespace TanksMP
         // 결정적: 같은 입력은 항상 같은 결과 (key 로 반복한 SHA-256, hex)
         public static string Encrypt(string text, int key)
         {
-            byte[] data = Encoding.UTF8.GetBytes(key + ":" + (text ?? ""));
+            byte[] data = Encoding.UTF8.GetBytes(key + ":" + text);
             using (SHA256 sha = SHA256.Create())
             {
-                for (int i = 0; i < System.Math.Max(1, key); i++) data = sha.ComputeHash(data);
+                for (int i = 0; i < key; i++) data = sha.ComputeHash(data);
             }
             StringBuilder sb = new StringBuilder(data.Length * 2);
             foreach (byte b in data) sb.Append(b.ToString("x2"));

@@ -9,23 +9,17 @@ namespace TanksMP
     {
         public GameObject explosionFX;
         public AudioClip explosionClip;
-        [HideInInspector] public int ownerTeam = -1;
         [HideInInspector] public bool isVisible = true;
-        private bool armed;
-        private bool done;
+        private int ownerTeam;
 
         [PunRPC]
         void RPC_Activate(int ownerViewID, int damage, float lifetime)
         {
             PhotonView view = PhotonView.Find(ownerViewID);
-            owner = view != null ? view.gameObject : null;
+            owner = view.gameObject;
             this.damage = damage;
-            ownerTeam = view != null ? view.GetTeam() : -1;
-            armed = true;
-
-            GameManager gm = GameManager.GetInstance();
-            int myTeam = gm && gm.localPlayer ? gm.localPlayer.GetView().GetTeam() : PhotonNetwork.player.GetTeam();
-            SetThisMineVisibleWithMyTeamIndex(myTeam);
+            ownerTeam = view.GetTeam();
+            SetThisMineVisibleWithMyTeamIndex(PhotonNetwork.player.GetTeam());
 
             if (photonView.isMine) Invoke("DestroyMineWithoutFX", lifetime);
         }
@@ -37,14 +31,13 @@ namespace TanksMP
             foreach (Renderer r in GetComponentsInChildren<Renderer>()) r.enabled = isVisible;
         }
 
+        // owner 는 RPC_Activate 가 정한다: 그 전에는 아무것도 하지 않는다
         void OnTriggerEnter(Collider col)
         {
-            if (!armed || done || !PhotonNetwork.isMasterClient) return;
+            if (owner == null || !PhotonNetwork.isMasterClient) return;
             Player p = col.gameObject.GetComponent<Player>();
-            if (p == null || p.gameObject == owner || owner == null) return;
-            if (p.charState == CharacterLifeState.Dead || p.GetView().GetTeam() == ownerTeam) return;
+            if (p == null || p.charState == CharacterLifeState.Dead || p.GetView().GetTeam() == ownerTeam) return;
 
-            done = true;
             p.TakeDamage(this);
             RPC_Explode();
             photonView.RPC("RPC_Explode", PhotonTargets.Others);
@@ -54,18 +47,16 @@ namespace TanksMP
         [PunRPC]
         void RPC_Explode()
         {
-            done = true;
-            if (explosionFX) PoolManager.Spawn(explosionFX, transform.position, transform.rotation);
-            if (explosionClip) AudioManager.Play3D(explosionClip, transform.position, 0f);
+            PoolManager.Spawn(explosionFX, transform.position, transform.rotation);
+            AudioManager.Play3D(explosionClip, transform.position, 0f);
             gameObject.SetActive(false);
         }
 
         // 효과 없이 제거 (주인이 죽거나 좀비가 될 때, 수명이 다할 때)
         public void DestroyMineWithoutFX()
         {
-            done = true;
+            gameObject.SetActive(false);
             if (photonView.isMine || PhotonNetwork.isMasterClient) NetworkManagerCustom.pDestroy(photonView);
-            else gameObject.SetActive(false);
         }
     }
 }

@@ -9,22 +9,23 @@ namespace TanksMP
         public Text text_RoomName;
         public Text text_PlayerCount;
         public Text text_GameMode;
+        public Text text_Map;
 
         public string roomName;
-        public string password = "@None";
+        public string password;
 
         public void GetInfo(RoomInfo info)
         {
             roomName = info.Name;
+            // 이 게임이 만들지 않은 방은 속성이 없다
             object pw = info.CustomProperties["PassWord"];
             password = pw as string ?? "@None";
             text_RoomName.text = info.Name;
-            if (text_PlayerCount != null) text_PlayerCount.text = info.PlayerCount + "/" + info.MaxPlayers;
-            if (text_GameMode != null)
-            {
-                object mode = info.CustomProperties["GameMode"];
-                text_GameMode.text = mode == null ? "" : ModeName((GameMode)mode);
-            }
+            text_PlayerCount.text = info.PlayerCount + "/" + info.MaxPlayers;
+            object mode = info.CustomProperties["GameMode"];
+            text_GameMode.text = mode == null ? "" : ModeName((GameMode)mode);
+            object map = info.CustomProperties["MapNumber"];
+            text_Map.text = map == null ? "" : UIMain.GetInstance().mapDatas[(int)map - 1].mapName;
         }
 
         static string ModeName(GameMode mode)

@@ -12,22 +12,14 @@ namespace TanksMP
 
         void Awake()
         {
-            GetComponent<Toggle>().onValueChanged.AddListener(OnToggle);
-        }
-
-        void OnToggle(bool on)
-        {
-            RefreshWithState();
+            GetComponent<Toggle>().onValueChanged.AddListener(on => RefreshWithState());
         }
 
         public void RefreshWithState()
         {
             bool on = GetComponent<Toggle>().isOn;
-            if (texts == null) return;
             foreach (Text t in texts)
-            {
-                if (t != null) t.color = on ? onTextColor : offTextColor;
-            }
+                t.color = on ? onTextColor : offTextColor;
         }
     }
 }
