@@ -285,7 +285,9 @@ namespace Host
         // ---- remote: act as another player's client in the stand-in cloud ----
         static PhotonPlayer Remote(string name, out string err)
         {
-            err = remotes.TryGetValue(name, out var pl) ? null : "no remote player " + name + " (remote join " + name + " first)";
+            // a remote room's own master (Remote1) is in the room without a `remote join`
+            if (!remotes.TryGetValue(name, out var pl)) pl = PhotonNetwork.playerList.FirstOrDefault(o => !o.IsLocal && o.NickName == name);
+            err = pl != null ? null : "no remote player " + name + " (remote join " + name + " first)";
             return pl;
         }
 
@@ -308,7 +310,7 @@ namespace Host
                         var props = new Hashtable
                         {
                             ["time"] = 300, ["roundtime"] = dmTimeCode.hideAndStopTime, ["starttime"] = dmTimeCode.hideAndStopTime,
-                            ["wave"] = 1, ["zsState"] = 0, ["isAutoTeam"] = true, ["masterName"] = "remote", ["MapNumber"] = 1, ["curScn"] = 1,
+                            ["wave"] = 1, ["zsState"] = 0, ["size"] = new int[2], ["score"] = new int[2], ["isAutoTeam"] = true, ["masterName"] = "remote", ["MapNumber"] = 1, ["curScn"] = 1,
                             ["GameMode"] = (GameMode)mode, ["GamePerRounds"] = 1, ["LevelName"] = "Intro", ["RoomState"] = "False",
                             ["isStartConditionReady"] = false, ["HasStarted"] = false,
                             ["GameState"] = GameStateForMaster.WaitForGameStartCondition, ["PassWord"] = pw,
@@ -316,7 +318,7 @@ namespace Host
                         string[] lobby = { "GamePerRounds", "TimeRoom", "LevelName", "RoomState", "PassWord", "isStartConditionReady", "HasStarted", "GameMode", "MapNumber", "masterName", "isAutoTeam" };
                         PhotonCloud.AddRemoteRoom(name, props, 10, lobby);
                         EngineHost.Step();
-                        return "remote room " + name + " (" + (GameMode)mode + (pw != "@None" ? ", password" : "") + ")";
+                        return "remote room " + name + " (" + (GameMode)mode + (pw != "@None" ? ", password" : "") + ", master Remote1)";
                     }
                 case "join":
                     {

@@ -90,6 +90,8 @@ public class ExitTests : HostTest
         Run("console KickMe", "wait 2");
         Assert.Equal("Intro", SceneManager.GetActiveScene().name);
         Assert.True(Active("Canvas/MainPanel"));
+        Run("remote drop", "wait 0.5", "click " + Box + "/OkButton", "wait 1");
+        Assert.True(GameHost.Quit);   // one "연결 오류.": the scene's earlier UIMain no longer answers the event
     }
 
     [Fact]

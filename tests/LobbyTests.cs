@@ -125,6 +125,8 @@ public class LobbyTests : HostTest
         Run("click " + Fr + "EnterButton", pw + "secret", ok, "wait 2");
         Assert.Equal(("Map1", "Locked"), (Scene, R.Name));
         Assert.False(Active("Managers/ManagersCanvas/LoadingWindow"));
+        Run("remote leave Remote1", "wait 0.1");   // the room's master leaves: OnMasterClientSwitched stores the new master
+        Assert.Equal("Tester", R.GetMasterName());
     }
 
     [Fact]

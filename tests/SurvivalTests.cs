@@ -33,6 +33,7 @@ public class SurvivalTests : HostTest
         Run("wait 1.5");
         Assert.Equal(ZSState.restTime, R.GetZSState());
         Assert.InRange(R.GetStartTime(), 13, 15);
+        Assert.Equal("", TextOf("Canvas/timeText"));           // no game time shown while resting
         Run("console SetStartTime", "wait 3");
         Assert.Equal(ZSState.showWaveText, R.GetZSState());
         Assert.Equal(2, R.GetWave());
@@ -130,6 +131,8 @@ public class SurvivalTests : HostTest
         me.TakeDamageFromAI(400);
         Run("wait 0.5");
         Assert.Equal("30초 후 부활", TextOf("Canvas/respawningPanel/spawnDelayText"));
+        Run("click Canvas/respawningPanel/InstantReviveButton", "wait 0.5");
+        Assert.Equal(CharacterLifeState.Alived, me.charState);   // or the instant revive
         Assert.True(R.IsOpen);
         R.SetGameState(GameStateForMaster.GameResult);
         var bob = Obj("Player(Clone)_2").GetComponent<Player>();

@@ -25,7 +25,7 @@ namespace TanksMP
         public dmMinimapScript minimapScript;
 
         public Text startGameText;
-        public Text timeText;               // 방의 남은 시간
+        public Text timeText;               // 방의 남은 시간 (웨이브 사이 휴식 중에는 int.MaxValue: 표시 안 함)
         public Text roundTimeText;
         public Text startTimeText;
         public Text roundWinnerText;
@@ -61,7 +61,7 @@ namespace TanksMP
 
         static void ShowTime(Text t, int sec)
         {
-            t.text = sec == dmTimeCode.hideAndStopTime ? string.Empty : sec / 60 + ":" + (sec % 60).ToString("00");
+            t.text = sec == dmTimeCode.hideAndStopTime || sec == int.MaxValue ? string.Empty : sec / 60 + ":" + (sec % 60).ToString("00");
         }
 
         public void SetUIWithCurrState(GameUIState state)

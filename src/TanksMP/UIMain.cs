@@ -618,6 +618,10 @@ namespace TanksMP
             // 메뉴 화면에서 플레이어 수는 2초에 한번 보내준다.
             Timing.RunCoroutine(LoopControl().CancelWith(gameObject));
 		}
+        void OnDestroy()
+        {
+            NetworkManagerCustom.connectionFailedEvent -= OnConnectionError;
+        }
         IEnumerator<float> LoopControl()
         {
             while (true)
