@@ -11,28 +11,12 @@ namespace Host
     {
         static JsonDocument doc;
 
-        public static string FilePath()
+        // src/Game.csproj copies src/Data beside the assemblies
+        public static JsonElement Section(string name)
         {
-            var p = Path.Combine(AppContext.BaseDirectory, "Data", "gamedata.json");
-            if (File.Exists(p)) return p;
-            for (var d = new DirectoryInfo(Directory.GetCurrentDirectory()); d != null; d = d.Parent)
-            {
-                var q = Path.Combine(d.FullName, "src", "Data", "gamedata.json");
-                if (File.Exists(q)) return q;
-            }
-            throw new FileNotFoundException("game data file not found", p);
+            if (doc == null) doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "gamedata.json")));
+            return doc.RootElement.GetProperty(name);
         }
-
-        public static JsonElement Root
-        {
-            get
-            {
-                if (doc == null) doc = JsonDocument.Parse(File.ReadAllText(FilePath()));
-                return doc.RootElement;
-            }
-        }
-
-        public static JsonElement Section(string name) => Root.GetProperty(name);
 
         // Fills the fields of `target` named like the properties of the JSON object (case-insensitive).
         public static void Fill(object target, JsonElement obj)

@@ -240,7 +240,7 @@ namespace Host
         }
 
         // ---- screen: active panels/windows and every active non-empty Text ----
-        public static string Screen()
+        static string Screen()
         {
             var panels = new List<string>();
             var texts = new List<string>();
@@ -307,30 +307,25 @@ namespace Host
                     {
                         int mode = p.Length > 3 ? (int)Enum.Parse(typeof(GameMode), p[3], true) : 0;
                         string pw = p.Length > 4 ? p[4] : "@None";
+                        // what its master's CreateRoom and OnCreatedRoom leave, in map 1 (only the properties the game reads)
                         var props = new Hashtable
                         {
                             ["time"] = 300, ["roundtime"] = dmTimeCode.hideAndStopTime, ["starttime"] = dmTimeCode.hideAndStopTime,
-                            ["wave"] = 1, ["zsState"] = 0, ["size"] = new int[2], ["score"] = new int[2], ["isAutoTeam"] = true, ["masterName"] = "remote", ["MapNumber"] = 1, ["curScn"] = 1,
-                            ["GameMode"] = (GameMode)mode, ["GamePerRounds"] = 1, ["LevelName"] = "Intro", ["RoomState"] = "False",
-                            ["isStartConditionReady"] = false, ["HasStarted"] = false,
+                            ["wave"] = 1, ["zsState"] = 0, ["size"] = new int[2], ["score"] = new int[2], ["isAutoTeam"] = true, ["masterName"] = "Remote1", ["MapNumber"] = 1, ["curScn"] = 1,
+                            ["GameMode"] = (GameMode)mode, ["isStartConditionReady"] = false, ["HasStarted"] = false,
                             ["GameState"] = GameStateForMaster.WaitForGameStartCondition, ["PassWord"] = pw,
                         };
-                        string[] lobby = { "GamePerRounds", "TimeRoom", "LevelName", "RoomState", "PassWord", "isStartConditionReady", "HasStarted", "GameMode", "MapNumber", "masterName", "isAutoTeam" };
-                        PhotonCloud.AddRemoteRoom(name, props, 10, lobby);
+                        PhotonCloud.AddRemoteRoom(name, props, 10, new[] { "PassWord", "GameMode", "MapNumber" });   // what the room list and quick play read
                         EngineHost.Step();
                         return "remote room " + name + " (" + (GameMode)mode + (pw != "@None" ? ", password" : "") + ", master Remote1)";
                     }
                 case "join":
                     {
                         if (remotes.ContainsKey(name)) return "remote " + name + " already joined";
-                        var props = new Hashtable();
-                        var pl = PhotonCloud.RemoteJoin(name, props);
+                        var pl = PhotonCloud.RemoteJoin(name, new Hashtable());
                         if (pl == null) return "remote " + name + " could not join (no room?)";
                         remotes[name] = pl;
-                        foreach (var s in new Action<PhotonPlayer, int>[] { PlayerExtensions.SetCurrentCharacter, PlayerExtensions.SetCurrentRifle,
-                            PlayerExtensions.SetCurrentPistol, PlayerExtensions.SetCurrentSniper, PlayerExtensions.SetCurrentSM, PlayerExtensions.SetCurrentMachineGun })
-                            s(pl, 0);
-                        PlayerExtensions.SetPerformanceScore(pl, 100);
+                        PlayerExtensions.SetPerformanceScore(pl, 100);   // character and weapons: unset reads as 0, the first ones
                         EngineHost.Step();
                         return "remote " + name + " joined (id " + pl.ID + ")";
                     }

@@ -17,15 +17,8 @@ namespace Host
         {
             var managers = GameObject.Find("Managers");
             if (managers == null) managers = BuildManagers();
-            BuildCamera();
+            MainCamera().GetComponent<AudioSource>().clip = new AudioClip("LobbyMusic");
             BuildCanvas(managers);
-        }
-
-        public static void BuildCamera()
-        {
-            var cam = Go("Main Camera", null, typeof(Camera), typeof(AudioSource));
-            cam.tag = "MainCamera";
-            cam.GetComponent<AudioSource>().clip = new AudioClip("LobbyMusic");
         }
 
         static GameObject BuildManagers()
@@ -89,7 +82,7 @@ namespace Host
 
         static void BuildCanvas(GameObject managers)
         {
-            var c = Node("Canvas", (Transform)null);
+            var c = Node("Canvas");
             c.AddComponent<Canvas>();
             var ui = c.AddComponent<UIMain>();
             var console = c.AddComponent<dmMainConsoleScript>();
@@ -216,11 +209,10 @@ namespace Host
             {
                 int index = i;
                 var unit = Node("CashUnit" + i, units);
-                Txt("Text", Btn("BuyButton", unit, () => dmBillingManager.instance.BuyCashUnit(index)).gameObject);
+                Btn("BuyButton", unit, () => dmBillingManager.instance.BuyCashUnit(index), "");
                 Txt("AmountText", unit);
             }
         }
-
 
         static void ShopItem(GameObject content, string name, JsonElement data)
         {
@@ -247,7 +239,7 @@ namespace Host
     {
         public static GameObject Build()
         {
-            var go = Node("RoomItem", (Transform)null);
+            var go = Node("RoomItem");
             go.AddComponent<Image>();
             go.AddComponent<Toggle>();
             var texts = new[] { Txt("text_RoomName", go), Txt("text_GameMode", go), Txt("text_Map", go), Txt("text_PlayerCount", go) };

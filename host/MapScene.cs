@@ -11,8 +11,7 @@ namespace Host
         public static void Build(int map)
         {
             // camera first: GameManager and UIMain-like scripts read Camera.main in Awake
-            var cam = Go("Main Camera", null, typeof(Camera), typeof(AudioSource));
-            cam.tag = "MainCamera";
+            var cam = MainCamera();
             cam.transform.position = new Vector3(0, 12, -10);
             Go("AudioListener", cam.transform, typeof(AudioListener));
             var follow = cam.AddComponent<FollowTarget>();
@@ -50,8 +49,6 @@ namespace Host
             var gm = gmGo.AddComponent<GameManager>();
             gm.ui = ui;
             gm.teams = new[] { Team("Blue", dmColor.blue), Team("Red", dmColor.red) };
-            gm.teams[0].spawn = GameObject.Find("SpawnPositionForTeam0")?.transform;
-            gm.teams[1].spawn = GameObject.Find("SpawnPositionForTeam1")?.transform;
             gm.bgm = new[] { new AudioClip("Battle1"), new AudioClip("Battle2"), new AudioClip("Battle3"), new AudioClip("Battle4") };
             gm.audioResources = new AudioResources
             {
@@ -114,7 +111,7 @@ namespace Host
         // the in-game canvas: objects named after UIGame's fields, wired as the inspector would
         static GameObject BuildCanvas(out UIGame ui)
         {
-            var c = Node("Canvas", (Transform)null);
+            var c = Node("Canvas");
             c.AddComponent<Canvas>();
             ui = c.AddComponent<UIGame>();
 

@@ -12,10 +12,7 @@ namespace Host
         {
             // effects first: the data file and the other prefabs refer to them
             foreach (var n in new[] { "ShotFX", "MuzzleFX", "BulletFX", "HitFX", "ExplosionFX", "SpawnFX", "ZombieFX", "HealingHitFX", "RunFX", "ShieldFX", "EnergyBallFX", "LaserFX", "MineFX", "HealFX", "ArmorFX", "DashFX", "ReloadFX", "PowerFX" })
-            {
-                string name = n;
-                EngineHost.RegisterPrefab("Effects/" + name, () => Effect(name));
-            }
+                EngineHost.RegisterPrefab("Effects/" + n, () => Effect(n));
             EngineHost.RegisterPrefab("Effects/HealingDummyMissile", () =>
             {
                 var go = Effect("HealingDummyMissile");
@@ -24,10 +21,7 @@ namespace Host
             });
             EngineHost.RegisterPrefab("UI/RoomItem", RoomItemPrefab.Build);
             foreach (var n in new[] { "MinimapPoint", "MinimapMyPoint" })
-            {
-                string name = n;
-                EngineHost.RegisterPrefab("UI/" + name, () => { var g = Node(name, (Transform)null); g.AddComponent<Image>(); return g; });
-            }
+                EngineHost.RegisterPrefab("UI/" + n, () => { var g = Node(n); g.AddComponent<Image>(); return g; });
             EngineHost.RegisterPrefab("Prefabs/" + IntroScene.PlayerPrefabName, PlayerPrefab);
             EngineHost.RegisterPrefab("Prefabs/Shield_Instantiate", Shield);
             EngineHost.RegisterPrefab("Prefabs/Mine_Instantiate", Mine);

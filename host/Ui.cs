@@ -19,7 +19,14 @@ namespace Host
             return go;
         }
 
-        public static GameObject Node(string name, Transform parent, bool active = true)
+        public static GameObject MainCamera()
+        {
+            var cam = Go("Main Camera", null, typeof(Camera), typeof(AudioSource));
+            cam.tag = "MainCamera";
+            return cam;
+        }
+
+        public static GameObject Node(string name, Transform parent = null, bool active = true)
         {
             var go = new GameObject(name, typeof(RectTransform));
             if (parent != null) go.transform.SetParent(parent, false);

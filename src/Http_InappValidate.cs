@@ -6,18 +6,16 @@ using UnityEngine;
 /// (결제가 이루어지지 않으면 서버가 거절하고 아무것도 지급하지 않는다).
 /// 호출하는 쪽이 receipt / cashAmount 를 채우고 Perform() 한다.
 /// </summary>
-public class Http_InappValidate : HttpBase
+public class Http_InappValidate : HttpPost
 {
 	public string receipt;
 	public int cashAmount;
 
 	protected override WWW GetWWW()
 	{
-		JSONObject js = dmAccountDataManager.instance.SessionPacket();
+		JSONObject js = SessionPacket();
 		js.AddField("receipt", receipt);
-		m_httpWWW = new HttpWWW_form(dmAccountDataManager.ServerUrl("inapp_validate"));
-		m_httpWWW.SetJson(js);
-		return base.GetWWW();
+		return Post("inapp_validate", js);
 	}
 
 	protected override void ReceiveData(Dictionary<string, object> _data)

@@ -4,13 +4,11 @@ using UnityEngine;
 /// <summary>
 /// 코인과 캐시를 불러온다.
 /// </summary>
-public class Http_LoadCoinCash : HttpBase
+public class Http_LoadCoinCash : HttpPost
 {
 	protected override WWW GetWWW()
 	{
-		m_httpWWW = new HttpWWW_form(dmAccountDataManager.ServerUrl("load_coincash"));
-		m_httpWWW.SetJson(dmAccountDataManager.instance.SessionPacket());
-		return base.GetWWW();
+		return Post("load_coincash", SessionPacket());
 	}
 
 	protected override void ReceiveData(Dictionary<string, object> _data)

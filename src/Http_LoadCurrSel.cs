@@ -5,13 +5,11 @@ using TanksMP;
 /// <summary>
 /// 현재 선택(캐릭터, 라이플, 권총, 저격총, SM, 기관총)을 불러온다.
 /// </summary>
-public class Http_LoadCurrSel : HttpBase
+public class Http_LoadCurrSel : HttpPost
 {
 	protected override WWW GetWWW()
 	{
-		m_httpWWW = new HttpWWW_form(dmAccountDataManager.ServerUrl("load_cursel"));
-		m_httpWWW.SetJson(dmAccountDataManager.instance.SessionPacket());
-		return base.GetWWW();
+		return Post("load_cursel", SessionPacket());
 	}
 
 	protected override void ReceiveData(Dictionary<string, object> _data)

@@ -5,13 +5,11 @@ using TanksMP;
 /// <summary>
 /// 경험치와 전적(킬/데스/어시스트/판수)을 불러온다.
 /// </summary>
-public class Http_LoadGameData : HttpBase
+public class Http_LoadGameData : HttpPost
 {
 	protected override WWW GetWWW()
 	{
-		m_httpWWW = new HttpWWW_form(dmAccountDataManager.ServerUrl("load_gamedata"));
-		m_httpWWW.SetJson(dmAccountDataManager.instance.SessionPacket());
-		return base.GetWWW();
+		return Post("load_gamedata", SessionPacket());
 	}
 
 	protected override void ReceiveData(Dictionary<string, object> _data)

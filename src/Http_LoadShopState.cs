@@ -4,13 +4,11 @@ using UnityEngine;
 /// <summary>
 /// 상점 상태(잠금, 기간제 만료일 JSON)를 불러와 dmAccountDataManager.shopState 에 두고 상점에 적용한다.
 /// </summary>
-public class Http_LoadShopState : HttpBase
+public class Http_LoadShopState : HttpPost
 {
 	protected override WWW GetWWW()
 	{
-		m_httpWWW = new HttpWWW_form(dmAccountDataManager.ServerUrl("load_shop"));
-		m_httpWWW.SetJson(dmAccountDataManager.instance.SessionPacket());
-		return base.GetWWW();
+		return Post("load_shop", SessionPacket());
 	}
 
 	protected override void ReceiveData(Dictionary<string, object> _data)

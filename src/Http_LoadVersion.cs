@@ -5,13 +5,11 @@ using TanksMP;
 /// <summary>
 /// 게임 서버의 최신 버전을 받아 앱 버전과 비교한다. 같으면 로그인 화면으로, 다르면 업데이트 안내.
 /// </summary>
-public class Http_LoadVersion : HttpBase
+public class Http_LoadVersion : HttpPost
 {
 	protected override WWW GetWWW()
 	{
-		m_httpWWW = new HttpWWW_form(dmAccountDataManager.ServerUrl("version"));
-		m_httpWWW.SetJson(new JSONObject());
-		return base.GetWWW();
+		return Post("version", new JSONObject());
 	}
 
 	protected override void ReceiveData(Dictionary<string, object> _data)

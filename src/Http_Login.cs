@@ -6,16 +6,14 @@ using TanksMP;
 /// id / pw 로 게임 서버에 로그인. 성공하면 닉네임과 세션을 받고 계정 데이터를 불러온다.
 /// 계정이 없으면(result 1) 닉네임 설정 창을 띄워 가입시킨다.
 /// </summary>
-public class Http_Login : HttpBase
+public class Http_Login : HttpPost
 {
 	protected override WWW GetWWW()
 	{
 		JSONObject js = new JSONObject();
 		js.AddField("id", (string)dmAccountDataManager.instance.id);
 		js.AddField("pw", (string)dmAccountDataManager.instance.pw);
-		m_httpWWW = new HttpWWW_form(dmAccountDataManager.ServerUrl("login"));
-		m_httpWWW.SetJson(js);
-		return base.GetWWW();
+		return Post("login", js);
 	}
 
 	protected override void ReceiveData(Dictionary<string, object> _data)

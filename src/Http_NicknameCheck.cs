@@ -5,15 +5,13 @@ using TanksMP;
 /// <summary>
 /// 닉네임 중복 확인. 사용 가능하면 그 닉네임으로 가입(UIMain.SetNickName), 이미 있으면 안내.
 /// </summary>
-public class Http_NicknameCheck : HttpBase
+public class Http_NicknameCheck : HttpPost
 {
 	protected override WWW GetWWW()
 	{
 		JSONObject js = new JSONObject();
 		js.AddField("nickname", (string)dmAccountDataManager.instance.nickname);
-		m_httpWWW = new HttpWWW_form(dmAccountDataManager.ServerUrl("nickname_check"));
-		m_httpWWW.SetJson(js);
-		return base.GetWWW();
+		return Post("nickname_check", js);
 	}
 
 	protected override void ReceiveData(Dictionary<string, object> _data)

@@ -5,7 +5,7 @@ using TanksMP;
 /// <summary>
 /// id / pw / 닉네임으로 계정을 만든다. 받은 세션으로 새 계정의 데이터를 불러온다.
 /// </summary>
-public class Http_SignUp : HttpBase
+public class Http_SignUp : HttpPost
 {
 	protected override WWW GetWWW()
 	{
@@ -13,9 +13,7 @@ public class Http_SignUp : HttpBase
 		js.AddField("id", (string)dmAccountDataManager.instance.id);
 		js.AddField("pw", (string)dmAccountDataManager.instance.pw);
 		js.AddField("nickname", (string)dmAccountDataManager.instance.nickname);
-		m_httpWWW = new HttpWWW_form(dmAccountDataManager.ServerUrl("signup"));
-		m_httpWWW.SetJson(js);
-		return base.GetWWW();
+		return Post("signup", js);
 	}
 
 	protected override void ReceiveData(Dictionary<string, object> _data)

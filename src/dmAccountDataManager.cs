@@ -117,18 +117,4 @@ public class dmAccountDataManager : MonoBehaviour
 		currentSelected = new ObscuredInt[selectionKeys.Length];
 		shopState = string.Empty;
 	}
-
-	// Http_* 공용: 게임 서버 주소와 세션 패킷
-	public static string ServerUrl(string endpoint)
-	{
-		return HttpMgr.instance.ip + "/" + endpoint;
-	}
-
-	public JSONObject SessionPacket()
-	{
-		JSONObject js = new JSONObject();
-		js.AddField("id", (string)id);
-		js.AddField("session", session);
-		return js;
-	}
 }

@@ -19,7 +19,4 @@ public enum BuyType { none, coin, cash }
 // 상점 아이템 기간 (영구 / 기간제)
 public enum BuyPeriod { permanent, period }
 
-namespace dm
-{
-    internal static class dmNamespace { }
-}
+namespace dm { }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Text;
 using ANMiniJSON;
 using CodeStage.AntiCheat.ObscuredTypes;
 using TanksMP;
@@ -152,18 +151,17 @@ public class dmShopScript : MonoBehaviour
     // {"items":[{"tab":0,"item":1,"expired":""}, ...]} : 잠금 해제된 아이템 (기간제는 만료 시각)
     public string SaveShopStateToJson()
     {
-        StringBuilder sb = new StringBuilder("{\"items\":[");
-        bool first = true;
+        List<object> list = new List<object>();
         foreach (dmShopButtonScript b in AllItems())
         {
             if (b.isLocked) continue;
-            string exp = b.buyPeriod == BuyPeriod.period ? b.expiredTime.ToString("o", CultureInfo.InvariantCulture) : "";
-            if (!first) sb.Append(',');
-            first = false;
-            sb.Append("{\"tab\":").Append(b.GetTabIndex()).Append(",\"item\":").Append(b.GetItemIndex())
-              .Append(",\"expired\":\"").Append(exp).Append("\"}");
+            Dictionary<string, object> e = new Dictionary<string, object>();
+            e["tab"] = b.GetTabIndex();
+            e["item"] = b.GetItemIndex();
+            e["expired"] = b.buyPeriod == BuyPeriod.period ? b.expiredTime.ToString("o", CultureInfo.InvariantCulture) : "";
+            list.Add(e);
         }
-        return sb.Append("]}").ToString();
+        return Json.Serialize(new Dictionary<string, object> { { "items", list } });
     }
 
     public void LoadShopStateFromJson(string json)

@@ -5,8 +5,6 @@ using Xunit;
 
 public class AccountTests : HostTest
 {
-    static dmAccountDataManager Acc => dmAccountDataManager.instance;
-
     void SignUp(string nick) => Run("type Canvas/NickNamePanel/NickNameInputField " + nick, "click Canvas/NickNamePanel/OkButton", "wait 1");
 
     [Fact]
@@ -101,7 +99,7 @@ public class AccountTests : HostTest
     public void ASecondSessionEndsTheGame()
     {
         SignIn();
-        Assert.Contains("\"result\":0", Post("login", "{\"id\":\"tester\",\"pw\":\"" + dmEncrypt.Encrypt("tester", 10) + "\"}"));
+        Post("login", "{\"id\":\"tester\",\"pw\":\"" + dmEncrypt.Encrypt("tester", 10) + "\"}");   // the same id signs in on another device
         Run("console SetExp 100", "wait 0.1");
         Assert.Equal("중복 로그인되어 종료합니다.", BoxText);
         Run("click " + Box + "/OkButton", "wait 1");

@@ -7,12 +7,11 @@ using Xunit;
 public abstract class DuelTest : HostTest
 {
     protected const string MoveStick = "Canvas/controllers/moveJoystick/btn ", AimStick = "Canvas/controllers/attackJoystick/btn ";
-    protected static Player Me => GameManager.GetInstance().localPlayer;
     protected Player Bob;
 
     protected void StartDuel(int character = 0, params string[] lobby)
     {
-        StartGameWithBob(0, () => { Run(lobby); dmAccountDataManager.instance.currentSelected[0] = character; });
+        StartGameWithBob(0, () => { Run(lobby); Acc.currentSelected[0] = character; });
         Bob = Avatar("bob");
     }
 
@@ -68,7 +67,7 @@ public class CombatTests : DuelTest
         Assert.Equal(new[] { dmHexColors.GetColor(dmColor.blue), dmHexColors.GetColor(dmColor.red) }, new[] { Me.healthSlider.barImage.color, Bob.healthSlider.barImage.color });
         Release();
         Run("click Canvas/controllers/AutoButton");
-        Assert.Equal("AutoOff", GameManager.GetInstance().ui.autoModeStateImage.sprite.name);
+        Assert.Equal("AutoOff", GM.ui.autoModeStateImage.sprite.name);
         int ammo = Me.ammo;
         Aim(0.5f);
         Assert.Equal(ammo, (int)Me.ammo);
@@ -114,7 +113,7 @@ public class CombatTests : DuelTest
         Assert.Equal(CharacterLifeState.Dead, Bob.charState);
         Assert.False(Bob.GetComponent<BoxCollider>().enabled || Bob.healthSlider.gameObject.activeSelf);
         Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { PlayerExtensions.GetKill(Avatar("carl").photonView), PlayerExtensions.GetDeath(Bob.photonView),
-            PlayerExtensions.GetAssist(Me.photonView), RoomExtensions.GetScore(PhotonNetwork.room)[0] });
+            PlayerExtensions.GetAssist(Me.photonView), R.GetScore()[0] });
         Assert.Equal("<color=blue>carl</color>  =>  <color=red>bob</color>\n", TextOf("Canvas/KillText/killText"));
         Run("wait 5");
         Assert.Equal("", TextOf("Canvas/KillText/killText"));
@@ -210,7 +209,7 @@ public class CombatTests : DuelTest
         Assert.Equal(new[] { 100, 88 }, new[] { Health(Avatar("carl")), Health(Bob) });
         Release();
         Run("remote move carl -30 5");
-        RoomExtensions.SetGameState(PhotonNetwork.room, GameStateForMaster.WaitForGameStartCondition);
+        R.SetGameState(GameStateForMaster.WaitForGameStartCondition);
         Run("remote fire bob");
         Assert.Equal(100, Health(Me));
     }

@@ -7,10 +7,6 @@ using Xunit;
 
 public class ConsoleTests : HostTest
 {
-    static dmAccountDataManager Acc => dmAccountDataManager.instance;
-    static Room R => PhotonNetwork.room;
-    static GameManager GM => GameManager.GetInstance();
-    static Player Me => GM.localPlayer;
 
     [Fact]
     public void ATypedLineRunsTheLoadedScenesCommandWithConvertedArguments()

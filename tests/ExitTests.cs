@@ -28,8 +28,8 @@ public class ExitTests : HostTest
     public void QuittingSignedInSavesTheSelectionsAndEndsTheSession()
     {
         SignIn();
-        string session = dmAccountDataManager.instance.session;
-        dmAccountDataManager.instance.currentSelected[1] = 2;
+        string session = Acc.session;
+        Acc.currentSelected[1] = 2;
         Run("key Escape", "key Escape", "wait 1");
         Assert.True(GameHost.Quit);
         Assert.Contains("\"result\":5", Post("load_cursel", "{\"id\":\"tester\",\"session\":\"" + session + "\"}"));

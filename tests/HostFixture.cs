@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using Host;
+using TanksMP;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -24,11 +25,7 @@ public abstract class HostTest : IDisposable
                     if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly) f.SetValue(null, null);
         System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         EngineHost.Reset();
-        EngineHost.Output = null;
-        EngineHost.LogToOutput = false;
-        GameHost.ServerPort = 0;
         GameHost.ServerVersion = serverVersion;
-        GameHost.PrefsFile = null;
         GameHost.NoInternet = noInternet;
         GameHost.GoogleAccount = "google-user";
         GameHost.FacebookAccount = "fb-user";
@@ -45,6 +42,10 @@ public abstract class HostTest : IDisposable
         return all;
     }
 
+    protected static Room R => PhotonNetwork.room;
+    protected static GameManager GM => GameManager.GetInstance();
+    protected static dmAccountDataManager Acc => dmAccountDataManager.instance;
+    protected static Player Me => GM.localPlayer;
     protected static GameObject Obj(string path) => GameHost.FindPath(path);
     protected static bool Active(string path) { var o = Obj(path); return o != null && o.activeInHierarchy; }
     protected static string TextOf(string path) => Obj(path).GetComponent<Text>().text;

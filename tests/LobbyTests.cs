@@ -11,7 +11,6 @@ public class LobbyTests : HostTest
 {
     const string Main = "click Canvas/MainPanel/", Cr = "Canvas/CreateRoomPanel/",
         Fr = "Canvas/FindRoomPanel/", Item = Fr + "RoomList/RoomItem(Clone)", Set = "Canvas/SettingPanel/";
-    static Room R => PhotonNetwork.room;
     static string Scene => SceneManager.GetActiveScene().name;
     static bool On(string path) => Obj(path).GetComponent<Toggle>().isOn;
 
@@ -48,8 +47,7 @@ public class LobbyTests : HostTest
         Run(Main + "SettingButton");
         Assert.False(On(Set + "IsHapticToggle"));
         Run("click " + Set + "ExitButton", Main + "CreateRoomButton", "click " + Cr + "CreateButton", "wait 2");
-        var gm = GameManager.GetInstance();
-        Assert.Equal((false, true, 0.3f), (gm.isHaptic, gm.ui.moveJoystick.btn.isDynamicType, Camera.main.GetComponent<AudioSource>().volume));
+        Assert.Equal((false, true, 0.3f), (GM.isHaptic, GM.ui.moveJoystick.btn.isDynamicType, Camera.main.GetComponent<AudioSource>().volume));
     }
 
     [Fact]

@@ -6,9 +6,6 @@ using Xunit;
 // Team deathmatch: the signed-in creator (Tester) and remote players in the stand-in cloud.
 public class MatchTests : HostTest
 {
-    static Room R => PhotonNetwork.room;
-    static GameManager GM => GameManager.GetInstance();
-    static Player Me => GM.localPlayer;
     const string Blue = "click Canvas/dashboard/teamSelectButton/BlueTeamButton", Over = "Canvas/gameOverMenu/gameOverText";
 
     void CreateRoom(bool autoTeam = true)
@@ -95,21 +92,20 @@ public class MatchTests : HostTest
     public void AKillScoresForTheTeam_ReachingMaxScoreEndsTheGameWithRewards()
     {
         StartGameWithBob();
-        var acc = dmAccountDataManager.instance;
-        int coin = acc.coin, exp = acc.exp;
+        int coin = Acc.coin, exp = Acc.exp;
         Run("console ChangeMaxScore 1", "console SetKill 3", "remote move bob -12 " + Me.transform.position.z);
         for (int i = 0; i < 30 && R.IsOpen; i++) Run("remote fire bob");
         Assert.Equal(new[] { 0, 1 }, R.GetScore());
         Assert.Equal("패배\nRed 팀 승리", TextOf(Over));
         // kills 3, deaths 1: exp 3*10 - 1*3 = 27 (x3 gained), coin 270
         Assert.Equal("270코인 획득!\n81 경험치 획득!", TextOf("Canvas/gameOverMenu/ResultText"));
-        Assert.True(acc.coin == coin + 270 && acc.exp == exp + 81 && acc.totalkill == 3 && acc.totaldeath == 1);
+        Assert.True(Acc.coin == coin + 270 && Acc.exp == exp + 81 && Acc.totalkill == 3 && Acc.totaldeath == 1);
         Run("wait 3.5");
         Assert.True(Active("Canvas/gameOverMenu"));
-        acc.coin = 0;   // the game server kept the reward
+        Acc.coin = 0;   // the game server kept the reward
         HttpMgr.instance.loadCoinCash.Perform();
         Run("wait 0.5");
-        Assert.Equal(coin + 270, (int)acc.coin);
+        Assert.Equal(coin + 270, (int)Acc.coin);
     }
 
     [Fact]

@@ -6,8 +6,7 @@ using Xunit;
 // Powerups on the map and pooled effects, in a started team-deathmatch game against the remote player bob.
 public class PowerupTests : HostTest
 {
-    static GameManager GM => GameManager.GetInstance();
-    static Player Bob => Object.FindObjectsOfType<Player>().First(p => p != GM.localPlayer);
+    static Player Bob => Object.FindObjectsOfType<Player>().First(p => p != Me);
     static ObjectSpawner Spawner(string name) => Obj(name).GetComponent<ObjectSpawner>();
 
     [Fact]

@@ -8,7 +8,6 @@ public class ShopTests : HostTest
 {
     const string Tab0 = "Canvas/ShopPanel/Tabs/Tab0/Viewport/Content/", Ok = "click " + Box + "/OkButton";
 
-    static dmAccountDataManager Acc => dmAccountDataManager.instance;
     static dmShopButtonScript Item(int tab, int item) => dmShopScript.instance.items[tab, item];
     static bool Selected(int tab, int item)
     {
@@ -131,33 +130,25 @@ public class ShopTests : HostTest
     {
         OpenShop();
         string failed = null;
-        Action<string> onFailed = id => failed = id;
-        UnityIAPManager.purchaseFailedEvent += onFailed;
-        try
-        {
-            Assert.Equal("5,500 원", TextOf("Canvas/ShopPanel/CashUnits/CashUnit1/BuyButton/Text"));
-            Assert.Equal("550(10%)", TextOf("Canvas/ShopPanel/CashUnits/CashUnit1/AmountText"));
-            Run("click Canvas/ShopPanel/CashUnits/CashUnit1/BuyButton", "wait 1");
-            Assert.Equal("cash_550", failed);
-            Assert.True(Active("Canvas/BillingErrorWindow"));
-            Assert.Equal(0, (int)Acc.cash);
+        UnityIAPManager.purchaseFailedEvent += id => failed = id;
+        Assert.Equal("5,500 원", TextOf("Canvas/ShopPanel/CashUnits/CashUnit1/BuyButton/Text"));
+        Assert.Equal("550(10%)", TextOf("Canvas/ShopPanel/CashUnits/CashUnit1/AmountText"));
+        Run("click Canvas/ShopPanel/CashUnits/CashUnit1/BuyButton", "wait 1");
+        Assert.Equal("cash_550", failed);
+        Assert.True(Active("Canvas/BillingErrorWindow"));
+        Assert.Equal(0, (int)Acc.cash);
 
-            Run("click Canvas/BillingErrorWindow/CloseButton");
-            BillingStore.Pay("cash_550");
-            Run("click Canvas/ShopPanel/CashUnits/CashUnit1/BuyButton", "wait 1");
-            Assert.Equal(550, (int)Acc.cash);
-            Assert.Equal("550", TextOf("Canvas/ShopPanel/CashText"));
-            Assert.False(Active("Canvas/BillingErrorWindow"));
+        Run("click Canvas/BillingErrorWindow/CloseButton");
+        BillingStore.Pay("cash_550");
+        Run("click Canvas/ShopPanel/CashUnits/CashUnit1/BuyButton", "wait 1");
+        Assert.Equal(550, (int)Acc.cash);
+        Assert.Equal("550", TextOf("Canvas/ShopPanel/CashText"));
+        Assert.False(Active("Canvas/BillingErrorWindow"));
 
-            Run("console MakeValidationFail true");
-            BillingStore.Pay("cash_550");
-            Run("click Canvas/ShopPanel/CashUnits/CashUnit1/BuyButton", "wait 1");
-            Assert.Equal(550, (int)Acc.cash);
-        }
-        finally
-        {
-            UnityIAPManager.purchaseFailedEvent -= onFailed;
-            dmBillingManager.makeFailed = false;
-        }
+        Run("console MakeValidationFail true");
+        BillingStore.Pay("cash_550");
+        Run("click Canvas/ShopPanel/CashUnits/CashUnit1/BuyButton", "wait 1");
+        Assert.Equal(550, (int)Acc.cash);
+        dmBillingManager.makeFailed = false;
     }
 }

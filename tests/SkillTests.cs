@@ -16,7 +16,7 @@ public class SkillTests : DuelTest
     public void ASkillIsUsedOnReleaseOrCancelledAndCoolsDown()
     {
         StartDuel();
-        var ui = GameManager.GetInstance().ui;
+        var ui = GM.ui;
         Assert.Equal(new[] { "IconRun", "IconDoubleShot", "IconEnergyBall" }, ui.skillJoystick.Select(s => s.infoImage.sprite.name));
         Run("touch " + Stick(0) + "560 200", "drag " + Stick(0) + "560 250");
         Assert.True(Active("Canvas/skillCancelImage"));

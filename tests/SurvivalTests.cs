@@ -5,8 +5,6 @@ using Xunit;
 
 public class SurvivalTests : HostTest
 {
-    const string Me = "Player(Clone)_1";
-    static Room R => PhotonNetwork.room;
     static AIPathCustom[] Zombies => Object.FindObjectsOfType<AIPathCustom>();
 
     // quick play creates a zombie-survival room: "Wave 1" shows 6 s later, its zombies come out 3 s after that
@@ -46,23 +44,22 @@ public class SurvivalTests : HostTest
     {
         StartWave();
         Run("console SetHealth 1000", "wait 3");
-        var me = Obj(Me).GetComponent<Player>();
         var z = Zombies[0];
-        float before = (z.transform.position - me.transform.position).magnitude;
+        float before = (z.transform.position - Me.transform.position).magnitude;
         Run("wait 1");
-        Assert.True((z.transform.position - me.transform.position).magnitude < before - 2);
-        Assert.Same(me, z.target);
+        Assert.True((z.transform.position - Me.transform.position).magnitude < before - 2);
+        Assert.Same(Me, z.target);
         Run("wait 8");
-        Assert.InRange(me.GetView().GetHealth(), 1, 999);
+        Assert.InRange(Me.GetView().GetHealth(), 1, 999);
         Run("console SetDamage 100", "touch Canvas/controllers/attackJoystick/btn 700 90", "drag Canvas/controllers/attackJoystick/btn 720 90", "wait 0.2");
-        foreach (var o in Zombies) o.transform.position = me.transform.position + me.turret.forward * 3;   // in the line of fire
-        var bob = me.transform.position + me.turret.forward * 1.5f;   // shots pass a player: only zombies are targets here
+        foreach (var o in Zombies) o.transform.position = Me.transform.position + Me.turret.forward * 3;   // in the line of fire
+        var bob = Me.transform.position + Me.turret.forward * 1.5f;   // shots pass a player: only zombies are targets here
         Run("remote join Bob", "remote team Bob 0", "remote spawn Bob", "remote move Bob " + bob.x + " " + bob.z);
         Run("wait 0.3");
-        Assert.True(me.GetView().GetKill() > 0);
+        Assert.True(Me.GetView().GetKill() > 0);
         Assert.Contains(Zombies, o => o.aiState == AIState.dead);
         Run("release Canvas/controllers/attackJoystick/btn 720 90", "wait 1.5");
-        Assert.Equal(3 - me.GetView().GetKill(), Zombies.Length);
+        Assert.Equal(3 - Me.GetView().GetKill(), Zombies.Length);
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -72,8 +69,8 @@ public class SurvivalTests : HostTest
         StartWave();
         Run("wait 3", "console SetWave 5", "console KillAllZombies", "wait 2");
         Assert.Equal("5클리어 보너스!\n경험치 + 5\n코인 + 20", TextOf("Canvas/waveBonusText"));
-        Assert.Equal(5, (int)GameManager.GetInstance().perWave5BonusExp);
-        Assert.Equal(20, (int)GameManager.GetInstance().perWave5BonusCoin);
+        Assert.Equal(5, (int)GM.perWave5BonusExp);
+        Assert.Equal(20, (int)GM.perWave5BonusCoin);
         Assert.Contains(AudioSource.PlayedClips, c => c.EndsWith("Wave5Clear"));
         Run("wait 5");
         Assert.Equal("", TextOf("Canvas/waveBonusText"));
@@ -84,13 +81,13 @@ public class SurvivalTests : HostTest
     public void ClearingWaveTenEndsTheGameAsClearedWithBothBonuses()
     {
         StartWave();
-        int coin = (int)dmAccountDataManager.instance.coin;
+        int coin = (int)Acc.coin;
         Run("wait 3", "console SetWave 10", "console SetKill 10", "console KillAllZombies", "wait 2");
         Assert.Equal(11, R.GetWave());
         Assert.Equal("클리어!", TextOf("Canvas/gameOverMenu/gameOverText"));
         // 10 kills weighted x0.1 (team deathmatch: 1000 coin, 300 exp) plus both bonuses
         Assert.Equal("100코인 획득! + 60 보너스\n30 경험치 획득! + 15 보너스", TextOf("Canvas/gameOverMenu/ResultText"));
-        Assert.Equal(coin + 160, (int)dmAccountDataManager.instance.coin);
+        Assert.Equal(coin + 160, (int)Acc.coin);
         Assert.False(R.IsOpen);
     }
 
@@ -99,7 +96,7 @@ public class SurvivalTests : HostTest
     {
         StartWave();
         Run("console SetHealth 1", "wait 12");
-        Assert.Equal(CharacterLifeState.Dead, Obj(Me).GetComponent<Player>().charState);
+        Assert.Equal(CharacterLifeState.Dead, Me.charState);
         Assert.Equal("전멸! 게임 종료", TextOf("Canvas/gameOverMenu/gameOverText"));
         Assert.Equal(1, PhotonNetwork.player.GetDeath());
     }
@@ -120,19 +117,18 @@ public class SurvivalTests : HostTest
     {
         StartWave();
         Run("remote join Bob", "remote team Bob 0", "remote spawn Bob");
-        var me = Obj(Me).GetComponent<Player>();
-        me.invincibleTime = Time.time + 5;
-        me.TakeDamageFromAI(10);
-        Assert.Equal(100, me.GetView().GetHealth());
-        me.invincibleTime = 0;
-        me.armoredUntil = Time.time + 5;
-        me.TakeDamageFromAI(10);
-        Assert.Equal(95, me.GetView().GetHealth());
-        me.TakeDamageFromAI(400);
+        Me.invincibleTime = Time.time + 5;
+        Me.TakeDamageFromAI(10);
+        Assert.Equal(100, Me.GetView().GetHealth());
+        Me.invincibleTime = 0;
+        Me.armoredUntil = Time.time + 5;
+        Me.TakeDamageFromAI(10);
+        Assert.Equal(95, Me.GetView().GetHealth());
+        Me.TakeDamageFromAI(400);
         Run("wait 0.5");
         Assert.Equal("30초 후 부활", TextOf("Canvas/respawningPanel/spawnDelayText"));
         Run("click Canvas/respawningPanel/InstantReviveButton", "wait 0.5");
-        Assert.Equal(CharacterLifeState.Alived, me.charState);   // or the instant revive
+        Assert.Equal(CharacterLifeState.Alived, Me.charState);   // or the instant revive
         Assert.True(R.IsOpen);
         R.SetGameState(GameStateForMaster.GameResult);
         var bob = Obj("Player(Clone)_2").GetComponent<Player>();

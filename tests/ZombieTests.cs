@@ -4,9 +4,8 @@ using Xunit;
 
 public class ZombieTests : HostTest
 {
-    const string Me = "Player(Clone)_1", Bob = "Player(Clone)_2";
+    const string Bob = "Player(Clone)_2";
     static Player P(string path) => Obj(path).GetComponent<Player>();
-    static Room R => PhotonNetwork.room;
     static UnityEngine.UI.Text Label(string path) => Obj(path).GetComponent<UnityEngine.UI.Text>();
 
     // the zombie attacks with the attack joystick: zombie attack state → Ani_Fire_Event → attack collider
@@ -20,9 +19,9 @@ public class ZombieTests : HostTest
         Assert.Equal(GameStateForMaster.Playing, R.GetGameState());
         Assert.InRange(R.GetRoundTime(), 85, 90);
         Assert.InRange(R.GetStartTime(), 5, 10);
-        Assert.False(P(Me).GetView().GetIsZombie() || P(Bob).GetView().GetIsZombie());
+        Assert.False(Me.GetView().GetIsZombie() || P(Bob).GetView().GetIsZombie());
         Run("console SetStartTime", "wait 2.5");
-        var z = P(Me).GetView().GetIsZombie() ? P(Me) : P(Bob);
+        var z = Me.GetView().GetIsZombie() ? Me : P(Bob);
         Assert.True(z.GetView().GetIsZombie());
         Assert.Equal(1.5f, (float)z.attackRange);
         Assert.Equal(0f, (float)z.damage);
@@ -37,15 +36,15 @@ public class ZombieTests : HostTest
     public void AZombieAttackInfectsATouchedHumanAndTheZombiesWinTheRound()
     {
         StartGameWithBob(1);
-        Run("console ChangeToZombie true", "remote move bob " + P(Me).transform.position.x + " " + (P(Me).transform.position.z + 1));
+        Run("console ChangeToZombie true", "remote move bob " + Me.transform.position.x + " " + (Me.transform.position.z + 1));
         Attack();
         Assert.True(P(Bob).GetView().GetIsZombie());
-        Assert.Equal(1, P(Me).GetView().GetKill());
+        Assert.Equal(1, Me.GetView().GetKill());
         Assert.Equal(1, P(Bob).GetView().GetDeath());
         Assert.Contains("Tester", TextOf("Canvas/KillText/killText"));
         Assert.Equal("Zombie Win.", TextOf("Canvas/roundWinnerText"));
         Assert.Equal(1, R.GetScore()[1]);
-        Assert.True(GameManager.GetInstance().CheckIsZombieRoundOver());
+        Assert.True(GM.CheckIsZombieRoundOver());
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -56,11 +55,11 @@ public class ZombieTests : HostTest
         Run("console tp", "console SetRoundTime", "wait 2.5");
         Assert.Equal("Human Win.", TextOf("Canvas/roundWinnerText"));
         Assert.Equal(new[] { 1, 0 }, R.GetScore());
-        Assert.Equal(2, P(Me).GetView().GetKill());
+        Assert.Equal(2, Me.GetView().GetKill());
         Run("wait 3.5");
         Assert.Equal("", TextOf("Canvas/roundWinnerText"));
         Assert.InRange(R.GetRoundTime(), 85, 90);
-        Assert.InRange(P(Me).transform.position.x, -23f, -17f);   // back in the team spawn area
+        Assert.InRange(Me.transform.position.x, -23f, -17f);   // back in the team spawn area
         Run("console SetTime", "wait 3");
         Assert.Equal("60코인 획득!\n18 경험치 획득!", TextOf("Canvas/gameOverMenu/ResultText"));   // 2 kills x 0.3
         Run("wait 3");
@@ -74,16 +73,16 @@ public class ZombieTests : HostTest
         StartGameWithBob(1);
         Run("console ChangeToZombie true", "remote move bob 20 0", "wait 0.5");
         Assert.Equal(1, FogOfWar.RevealFaction);
-        Assert.Equal((1, 8f, 0, 12f), (P(Me)._Revealer.Faction, P(Me)._Revealer.VisionRange, P(Bob)._Revealer.Faction, P(Bob)._Revealer.VisionRange));
+        Assert.Equal((1, 8f, 0, 12f), (Me._Revealer.Faction, Me._Revealer.VisionRange, P(Bob)._Revealer.Faction, P(Bob)._Revealer.VisionRange));
         Assert.False(Active(Bob + "/HideObject"));
-        Run("remote move bob " + P(Me).transform.position.x + " " + (P(Me).transform.position.z + 4), "wait 0.3");
+        Run("remote move bob " + Me.transform.position.x + " " + (Me.transform.position.z + 4), "wait 0.3");
         Assert.True(Active(Bob + "/HideObject"));
         Run("remote move bob 20 0", "console SetCharacterRangeAndAdapt 50", "wait 0.5");
         Assert.True(Active(Bob + "/HideObject"));
         Assert.Equal(50f, dmMinimapScript.instance.mySightRange);
         Run("console SetMapFaction 0", "console SetPlayerFaction 0", "wait 0.3");
         Assert.Equal(0, FogOfWar.RevealFaction);
-        Assert.Equal(0, P(Me)._Revealer.Faction);
+        Assert.Equal(0, Me._Revealer.Faction);
         Run("console GetMapFaction");
         Assert.Equal("0", Log[^1]);
     }
@@ -93,7 +92,7 @@ public class ZombieTests : HostTest
     {
         StartGameWithBob(1);
         Run("console ChangeToZombie true", "wait 1");
-        Assert.Equal(1, P(Me).GetView().GetTeam());
+        Assert.Equal(1, Me.GetView().GetTeam());
         Assert.Equal(0, P(Bob).GetView().GetTeam());
         Assert.Equal(Color.red, Label("Canvas/dashboard/name/Name00").color);
         Assert.Equal(Color.blue, Label("Canvas/dashboard/name/Name10").color);
@@ -104,14 +103,13 @@ public class ZombieTests : HostTest
     public void RoundRules_NoInfectionBetweenRoundsAndAScoreEndsTheGame()
     {
         StartGameWithBob(1);
-        var gm = GameManager.GetInstance();
-        Assert.True(gm.CheckIsThereNoZombie());
-        Assert.False(gm.CheckIsZombieRoundOver());
-        Run("remote move bob " + P(Me).transform.position.x + " " + (P(Me).transform.position.z + 1));
+                Assert.True(GM.CheckIsThereNoZombie());
+        Assert.False(GM.CheckIsZombieRoundOver());
+        Run("remote move bob " + Me.transform.position.x + " " + (Me.transform.position.z + 1));
         Attack();   // a human's attack infects nobody
         Assert.False(P(Bob).GetView().GetIsZombie());
         Run("console SetRoundTime", "wait 2.5", "console ChangeToZombie true");
-        Assert.False(gm.CheckIsThereNoZombie() || gm.CheckIsZombieRoundOver());
+        Assert.False(GM.CheckIsThereNoZombie() || GM.CheckIsZombieRoundOver());
         Attack();   // the round is over: no infection
         Assert.False(P(Bob).GetView().GetIsZombie());
         Assert.True(R.IsOpen);

@@ -1,12 +1,14 @@
 // Stand-in for the game's HTTP game server: a loopback HttpListener keeping accounts in memory (one endpoint per Http_* class).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
+using ANMiniJSON;
 
 namespace GameServer
 {
@@ -22,12 +24,11 @@ namespace GameServer
 		}
 
 		static HttpListener listener;
-		static Thread thread;
 		static readonly object gate = new object();
 		static Dictionary<string, Account> accounts = new Dictionary<string, Account>();
 		static int sessionSeq;
 
-		public static int Start(int port)
+		public static void Start(int port)
 		{
 			Stop();
 			if (port == 0)
@@ -43,9 +44,7 @@ namespace GameServer
 			listener.Start();
 			Url = "127.0.0.1:" + port;
 			var l = listener;
-			thread = new Thread(() => Loop(l)) { IsBackground = true, Name = "GameServer" };
-			thread.Start();
-			return port;
+			new Thread(() => Loop(l)) { IsBackground = true, Name = "GameServer" }.Start();
 		}
 
 		public static void Stop()
@@ -55,9 +54,7 @@ namespace GameServer
 				try { listener.Stop(); listener.Close(); } catch (Exception) { }
 				listener = null;
 			}
-			thread = null;
 			Url = null;
-			lock (gate) accounts = new Dictionary<string, Account>();
 		}
 
 		static void Loop(HttpListener l)
@@ -70,9 +67,9 @@ namespace GameServer
 				{
 					string body;
 					using (var r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = r.ReadToEnd();
-					string packet = FormField(body, "packet") ?? FormField(ctx.Request.Url.Query.TrimStart('?'), "packet") ?? "{}";
+					var packet = Json.Deserialize(FormField(body, "packet")) as Dictionary<string, object> ?? new Dictionary<string, object>();
 					Dictionary<string, object> answer;
-					lock (gate) answer = Handle(ctx.Request.Url.AbsolutePath.Trim('/'), Parse(packet));
+					lock (gate) answer = Handle(ctx.Request.Url.AbsolutePath.Trim('/'), packet);
 					byte[] bytes = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(answer));
 					ctx.Response.ContentType = "application/json; charset=utf-8";
 					ctx.Response.ContentLength64 = bytes.Length;
@@ -95,31 +92,14 @@ namespace GameServer
 
 		static string Unescape(string s) { return Uri.UnescapeDataString(s.Replace('+', ' ')); }
 
-		static Dictionary<string, string> Parse(string json)
-		{
-			var d = new Dictionary<string, string>();
-			try
-			{
-				using var doc = JsonDocument.Parse(json);
-				if (doc.RootElement.ValueKind != JsonValueKind.Object) return d;
-				foreach (var p in doc.RootElement.EnumerateObject())
-					d[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : p.Value.GetRawText();
-			}
-			catch (JsonException) { }
-			return d;
-		}
-
 		static Dictionary<string, object> R(int result) { return new Dictionary<string, object> { { "result", result } }; }
 
-		static string S(Dictionary<string, string> q, string k) { return q.TryGetValue(k, out var v) ? v : ""; }
+		static string S(Dictionary<string, object> q, string k) { return q.TryGetValue(k, out var v) ? Convert.ToString(v, CultureInfo.InvariantCulture) : ""; }
 
-		static int I(Dictionary<string, string> q, string k)
-		{
-			return q.TryGetValue(k, out var v) && double.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var n) ? (int)n : 0;
-		}
+		static int I(Dictionary<string, object> q, string k) { return q.TryGetValue(k, out var v) ? Convert.ToInt32(v, CultureInfo.InvariantCulture) : 0; }
 
 		// result: 0 ok, 1 no account / name taken / refused, 2 wrong password, 4 id exists, 5 another session logged in, 9 unknown endpoint
-		static Dictionary<string, object> Handle(string path, Dictionary<string, string> q)
+		static Dictionary<string, object> Handle(string path, Dictionary<string, object> q)
 		{
 			string id = S(q, "id");
 			accounts.TryGetValue(id, out Account a);
@@ -137,12 +117,12 @@ namespace GameServer
 				case "nickname_check": return R(NicknameTaken(S(q, "nickname")) ? 1 : 0);
 				case "signup":
 				{
-					if (id == "" || a != null) return R(4);
+					if (a != null) return R(4);
 					string nick = S(q, "nickname");
-					if (nick == "" || NicknameTaken(nick)) return R(1);
+					if (NicknameTaken(nick)) return R(1);
 					a = new Account { id = id, pw = S(q, "pw"), nickname = nick, session = NewSession() };
 					accounts[id] = a;
-					var r = R(0); r["nickname"] = a.nickname; r["session"] = a.session; return r;
+					var r = R(0); r["session"] = a.session; return r;
 				}
 				case "logout":
 					if (a != null && a.session == S(q, "session")) a.session = "";
@@ -178,6 +158,6 @@ namespace GameServer
 			return false;
 		}
 
-		static string NewSession() { return "s" + (++sessionSeq) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8); }
+		static string NewSession() { return "s" + (++sessionSeq); }
 	}
 }

@@ -30,19 +30,16 @@ namespace ExitGames.Client.Photon.Chat
         internal static readonly Dictionary<string, List<ChatClient>> channels = new Dictionary<string, List<ChatClient>>();
         internal static readonly List<ChatClient> clients = new List<ChatClient>();
         static int generation;
-        static ChatClient() { EngineHost.Resetting += ClearChat; }
-        internal static void ClearChat() { channels.Clear(); clients.Clear(); generation++; }
+        static ChatClient() { EngineHost.Resetting += () => { channels.Clear(); clients.Clear(); generation++; }; }
 
         readonly IChatClientListener listener;
         readonly Queue<Action> pending = new Queue<Action>();
         int gen;
 
-        public ChatClient(IChatClientListener listener, ConnectionProtocol protocol = ConnectionProtocol.Udp) { this.listener = listener; }
+        public ChatClient(IChatClientListener listener, ConnectionProtocol protocol) { this.listener = listener; }
 
         public AuthenticationValues AuthValues { get; set; }
-        public string ChatRegion { get; set; } = "EU";
-        public string AppId { get; private set; }
-        public string AppVersion { get; private set; }
+        public string ChatRegion { get; set; }
         public ChatState State { get; private set; }
         public string UserId => AuthValues != null ? AuthValues.UserId : null;
         bool Live => gen == generation && clients.Contains(this);
@@ -54,8 +51,7 @@ namespace ExitGames.Client.Photon.Chat
         public bool Connect(string appId, string appVersion, AuthenticationValues authValues)
         {
             if (State != ChatState.Uninitialized && State != ChatState.Disconnected) return false;
-            AppId = appId; AppVersion = appVersion;
-            if (authValues != null) AuthValues = authValues;
+            AuthValues = authValues;
             State = ChatState.ConnectingToNameServer;
             pending.Clear();
             if (string.IsNullOrEmpty(appId) || Application.internetReachability == NetworkReachability.NotReachable)
@@ -93,8 +89,7 @@ namespace ExitGames.Client.Photon.Chat
             clients.Remove(this);
         }
 
-        public bool Subscribe(string[] channelNames) => Subscribe(channelNames, 0);
-        public bool Subscribe(string[] channelNames, int messagesFromHistory)
+        public bool Subscribe(string[] channelNames)
         {
             if (!CanChat) { listener.DebugReturn(DebugLevel.ERROR, "Subscribe called while not connected to front end server."); return false; }
             if (channelNames == null || channelNames.Length == 0) return false;
@@ -125,7 +120,6 @@ namespace ExitGames.Client.Photon.Chat
             return CanChat && channelName != null && channels.TryGetValue(channelName, out list) && list.Contains(this);
         }
 
-        public bool PublishMessage(string channelName, object message) => PublishMessage(channelName, message, false);
         public bool PublishMessage(string channelName, object message, bool forwardAsWebhook)
         {
             if (!CanChat) { listener.DebugReturn(DebugLevel.ERROR, "PublishMessage called while not connected to front end server."); return false; }

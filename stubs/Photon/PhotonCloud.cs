@@ -9,14 +9,8 @@ public static class PhotonCloud
 {
     public static bool FailNextConnect;     // the next ConnectToRegion fails (OnFailedToConnectToPhoton)
     public static bool NoAnswer;            // the cloud does not answer a ConnectToRegion
-    public static int LobbyPlayers;         // extra players counted in countOfPlayers
 
-    static PhotonCloud() { EngineHost.Resetting += ClearCloud; }
-
-    // Also done by EngineHost.Reset (each part clears itself on EngineHost.Resetting).
-    public static void Reset() { PhotonNetwork.Clear(); ClearCloud(); ChatClient.ClearChat(); }
-
-    static void ClearCloud() { FailNextConnect = NoAnswer = false; LobbyPlayers = 0; }
+    static PhotonCloud() { EngineHost.Resetting += () => FailNextConnect = NoAnswer = false; }
 
     // The connection breaks: OnConnectionFail, OnLeftRoom (in a room), OnDisconnectedFromPhoton on the next frame.
     public static void DropConnection() => PhotonNetwork.Drop(DisconnectCause.DisconnectByServerTimeout);
@@ -48,15 +42,11 @@ public static class PhotonCloud
     public static GameObject RemoteInstantiate(PhotonPlayer owner, string prefabPath, Vector3 position, Quaternion rotation)
     {
         if (owner == null || PhotonNetwork.room == null || !PhotonNetwork.room.players.Contains(owner)) return null;
-        return PhotonNetwork.Spawn(prefabPath, position, rotation, owner.ID, null);
+        return PhotonNetwork.Spawn(prefabPath, position, rotation, owner.ID);
     }
 
-    // As if the view's owner (or the master for a scene view) had sent this RPC to All.
-    public static void RemoteRpc(PhotonView view, string method, params object[] args)
-    {
-        if (view == null) return;
-        view.Execute(method, args, view.owner ?? PhotonNetwork.masterClient);
-    }
+    // As if the view's owner had sent this RPC to All.
+    public static void RemoteRpc(PhotonView view, string method, params object[] args) => view.Execute(method, args);
 
     // An event the remote player's client raises to all (OnEventCall on the next frame).
     public static void RemoteRaiseEvent(PhotonPlayer sender, byte code, object content) => PhotonNetwork.Later(() => PhotonNetwork.Deliver(code, content, sender.ID));

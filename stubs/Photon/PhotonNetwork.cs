@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
@@ -23,7 +22,6 @@ public static class PhotonNetwork
     public static bool autoJoinLobby = true, automaticallySyncScene, isMessageQueueRunning = true;
     public static int sendRate = 20, sendRateOnSerialize = 10;
     public static ServerSettings PhotonServerSettings = new ServerSettings();
-    public static string gameVersion;
 
     internal static St state;
     internal static PhotonPlayer local = new PhotonPlayer(true, -1, "");
@@ -38,7 +36,7 @@ public static class PhotonNetwork
 
     static PhotonNetwork() { EngineHost.Resetting += Clear; }
 
-    internal static void Clear()
+    static void Clear()
     {
         OnEventCall = null; autoJoinLobby = true; automaticallySyncScene = false; isMessageQueueRunning = true;
         sendRate = 20; sendRateOnSerialize = 10; PhotonServerSettings = new ServerSettings();
@@ -62,10 +60,8 @@ public static class PhotonNetwork
     public static double time => Time.time;
     public static int GetPing() => 30;
     public static int countOfRooms => connected ? rooms.Count : 0;
-    public static int countOfPlayersInRooms => connected ? rooms.Sum(r => r.PlayerCount) : 0;
-    public static int countOfPlayersOnMaster => connected ? (inRoom ? 0 : 1) + PhotonCloud.LobbyPlayers : 0;
-    public static int countOfPlayers => countOfPlayersInRooms + countOfPlayersOnMaster;
-    public static RoomInfo[] GetRoomList() => connected ? rooms.Where(r => r.visible).Select(r => r.Listing()).ToArray() : new RoomInfo[0];
+    public static int countOfPlayers => connected ? rooms.Sum(r => r.PlayerCount) + (inRoom ? 0 : 1) : 0;
+    public static RoomInfo[] GetRoomList() => connected ? rooms.Select(r => r.Listing()).ToArray() : new RoomInfo[0];
 
     // ---- queue and pump ----
     internal static void Later(Action act)
@@ -93,46 +89,18 @@ public static class PhotonNetwork
         }
     }
 
-    // Callbacks by name to every active MonoBehaviour (as PUN's SendMonoMessage).
-    internal static void Send(string method) => Dispatch(method, new object[0]);
-    internal static void Send(string method, object arg) => Dispatch(method, new object[] { arg });
-
-    static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
-    static void Dispatch(string method, object[] args)
+    // Callbacks by name to every active MonoBehaviour (as PUN's SendMonoMessage: a SendMessage to each object).
+    internal static void Send(string method) => Send(method, null, false);
+    internal static void Send(string method, object arg) => Send(method, arg, true);
+    static void Send(string method, object arg, bool hasArg)
     {
-        var targets = new List<MonoBehaviour>();
-        foreach (var root in EngineHost.SceneRoots().ToArray())
-            if (root != null) targets.AddRange(root.transform.GetComponentsInChildren<MonoBehaviour>());
-        foreach (var mb in targets.Distinct())
-        {
-            if (mb == null || !mb.gameObject.activeInHierarchy) continue;
-            var m = FindCallback(mb.GetType(), method, args.Length);
-            if (m == null) continue;
-            try { m.Invoke(mb, m.GetParameters().Length == 0 ? null : args); }
-            catch (TargetInvocationException e) { LogException(e.InnerException ?? e); }
-        }
+        foreach (var root in EngineHost.SceneRoots()) Engine.Send(root, method, arg, hasArg, SendMessageOptions.DontRequireReceiver, true);
     }
-
-    static MethodInfo FindCallback(Type type, string name, int argc)
-    {
-        MethodInfo found;
-        if (methodCache.TryGetValue((type, name), out found)) return found;
-        for (var t = type; t != null && found == null && t != typeof(MonoBehaviour); t = t.BaseType)
-        {
-            var ms = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(m => m.Name == name).ToArray();
-            found = ms.FirstOrDefault(m => m.GetParameters().Length == argc) ?? ms.FirstOrDefault(m => m.GetParameters().Length == 0);
-        }
-        methodCache[(type, name)] = found;
-        return found;
-    }
-
-    internal static void LogException(Exception e) => Debug.LogException(e);
 
     // ---- connection ----
     public static bool ConnectToRegion(CloudRegionCode region, string version)
     {
         if (state != St.Disconnected) { Debug.LogWarning("ConnectToRegion() failed. Can only connect while in state 'Disconnected'. Current state: " + state); return false; }
-        gameVersion = version;
         state = St.Connecting; session++;
         if (PhotonCloud.NoAnswer) return true;
         if (PhotonCloud.FailNextConnect || Application.internetReachability == NetworkReachability.NotReachable)
@@ -178,7 +146,6 @@ public static class PhotonNetwork
     }
     static Room FindRoom(string name) => rooms.FirstOrDefault(r => r.name == name);
 
-    public static bool CreateRoom(string roomName) => CreateRoom(roomName, null, null);
     public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
     {
         if (!Ready("CreateRoom")) return false;
@@ -237,7 +204,6 @@ public static class PhotonNetwork
         return true;
     }
 
-    public static bool JoinRandomRoom() => JoinRandomRoom(null, 0);
     public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers)
     {
         if (!Ready("JoinRandomRoom")) return false;
@@ -245,7 +211,7 @@ public static class PhotonNetwork
         Later(() =>
         {
             // Matching uses only the properties listed for the lobby, as the server does.
-            var r = rooms.FirstOrDefault(x => x.open && x.visible && (x.maxPlayers == 0 || x.players.Count < x.maxPlayers)
+            var r = rooms.FirstOrDefault(x => x.open && (x.maxPlayers == 0 || x.players.Count < x.maxPlayers)
                 && (expectedMaxPlayers == 0 || x.maxPlayers == expectedMaxPlayers)
                 && (expectedCustomRoomProperties == null || expectedCustomRoomProperties.All(kv => x.lobbyProps.Contains(kv.Key as string) && Equals(x.props[kv.Key], kv.Value))));
             if (r == null) { state = prev; Send("OnPhotonRandomJoinFailed", new object[] { (short)32760, "No match found" }); return; }
@@ -264,7 +230,6 @@ public static class PhotonNetwork
         {
             var scn = r.props["curScn"]; var active = SceneManager.GetActiveScene();
             if (scn is int && (int)scn != active.buildIndex) SceneManager.LoadScene((int)scn);
-            else if (scn is string && (string)scn != active.name) SceneManager.LoadScene((string)scn);
         }
         RoomListChanged();
         if (created) Send("OnCreatedRoom");
@@ -314,19 +279,13 @@ public static class PhotonNetwork
         if (automaticallySyncScene && isMasterClient) current.props["curScn"] = levelNumber;
         SceneManager.LoadScene(levelNumber);
     }
-    public static void LoadLevel(string levelName)
-    {
-        if (automaticallySyncScene && isMasterClient) current.props["curScn"] = levelName;
-        SceneManager.LoadScene(levelName);
-    }
 
     // ---- events ----
     public static bool RaiseEvent(byte eventCode, object eventContent, bool sendReliable, RaiseEventOptions options)
     {
         if (!inRoom) { Debug.LogWarning("RaiseEvent() failed. Your event is not being sent! Check if your are in a Room."); return false; }
         options = options ?? new RaiseEventOptions();
-        bool toMe = options.TargetActors != null ? options.TargetActors.Contains(local.ID)
-            : options.Receivers == ReceiverGroup.All || (options.Receivers == ReceiverGroup.MasterClient && isMasterClient);
+        bool toMe = options.Receivers == ReceiverGroup.All || (options.Receivers == ReceiverGroup.MasterClient && isMasterClient);
         int sender = local.ID;
         if (toMe) Later(() => Deliver(eventCode, eventContent, sender));
         return true;
@@ -337,41 +296,40 @@ public static class PhotonNetwork
         if (OnEventCall == null) return;
         foreach (EventCallback cb in OnEventCall.GetInvocationList())
         {
-            try { cb(code, content, sender); } catch (Exception e) { LogException(e); }
+            try { cb(code, content, sender); } catch (Exception e) { Debug.LogException(e); }
         }
     }
 
     // ---- instantiation ----
-    public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group) => Instantiate(prefabName, position, rotation, group, null);
-    public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group, object[] data)
+    public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group)
     {
         if (!inRoom) { Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Client should be in a room. Current state: " + state); return null; }
-        return Spawn(prefabName, position, rotation, local.ID, data);
+        return Spawn(prefabName, position, rotation, local.ID);
     }
 
     public static GameObject InstantiateSceneObject(string prefabName, Vector3 position, Quaternion rotation, byte group, object[] data)
     {
         if (!inRoom) { Debug.LogError("Failed to InstantiateSceneObject prefab: " + prefabName + ". Client should be in a room."); return null; }
         if (!isMasterClient) { Debug.LogError("Failed to InstantiateSceneObject prefab: " + prefabName + ". Client is not the MasterClient in this room."); return null; }
-        return Spawn(prefabName, position, rotation, 0, data);
+        return Spawn(prefabName, position, rotation, 0);
     }
 
-    internal static GameObject Spawn(string path, Vector3 position, Quaternion rotation, int owner, object[] data)
+    internal static GameObject Spawn(string path, Vector3 position, Quaternion rotation, int owner)
     {
         var prefab = Resources.Load<GameObject>(path);
         if (prefab == null) { Debug.LogError("Failed to Instantiate prefab: " + path + ". Verify the Prefab is in a Resources folder."); return null; }
         // The prefab's views get the new ids and owner before cloning, so the clone has them already in Awake.
         var pvs = prefab.transform.GetComponentsInChildren<PhotonView>(true);
-        var saved = pvs.Select(v => (v.id, v.ownerActor, v.instantiationData)).ToArray();
+        var saved = pvs.Select(v => (v.id, v.ownerActor)).ToArray();
         GameObject go;
         try
         {
-            foreach (var v in pvs) { v.id = AllocateViewID(owner); v.ownerActor = owner; v.instantiationData = data; }
+            foreach (var v in pvs) { v.id = AllocateViewID(owner); v.ownerActor = owner; }
             go = UnityEngine.Object.Instantiate<GameObject>(prefab, position, rotation);
         }
         finally
         {
-            for (int i = 0; i < pvs.Length; i++) { pvs[i].id = saved[i].id; pvs[i].ownerActor = saved[i].ownerActor; pvs[i].instantiationData = saved[i].instantiationData; }
+            for (int i = 0; i < pvs.Length; i++) { pvs[i].id = saved[i].id; pvs[i].ownerActor = saved[i].ownerActor; }
         }
         foreach (var v in go.transform.GetComponentsInChildren<PhotonView>(true)) v.Register();
         spawned.Add(new KeyValuePair<GameObject, int>(go, owner));
@@ -395,19 +353,12 @@ public static class PhotonNetwork
     public static void Destroy(PhotonView targetView)
     {
         if (targetView == null) { Debug.LogError("Destroy(targetPhotonView) failed, cause targetPhotonView is null."); return; }
-        Destroy(targetView.gameObject);
-    }
-
-    public static void Destroy(GameObject targetGo)
-    {
-        if (targetGo == null) return;
-        var view = targetGo.GetComponent<PhotonView>();
-        if (view != null && !view.isMine && !isMasterClient)
+        if (!targetView.isMine && !isMasterClient)
         {
-            Debug.LogError("Failed to 'network-remove' GameObject. Client is neither owner nor masterClient taking over for owner who left: " + view);
+            Debug.LogError("Failed to 'network-remove' GameObject. Client is neither owner nor masterClient taking over for owner who left: " + targetView);
             return;
         }
-        DestroyObject(targetGo);
+        DestroyObject(targetView.gameObject);
     }
 
     internal static void DestroyObject(GameObject go)

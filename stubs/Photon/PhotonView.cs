@@ -33,21 +33,18 @@ namespace Photon
         public virtual void OnPhotonPlayerConnected(PhotonPlayer newPlayer) { }
         public virtual void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) { }
         public virtual void OnPhotonPlayerPropertiesChanged(object[] playerAndUpdatedProps) { }
-        public virtual void OnPhotonCustomRoomPropertiesChanged(ExitGames.Client.Photon.Hashtable propertiesThatChanged) { }
     }
 }
 
 public class PhotonView : Photon.MonoBehaviour
 {
     internal int id, ownerActor;
-    public object[] instantiationData;
 
     public int viewID
     {
         get => id;
         set { Unregister(); id = value; ownerActor = value / PhotonNetwork.MAX_VIEW_IDS; Register(); }
     }
-    public bool isSceneView => ownerActor == 0;
     public PhotonPlayer owner => PhotonPlayer.Find(ownerActor);
     bool isOwnerActive => ownerActor != 0 && owner != null;
     public bool isMine => (ownerActor != 0 && ownerActor == PhotonNetwork.player.ID && PhotonNetwork.inRoom) || (!isOwnerActive && PhotonNetwork.isMasterClient);
@@ -67,27 +64,23 @@ public class PhotonView : Photon.MonoBehaviour
         PhotonView v;
         return PhotonNetwork.views.TryGetValue(viewID, out v) && v != null ? v : null;
     }
-    public static PhotonView Get(Component component) => component.GetComponent<PhotonView>();
-    public static PhotonView Get(GameObject gameObj) => gameObj.GetComponent<PhotonView>();
 
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
         if (!PhotonNetwork.inRoom) Debug.LogWarning("RPCs can only be sent in rooms. Call of \"" + methodName + "\" gets executed locally only, if at all.");
-        bool here = target == PhotonTargets.All || target == PhotonTargets.AllBuffered || target == PhotonTargets.AllViaServer || target == PhotonTargets.AllBufferedViaServer
+        bool here = target == PhotonTargets.All || target == PhotonTargets.AllViaServer || target == PhotonTargets.AllBufferedViaServer
             || (target == PhotonTargets.MasterClient && (PhotonNetwork.isMasterClient || !PhotonNetwork.inRoom));
-        if (here) Execute(methodName, parameters, PhotonNetwork.player);
+        if (here) Execute(methodName, parameters);
     }
 
     public void RPC(string methodName, PhotonPlayer targetPlayer, params object[] parameters)
     {
-        if (targetPlayer == PhotonNetwork.player) Execute(methodName, parameters, PhotonNetwork.player);
+        if (targetPlayer == PhotonNetwork.player) Execute(methodName, parameters);
     }
 
     // Runs the [PunRPC] methods of that name on this GameObject's components whose parameters match the arguments exactly.
-    internal void Execute(string methodName, object[] args, PhotonPlayer sender)
+    internal void Execute(string methodName, object[] args)
     {
-        args = args ?? new object[0];
-        var info = new PhotonMessageInfo(sender, PhotonNetwork.time, this);
         bool named = false, ran = false;
         foreach (var mb in GetComponentsInChildren<UnityEngine.MonoBehaviour>())
         {
@@ -95,7 +88,7 @@ public class PhotonView : Photon.MonoBehaviour
             foreach (var m in RpcMethods(mb.GetType(), methodName))
             {
                 named = true;
-                var call = Match(m.GetParameters(), args, info);
+                var call = Match(m.GetParameters(), args);
                 if (call == null) continue;
                 ran = true;
                 try { m.Invoke(mb, call); }
@@ -120,10 +113,9 @@ public class PhotonView : Photon.MonoBehaviour
         return rpcCache[(type, name)] = list.ToArray();
     }
 
-    static object[] Match(ParameterInfo[] ps, object[] args, PhotonMessageInfo info)
+    static object[] Match(ParameterInfo[] ps, object[] args)
     {
-        bool withInfo = ps.Length == args.Length + 1 && ps[ps.Length - 1].ParameterType == typeof(PhotonMessageInfo);
-        if (ps.Length != args.Length && !withInfo) return null;
+        if (ps.Length != args.Length) return null;
         var call = new object[ps.Length];
         for (int i = 0; i < args.Length; i++)
         {
@@ -136,11 +128,10 @@ public class PhotonView : Photon.MonoBehaviour
             }
             call[i] = a;
         }
-        if (withInfo) call[ps.Length - 1] = info;
         return call;
     }
 
-    public override string ToString() => string.Format("View ({0}){1} on {2} {3}", id, ownerActor, gameObject != null ? gameObject.name : "GO==null", isSceneView ? "(scene)" : "");
+    public override string ToString() => string.Format("View ({0}){1} on {2} {3}", id, ownerActor, gameObject != null ? gameObject.name : "GO==null", ownerActor == 0 ? "(scene)" : "");
 }
 
 public static class Extensions

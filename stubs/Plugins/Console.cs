@@ -38,9 +38,6 @@ namespace Opencoding.CommandHandlerSystem
             var named = new List<MethodInfo>();
             for (int i = registered.Count - 1; i >= 0; i--)   // the latest registered type first
                 named.AddRange(registered[i].Value.Where(m => m.Name == name));
-            if (named.Count == 0)
-                for (int i = registered.Count - 1; i >= 0; i--)
-                    named.AddRange(registered[i].Value.Where(m => string.Equals(m.Name, name, StringComparison.OrdinalIgnoreCase)));
             if (named.Count == 0) return "error: unknown command '" + name + "'";
             var method = named.FirstOrDefault(m => m.GetParameters().Length == args.Length);
             if (method == null)
@@ -63,25 +60,14 @@ namespace Opencoding.CommandHandlerSystem
 
         static bool TryConvert(string s, Type t, out object value)
         {
-            value = null;
+            // the parameter types of the game's commands: string, bool, int, float, enum
+            value = s;
             var inv = CultureInfo.InvariantCulture;
-            if (t == typeof(string)) { value = s; return true; }
-            if (t == typeof(bool))
-            {
-                if (bool.TryParse(s, out var b)) { value = b; return true; }
-                if (s == "1" || s == "0") { value = s == "1"; return true; }
-                return false;
-            }
-            if (t == typeof(int)) { if (int.TryParse(s, NumberStyles.Integer, inv, out var i)) { value = i; return true; } return false; }
-            if (t == typeof(float)) { if (float.TryParse(s, NumberStyles.Float, inv, out var f)) { value = f; return true; } return false; }
-            if (t.IsEnum)
-            {
-                if (long.TryParse(s, NumberStyles.Integer, inv, out var n)) { value = Enum.ToObject(t, n); return true; }
-                var match = Enum.GetNames(t).FirstOrDefault(x => string.Equals(x, s, StringComparison.OrdinalIgnoreCase));
-                if (match == null) return false;
-                value = Enum.Parse(t, match); return true;
-            }
-            try { value = Convert.ChangeType(s, t, inv); return true; } catch { return false; }
+            if (t == typeof(bool)) { bool ok = bool.TryParse(s, out var b); value = b; return ok; }
+            if (t == typeof(int)) { bool ok = int.TryParse(s, NumberStyles.Integer, inv, out var i); value = i; return ok; }
+            if (t == typeof(float)) { bool ok = float.TryParse(s, NumberStyles.Float, inv, out var f); value = f; return ok; }
+            if (t.IsEnum) return Enum.TryParse(t, s, true, out value);
+            return true;
         }
 
         static List<string> Split(string line)

@@ -10,7 +10,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
     }
 
     [Serializable]
-    public struct ObscuredInt : IFormattable, IEquatable<ObscuredInt>, IComparable<ObscuredInt>
+    public struct ObscuredInt : IFormattable
     {
         int key, hidden;
         ObscuredInt(int value) { key = ObscuredKeys.Next(); hidden = value ^ key; }
@@ -22,16 +22,11 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static ObscuredInt operator --(ObscuredInt o) => new ObscuredInt(o.Value - 1);
 
         public override string ToString() => Value.ToString();
-        public string ToString(string format) => Value.ToString(format);
         public string ToString(string format, IFormatProvider provider) => Value.ToString(format, provider);
-        public bool Equals(ObscuredInt other) => Value == other.Value;
-        public override bool Equals(object obj) => obj is ObscuredInt o ? Equals(o) : obj is int i && i == Value;
-        public override int GetHashCode() => Value.GetHashCode();
-        public int CompareTo(ObscuredInt other) => Value.CompareTo(other.Value);
     }
 
     [Serializable]
-    public struct ObscuredFloat : IFormattable, IEquatable<ObscuredFloat>, IComparable<ObscuredFloat>
+    public struct ObscuredFloat : IFormattable
     {
         int key, hidden;
         ObscuredFloat(float value) { key = ObscuredKeys.Next(); hidden = BitConverter.SingleToInt32Bits(value) ^ key; }
@@ -43,16 +38,11 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static ObscuredFloat operator --(ObscuredFloat o) => new ObscuredFloat(o.Value - 1);
 
         public override string ToString() => Value.ToString();
-        public string ToString(string format) => Value.ToString(format);
         public string ToString(string format, IFormatProvider provider) => Value.ToString(format, provider);
-        public bool Equals(ObscuredFloat other) => Value.Equals(other.Value);
-        public override bool Equals(object obj) => obj is ObscuredFloat o ? Equals(o) : obj is float f && f.Equals(Value);
-        public override int GetHashCode() => Value.GetHashCode();
-        public int CompareTo(ObscuredFloat other) => Value.CompareTo(other.Value);
     }
 
     [Serializable]
-    public sealed class ObscuredString : IEquatable<ObscuredString>
+    public sealed class ObscuredString
     {
         readonly char key;
         readonly char[] hidden;
@@ -71,8 +61,5 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator string(ObscuredString o) => o?.Value;
 
         public override string ToString() => Value;
-        public bool Equals(ObscuredString other) => other is not null && other.Value == Value;
-        public override bool Equals(object obj) => obj is ObscuredString o ? Equals(o) : obj is string s && s == Value;
-        public override int GetHashCode() => Value.GetHashCode();
     }
 }

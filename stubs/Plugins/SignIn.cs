@@ -71,27 +71,19 @@ public class UM_GameServiceManager
 namespace Facebook.Unity
 {
     public delegate void InitDelegate();
-    public delegate void HideUnityDelegate(bool isUnityShown);
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-    public interface IResult { string Error { get; } bool Cancelled { get; } string RawResult { get; } }
-    public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
+    public interface IResult { string Error { get; } }
+    public interface ILoginResult : IResult { }
 
     public class AccessToken
     {
         public static AccessToken CurrentAccessToken { get; internal set; }
         public string UserId { get; }
-        public string TokenString { get; }
-        internal AccessToken(string userId) { UserId = userId; TokenString = "token-" + userId; }
+        internal AccessToken(string userId) { UserId = userId; }
     }
 
-    class LoginResult : ILoginResult
-    {
-        public string Error { get; set; }
-        public bool Cancelled { get; set; }
-        public string RawResult { get; set; }
-        public AccessToken AccessToken { get; set; }
-    }
+    class LoginResult : ILoginResult { public string Error { get; set; } }
 
     public static class FB
     {
@@ -101,9 +93,9 @@ namespace Facebook.Unity
 
         static FB() { EngineHost.Resetting += () => { IsInitialized = false; AccessToken.CurrentAccessToken = null; }; }
 
-        public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null)
+        public static void Init(InitDelegate onInitComplete)
         {
-            Timing.RunCoroutine(NextFrame(() => { IsInitialized = true; onInitComplete?.Invoke(); }));
+            Timing.RunCoroutine(NextFrame(() => { IsInitialized = true; onInitComplete(); }));
         }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
@@ -112,14 +104,12 @@ namespace Facebook.Unity
             {
                 var r = new LoginResult();
                 if (!IsInitialized) r.Error = "FB is not initialized";
-                else if (string.IsNullOrEmpty(AccountSetting)) { r.Cancelled = true; r.RawResult = "{\"cancelled\":true}"; }
-                else
+                else if (!string.IsNullOrEmpty(AccountSetting))   // none: the login is cancelled
                 {
-                    AccessToken.CurrentAccessToken = r.AccessToken = new AccessToken(AccountSetting);
-                    r.RawResult = "{\"user_id\":\"" + AccountSetting + "\"}";
+                    AccessToken.CurrentAccessToken = new AccessToken(AccountSetting);
                     Debug.Log("Facebook signed in: " + AccountSetting);
                 }
-                callback?.Invoke(r);
+                callback(r);
             }));
         }
 

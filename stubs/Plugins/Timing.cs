@@ -49,20 +49,16 @@ namespace MovementEffects
             return UntilDone;
         }
 
-        public static int KillCoroutines()
+        public static void KillCoroutines()
         {
-            int n = 0;
-            foreach (var en in entries) if (!en.dead) { en.dead = true; n++; }
+            foreach (var en in entries) en.dead = true;
             entries.Clear();
-            return n;
         }
 
-        public static int KillCoroutines(string tag)
+        public static void KillCoroutines(string tag)
         {
-            int n = 0;
-            foreach (var en in entries) if (!en.dead && en.tag == tag) { en.dead = true; n++; }
+            foreach (var en in entries) if (en.tag == tag) en.dead = true;
             entries.RemoveAll(x => x.dead);
-            return n;
         }
 
         static bool IsRunning(IEnumerator<float> e)
@@ -77,11 +73,9 @@ namespace MovementEffects
             bool more;
             try { more = en.e.MoveNext(); }
             catch (Exception ex) { Debug.LogError(ex.GetType().Name + ": " + ex.Message + "\n" + ex.StackTrace); more = false; }
-            if (!more || en.dead) { en.dead = true; entries.Remove(en); pendingWait = null; return; }
-            float v = en.e.Current;
-            en.waitFor = null;
-            if (float.IsNaN(v)) { en.waitFor = pendingWait; en.resumeAt = float.NegativeInfinity; }
-            else en.resumeAt = v;
+            if (!more || en.dead) { en.dead = true; entries.Remove(en); }
+            else if (float.IsNaN(en.e.Current)) { en.waitFor = pendingWait; en.resumeAt = float.NegativeInfinity; }
+            else en.resumeAt = en.e.Current;
             pendingWait = null;
         }
 

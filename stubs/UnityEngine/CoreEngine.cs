@@ -30,15 +30,6 @@ namespace UnityEngine
         }
         public static void PressKey(KeyCode key) => Input.pending.Add(key);
         public static List<GameObject> SceneRoots() => new List<GameObject>(Engine.roots);
-        // runs make() with Awake/OnEnable held back (as a scene builder), then wakes the new objects: lets a caller set fields first
-        public static T Deferred<T>(Func<T> make)
-        {
-            Engine.suspend++;
-            try { return make(); }
-            finally { if (--Engine.suspend == 0) Engine.WakeAll(); }
-        }
-        // calls a method by name on every MonoBehaviour of every active object (as Unity/PUN send messages), e.g. OnApplicationPause(true)
-        public static void SendToAll(string methodName, params object[] args) => Engine.SendToAll(methodName, args ?? new object[0]);
     }
 
     internal static class Engine
@@ -71,7 +62,7 @@ namespace UnityEngine
             roots.Clear(); all.Clear(); coroutines.Clear(); invokes.Clear(); doomed.Clear(); captures.Clear();
             suspend = 0; quit = false; inEndOfFrame = false; pendingScene = null; active = new Scene("", -1);
             Time.Reset(); Random.InitState(Random.DefaultSeed); PlayerPrefs.Reset(); Input.pending.Clear(); Input.now.Clear();
-            EngineHost.Errors.Clear(); SceneManager.ClearHandlers(); Application.ClearHandlers(); Object.ResetIds();
+            EngineHost.Errors.Clear(); Application.ClearHandlers(); Object.ResetIds();
         }
         static void Kill(GameObject g)
         {
@@ -154,8 +145,7 @@ namespace UnityEngine
             try { e.build?.Invoke(); }
             catch (Exception ex) { Debug.LogException(ex); }
             finally { suspend--; }
-            WakeAll();
-            SceneManager.RaiseLoaded(active);
+            foreach (var r in roots.ToArray()) WakeTree(r);
         }
 
         static void RunStarts()
@@ -238,7 +228,6 @@ namespace UnityEngine
             foreach (var c in g.comps.ToArray()) { if (!g.activeInHierarchy) return; Wake(c); }
             foreach (var k in g.tr.kids.ToArray()) WakeTree(k.go);
         }
-        internal static void WakeAll() { foreach (var r in roots.ToArray()) WakeTree(r); }
         static void SleepTree(GameObject g)
         {
             foreach (var c in g.comps.ToArray())
@@ -295,17 +284,6 @@ namespace UnityEngine
                     InvokeMethod(c, m, args);
                 }
             if (!found && opt == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + name + " has no receiver!");
-        }
-        internal static void SendToAll(string name, object[] args)
-        {
-            foreach (var g in ActiveObjects())
-                foreach (var c in g.comps.ToArray())
-                {
-                    if (!(c is MonoBehaviour) || c.destroyed) continue;
-                    var m = Method(c.GetType(), name, args.Length);
-                    if (m != null) InvokeMethod(c, m, args);
-                    else if ((m = Method(c.GetType(), name, 0)) != null) InvokeMethod(c, m, null);
-                }
         }
 
         // ---- coroutines ----
@@ -378,8 +356,7 @@ namespace UnityEngine
             }
             invokes.RemoveAll(i => i.dead);
         }
-        internal static void CancelInvokes(MonoBehaviour mb, string name) { foreach (var i in invokes) if (ReferenceEquals(i.mb, mb) && (name == null || i.name == name)) i.dead = true; }
-        internal static bool IsInvoking(MonoBehaviour mb, string name) => invokes.Exists(i => !i.dead && ReferenceEquals(i.mb, mb) && (name == null || i.name == name));
+        static void CancelInvokes(MonoBehaviour mb) { foreach (var i in invokes) if (ReferenceEquals(i.mb, mb)) i.dead = true; }
 
         // ---- destroy ----
         internal static void QueueDestroy(Object o, float t) { if (!Object.IsNull(o)) doomed.Add(new KeyValuePair<Object, double>(o, Time.t + t)); }
@@ -402,7 +379,7 @@ namespace UnityEngine
                 if (c.awoken) Call(c, ONDESTROY);
                 c.destroyed = true;
                 c.go.comps.Remove(c);
-                if (c is MonoBehaviour mb) { StopCoroutines(mb); CancelInvokes(mb, null); }
+                if (c is MonoBehaviour mb) { StopCoroutines(mb); CancelInvokes(mb); }
             }
             else o.destroyed = true;
         }
@@ -413,18 +390,17 @@ namespace UnityEngine
             foreach (var x in tree) foreach (var c in x.comps.ToArray()) if (c.awoken && !c.destroyed) Call(c, ONDESTROY);
             foreach (var x in tree)
             {
-                foreach (var c in x.comps) { c.destroyed = true; if (c is MonoBehaviour mb) { StopCoroutines(mb); CancelInvokes(mb, null); } }
+                foreach (var c in x.comps) { c.destroyed = true; if (c is MonoBehaviour mb) { StopCoroutines(mb); CancelInvokes(mb); } }
                 x.destroyed = true;
             }
             if (g.tr.parentTr is null) roots.Remove(g); else g.tr.parentTr.kids.Remove(g.tr);
         }
 
         // ---- Instantiate ----
-        internal static Object Clone(Object original, Transform parent, bool worldStays, bool setPose, Vector3 pos, Quaternion rot)
+        internal static Object Clone(Object original, bool setPose, Vector3 pos, Quaternion rot)
         {
             if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            var src = original as GameObject ?? (original as Component)?.go;
-            if (src is null) { var o = original.ShallowCopy(); o.name = original.name + "(Clone)"; return o; }
+            var src = original as GameObject ?? ((Component)original).go;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var pairs = new List<KeyValuePair<Component, Component>>();
             GameObject clone;
@@ -436,7 +412,6 @@ namespace UnityEngine
                 clone.name = src.name + "(Clone)";
                 if (!(src.tr.parentTr is null)) { clone.tr.lp = src.tr.position; clone.tr.lr = src.tr.rotation; }
                 if (setPose) { clone.tr.lp = pos; clone.tr.lr = rot; }
-                if (!(parent is null)) clone.tr.SetParent(parent, setPose || worldStays);
             }
             finally { suspend--; }
             if (suspend == 0) WakeTree(clone);
@@ -472,7 +447,7 @@ namespace UnityEngine
         static void CopyFields(object s, object d, Dictionary<object, object> map)
         {
             for (var t = s.GetType(); !EngineBase(t); t = t.BaseType)
-                foreach (var f in t.GetFields(FieldFlags)) f.SetValue(d, CopyValue(f.GetValue(s), map, 0));
+                foreach (var f in t.GetFields(FieldFlags)) if (!f.IsNotSerialized) f.SetValue(d, CopyValue(f.GetValue(s), map, 0));
         }
         static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
         static object CopyValue(object v, Dictionary<object, object> map, int depth)
@@ -537,8 +512,6 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
-
     public struct Scene
     {
         readonly string sceneName;
@@ -551,13 +524,8 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static Scene GetActiveScene() => Engine.active;
         public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName);
         public static void LoadScene(int sceneBuildIndex) => Engine.RequestScene(sceneBuildIndex);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.RequestScene(sceneName);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => Engine.RequestScene(sceneBuildIndex);
-        internal static void RaiseLoaded(Scene s) => sceneLoaded?.Invoke(s, LoadSceneMode.Single);
-        internal static void ClearHandlers() => sceneLoaded = null;
     }
 }

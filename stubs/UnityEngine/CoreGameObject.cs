@@ -30,8 +30,6 @@ namespace UnityEngine
         public bool activeSelf => selfActive;
         public bool activeInHierarchy => !destroyed && !isAsset && selfActive && (tr.parentTr is null || tr.parentTr.go.activeInHierarchy);
         public bool active => activeInHierarchy;
-        public UnityEngine.SceneManagement.Scene scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene();
-        public bool CompareTag(string t) => tagName == t;
 
         public void SetActive(bool value)
         {
@@ -53,8 +51,7 @@ namespace UnityEngine
                 return nt;
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in new[] { rc.m_Type0, rc.m_Type1 })
-                    if (rt != null && GetComponent(rt) is null) AddComponent(rt);
+                if (GetComponent(rc.m_Type0) is null) AddComponent(rc.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             Engine.ComponentAdded(c);
@@ -63,9 +60,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() { foreach (var c in comps) if (c is T t) return t; return default; }
         public Component GetComponent(Type type) { foreach (var c in comps) if (type.IsInstanceOfType(c)) return c; return null; }
-        public Component GetComponent(string type) { foreach (var c in comps) if (c.GetType().Name == type) return c; return null; }
         public T[] GetComponents<T>() { var r = new List<T>(); foreach (var c in comps) if (c is T t) r.Add(t); return r.ToArray(); }
-        public Component[] GetComponents(Type type) { var r = new List<Component>(); foreach (var c in comps) if (type.IsInstanceOfType(c)) r.Add(c); return r.ToArray(); }
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) { var a = GetComponentsInChildren<T>(includeInactive); return a.Length > 0 ? a[0] : default; }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
@@ -75,13 +70,10 @@ namespace UnityEngine
             foreach (var g in Engine.Tree(this, !includeInactive)) foreach (var c in g.comps) if (c is T t) r.Add(t);
             return r.ToArray();
         }
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-        public Component GetComponentInChildren(Type type, bool includeInactive) { var a = GetComponentsInChildren(type, includeInactive); return a.Length > 0 ? a[0] : null; }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+        public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            var r = new List<Component>();
-            foreach (var g in Engine.Tree(this, !includeInactive)) foreach (var c in g.comps) if (type.IsInstanceOfType(c)) r.Add(c);
-            return r.ToArray();
+            foreach (var g in Engine.Tree(this, !includeInactive)) foreach (var c in g.comps) if (type.IsInstanceOfType(c)) return c;
+            return null;
         }
         public T GetComponentInParent<T>()
         {
@@ -89,13 +81,10 @@ namespace UnityEngine
             return default;
         }
 
-        public void SendMessage(string methodName) => Engine.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver, false);
         public void SendMessage(string methodName, object value) => Engine.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver, false);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => Engine.Send(this, methodName, value, true, options, false);
         public void SendMessage(string methodName, SendMessageOptions options) => Engine.Send(this, methodName, null, false, options, false);
-        public void BroadcastMessage(string methodName) => Engine.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver, true);
         public void BroadcastMessage(string methodName, object parameter) => Engine.Send(this, methodName, parameter, true, SendMessageOptions.RequireReceiver, true);
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => Engine.Send(this, methodName, parameter, true, options, true);
         public void BroadcastMessage(string methodName, SendMessageOptions options) => Engine.Send(this, methodName, null, false, options, true);
 
         public static GameObject Find(string name)
@@ -111,7 +100,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { foreach (var g in Engine.ActiveObjects()) if (g.tagName == tag) return g; return null; }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             var r = new List<GameObject>();
@@ -130,28 +118,18 @@ namespace UnityEngine
         public Transform transform => go?.tr;
         public string tag { get => go.tag; set => go.tag = value; }
         public override string name { get => go is null ? base.name : go.name; set { if (go is null) base.name = value; else go.name = value; } }
-        public bool CompareTag(string t) => go.CompareTag(t);
 
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
-        public Component[] GetComponents(Type type) => go.GetComponents(type);
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public Component GetComponentInChildren(Type type) => go.GetComponentInChildren(type, false);
         public Component GetComponentInChildren(Type type, bool includeInactive) => go.GetComponentInChildren(type, includeInactive);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => go.GetComponentsInChildren(type, includeInactive);
 
-        public void SendMessage(string methodName) => go.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
-        public void BroadcastMessage(string methodName) => go.BroadcastMessage(methodName);
         public void BroadcastMessage(string methodName, object parameter) => go.BroadcastMessage(methodName, parameter);
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => go.BroadcastMessage(methodName, parameter, options);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => go.BroadcastMessage(methodName, options);
     }
 }

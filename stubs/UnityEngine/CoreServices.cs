@@ -14,20 +14,17 @@ namespace UnityEngine
         static int frames;
         public static float time => (float)t;
         public static float deltaTime => EngineHost.FrameTime * timeScale;
-        public static float fixedDeltaTime { get; set; } = EngineHost.FrameTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount => frames;
         internal static void Advance() { frames++; t += deltaTime; }
-        internal static void Reset() { t = 0; frames = 0; timeScale = 1f; fixedDeltaTime = EngineHost.FrameTime; }
+        internal static void Reset() { t = 0; frames = 0; timeScale = 1f; }
     }
 
     public static class Random
     {
         internal const int DefaultSeed = 12345;
         static System.Random rng = new System.Random(DefaultSeed);
-        static int seedValue = DefaultSeed;
-        public static int seed { get => seedValue; set => InitState(value); }
-        public static void InitState(int s) { seedValue = s; rng = new System.Random(s); }
+        internal static void InitState(int s) => rng = new System.Random(s);
         public static float value => (float)rng.NextDouble();
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
         public static int Range(int min, int max) => max > min ? rng.Next(min, max) : (max < min ? max + 1 + rng.Next(min - max) : min);
@@ -55,18 +52,14 @@ namespace UnityEngine
             Application.Raise(message, stack, type);
         }
         public static void Log(object message) { var s = Str(message); Out(s, s, "", LogType.Log); }
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) { var s = Str(message); Out("Warning: " + s, s, "", LogType.Warning); }
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) { var s = Str(message); EngineHost.Errors.Add(s); Out("Error: " + s, s, "", LogType.Error); }
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception)
         {
             var s = exception == null ? "Null" : exception.ToString();
             EngineHost.Errors.Add(s);
             Out("Exception: " + s, exception == null ? s : exception.GetType().Name + ": " + exception.Message, exception?.StackTrace ?? "", LogType.Exception);
         }
-        public static void LogException(Exception exception, Object context) => LogException(exception);
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f, bool depthTest = true) { }
     }
@@ -136,12 +129,11 @@ namespace UnityEngine
         public static string identifier = "com.example.game";
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying => true;
         public static void Quit()
         {
             if (Engine.quit) return;
             Engine.quit = true;
-            EngineHost.SendToAll("OnApplicationQuit");
+            foreach (var r in Engine.roots.ToArray()) r.BroadcastMessage("OnApplicationQuit", SendMessageOptions.DontRequireReceiver);
             PlayerPrefs.Save();
         }
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
@@ -184,16 +176,12 @@ namespace UnityEngine
     public class WWW : YieldInstruction, IDisposable
     {
         static readonly HttpClient http = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(20) };
-        public string url { get; }
         public string text { get; } = "";
-        public byte[] bytes { get; } = new byte[0];
         public string error { get; }
-        public float progress => 1f;
 
         public WWW(string url) : this(url, (WWWForm)null) { }
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             try
             {
                 var req = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, url.Contains("://") ? url : "http://" + url);
@@ -206,8 +194,7 @@ namespace UnityEngine
                 using (var ms = new MemoryStream())
                 {
                     resp.Content.ReadAsStream().CopyTo(ms);
-                    bytes = ms.ToArray();
-                    text = Encoding.UTF8.GetString(bytes);
+                    text = Encoding.UTF8.GetString(ms.ToArray());
                     if (!resp.IsSuccessStatusCode) error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
                 }
             }

@@ -51,12 +51,6 @@ namespace UnityEngine
         public int GetChildCount() => kids.Count;
         public Transform GetChild(int index) => kids[index];
         public int GetSiblingIndex() => parentTr is null ? Engine.roots.IndexOf(go) : parentTr.kids.IndexOf(this);
-        public void SetSiblingIndex(int index)
-        {
-            if (parentTr is null) return;
-            parentTr.kids.Remove(this);
-            parentTr.kids.Insert(System.Math.Max(0, System.Math.Min(index, parentTr.kids.Count)), this);
-        }
         public Transform Find(string n)
         {
             var t = this;
@@ -103,7 +97,6 @@ namespace UnityEngine
         }
 
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {

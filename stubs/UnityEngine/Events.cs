@@ -12,7 +12,6 @@ namespace UnityEngine.Events
     {
         internal List<Delegate> listeners = new List<Delegate>();
         protected void Add(Delegate d) { if (d != null) listeners.Add(d); }
-        protected void Remove(Delegate d) { int i = listeners.LastIndexOf(d); if (i >= 0) listeners.RemoveAt(i); }
         protected Delegate[] Snapshot() => listeners.ToArray();
     }
 
@@ -20,7 +19,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() { foreach (UnityAction a in Snapshot()) a(); }
     }
 
@@ -28,7 +26,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Snapshot()) a(arg0); }
     }
 }
@@ -43,9 +40,8 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public Vector2 position;
-        public Vector2 pressPosition;
         public Camera pressEventCamera;
         public PointerEventData() { }
-        public PointerEventData(Vector2 position, Camera pressEventCamera = null) { this.position = position; pressPosition = position; this.pressEventCamera = pressEventCamera; }
+        public PointerEventData(Vector2 position, Camera pressEventCamera = null) { this.position = position; this.pressEventCamera = pressEventCamera; }
     }
 }

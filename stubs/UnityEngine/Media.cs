@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -15,12 +14,11 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length;
         public AudioClip() { }
         public AudioClip(string name) { this.name = name; }
     }
 
-    public class AudioListener : Behaviour { public static float volume = 1f; }
+    public class AudioListener : Behaviour { }
 
     public class AudioSource : Behaviour
     {
@@ -28,13 +26,10 @@ namespace UnityEngine
         public static readonly List<string> PlayedClips = new List<string>();
         static AudioSource() { EngineHost.Resetting += () => PlayedClips.Clear(); }
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f;
-        public bool loop, mute;
+        public float volume = 1f;
         public bool isPlaying { get; private set; }
         void Record(AudioClip c) => PlayedClips.Add(gameObject.name + ": " + (c != null ? c.name : "(none)"));
         public void Play() { isPlaying = clip != null; Record(clip); }
-        public void PlayOneShot(AudioClip c) => Record(c);
-        public void PlayOneShot(AudioClip c, float volumeScale) => Record(c);
         public void Stop() { isPlaying = false; }
     }
 
@@ -74,22 +69,20 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material sharedMaterial;
-        Material instance;
-        int owner; // identity of the renderer that made `instance` (a clone made by Instantiate makes its own)
+        [NonSerialized] Material instance; // not copied by Instantiate: a clone makes its own
         // Like Unity: the first read gives this renderer its own copy of the shared material.
         public Material material
         {
             get
             {
-                if (instance == null || owner != RuntimeHelpers.GetHashCode(this))
+                if (instance == null)
                 {
-                    owner = RuntimeHelpers.GetHashCode(this);
                     instance = sharedMaterial != null ? new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)" } : new Material("Default-Material");
                     sharedMaterial = instance;
                 }
                 return instance;
             }
-            set { instance = value; sharedMaterial = value; owner = RuntimeHelpers.GetHashCode(this); }
+            set { instance = value; sharedMaterial = value; }
         }
     }
 
@@ -132,36 +125,25 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        class State { public string name, boolParam, eventMethod, speedParam, eventIf; public float length, eventTime; }
-        class Layer { public List<State> states = new List<State>(); public State current; public float time; public bool fired; }
+        // serializable, so a clone made by Instantiate gets its own copy of the controller
+        [Serializable] class State { public string name, boolParam, eventMethod, speedParam, eventIf; public float length, eventTime; }
+        [Serializable] class Layer { public List<State> states = new List<State>(); public State current; public float time; public bool fired; }
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         Dictionary<int, Layer> layers = new Dictionary<int, Layer>();
-        int owner;
         public float speed = 1f;
-        // A clone made by Instantiate gets its own copy of the parameters and the controller.
-        Dictionary<string, object> P { get { Own(); return parameters; } }
-        Dictionary<int, Layer> L { get { Own(); return layers; } }
-        void Own()
-        {
-            int me = RuntimeHelpers.GetHashCode(this);
-            if (owner == me) return;
-            parameters = new Dictionary<string, object>(parameters);
-            layers = layers.ToDictionary(kv => kv.Key, kv => new Layer { states = new List<State>(kv.Value.states) });
-            owner = me;
-        }
 
-        public void SetBool(string name, bool v) => P[name] = v;
-        public bool GetBool(string name) => P.TryGetValue(name, out var v) && v is bool b && b;
-        public void SetFloat(string name, float v) => P[name] = v;
-        public float GetFloat(string name) => P.TryGetValue(name, out var v) && v is float f ? f : 0f;
-        public void SetInteger(string name, int v) => P[name] = v;
-        public int GetInteger(string name) => P.TryGetValue(name, out var v) && v is int i ? i : 0;
+        public void SetBool(string name, bool v) => parameters[name] = v;
+        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
+        public void SetFloat(string name, float v) => parameters[name] = v;
+        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
+        public void SetInteger(string name, int v) => parameters[name] = v;
+        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
 
         // The tiny controller: a layer's state is the first whose bool parameter is true, else its default state (boolParam null).
         // eventIf: a bool parameter that must be true for the event (the clip that carries it is playing, e.g. a zombie model's)
         public void AddLayerState(int layer, string stateName, string boolParam, float length = 0f, string eventMethod = null, float eventTime = 0f, string speedParam = null, string eventIf = null)
         {
-            if (!L.TryGetValue(layer, out var l)) layers[layer] = l = new Layer();
+            if (!layers.TryGetValue(layer, out var l)) layers[layer] = l = new Layer();
             l.states.Add(new State { name = stateName, boolParam = boolParam, length = length, eventMethod = eventMethod, eventTime = eventTime, speedParam = speedParam, eventIf = eventIf });
         }
 
@@ -169,18 +151,18 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
         {
-            if (!L.TryGetValue(layer, out var l)) return default;
+            if (!layers.TryGetValue(layer, out var l)) return default;
             var s = l.current ?? Choose(l);
             if (s == null) return default;
             return new AnimatorStateInfo { stateName = s.name, length = s.length, normalizedTime = s.length > 0 && s == l.current ? l.time / s.length : 0f };
         }
 
         // An unset speed parameter counts as 1 (a controller's default).
-        float Speed(State s) => s.speedParam != null && P.TryGetValue(s.speedParam, out var v) && v is float f ? f : 1f;
+        float Speed(State s) => s.speedParam != null && parameters.TryGetValue(s.speedParam, out var v) && v is float f ? f : 1f;
 
         void Update()
         {
-            foreach (var l in L.Values.ToList())
+            foreach (var l in layers.Values.ToList())
             {
                 var s = Choose(l);
                 if (s != l.current) { l.current = s; l.time = 0f; l.fired = false; }

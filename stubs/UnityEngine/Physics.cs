@@ -38,7 +38,6 @@ namespace UnityEngine
         public Vector3 velocity, angularVelocity;
         public bool isKinematic, useGravity = true;
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         public void MovePosition(Vector3 p) => transform.position = p;
     }
 
@@ -47,7 +46,6 @@ namespace UnityEngine
         public Collider collider;
         public Vector3 point;
         public float distance;
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public static class Physics

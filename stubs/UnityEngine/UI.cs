@@ -11,8 +11,6 @@ namespace UnityEngine
     {
         public Vector2 anchoredPosition;
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
-        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
     }
 
     public static class RectTransformUtility
@@ -32,7 +30,7 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true, blocksRaycasts = true;
+        public bool interactable = true;
     }
 
     public static class ColorUtility
@@ -70,24 +68,16 @@ namespace UnityEngine.UI
 {
     using UnityEngine.EventSystems;
 
-    static class UiRect
-    {
-        // A UI component's GameObject gets a RectTransform as its transform.
-        internal static RectTransform Of(Component c) => c.transform as RectTransform ?? c.gameObject.AddComponent<RectTransform>();
-    }
-
     [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public RectTransform rectTransform => UiRect.Of(this);
+        public RectTransform rectTransform => (RectTransform)transform;
     }
 
     public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
-        public Type type;
         public void SetNativeSize() { }
     }
 
@@ -112,7 +102,7 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public RectTransform rectTransform => UiRect.Of(this);
+        public RectTransform rectTransform => (RectTransform)transform;
         public virtual void Select() { }
     }
 
@@ -138,8 +128,8 @@ namespace UnityEngine.UI
         void Set(bool value, bool notify)
         {
             if (on == value) return;
-            // Like Unity: the last toggle on in a group that does not allow switching off stays on.
-            if (!value && grp != null && !grp.allowSwitchOff && Live && !grp.ActiveToggles().Any(t => t != this)) return;
+            // Like Unity: the last toggle on in a group (that does not allow switching off) stays on.
+            if (!value && grp != null && Live && !grp.ActiveToggles().Any(t => t != this)) return;
             on = value;
             if (value && grp != null && Live) grp.NotifyToggleOn(this);
             if (notify) onValueChanged.Invoke(on);
@@ -148,7 +138,6 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
         // Toggles count as members while active and enabled (Unity unregisters disabled toggles).
         IEnumerable<Toggle> Members() => Object.FindObjectsOfType<Toggle>().Where(t => t != null && t.group == this && t.Live);
         public IEnumerable<Toggle> ActiveToggles() => Members().Where(t => t.isOn).ToList();
@@ -176,10 +165,11 @@ namespace UnityEngine.UI
             {
                 if (options.Count > 0) value = Mathf.Clamp(value, 0, options.Count - 1);
                 if (val == value) return;
-                val = value; RefreshShownValue(); onValueChanged.Invoke(val);
+                val = value;
+                if (captionText != null && val >= 0 && val < options.Count) captionText.text = options[val].text;
+                onValueChanged.Invoke(val);
             }
         }
-        public void RefreshShownValue() { if (captionText != null && val >= 0 && val < options.Count) captionText.text = options[val].text; }
     }
 
     public class InputField : Selectable
@@ -189,8 +179,6 @@ namespace UnityEngine.UI
         public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public Text textComponent;
-        public int characterLimit;
-        public bool isFocused { get; private set; }
         string txt = "";
         public string text
         {
@@ -198,29 +186,24 @@ namespace UnityEngine.UI
             set
             {
                 value ??= "";
-                if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
                 if (txt == value) return;
                 txt = value;
                 if (textComponent != null) textComponent.text = value;
                 onValueChanged.Invoke(txt);
             }
         }
-        public void ActivateInputField() { isFocused = true; }
+        public void ActivateInputField() { }
     }
 
     public class Slider : Selectable
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
-        float min = 0f, max = 1f, val;
-        public bool wholeNumbers;
-        public float value { get => val; set => Set(value); }
-        void Set(float v)
+        float val;
+        public float value
         {
-            v = Mathf.Clamp(v, min, max);
-            if (wholeNumbers) v = Mathf.Round(v);
-            if (val == v) return;
-            val = v; onValueChanged.Invoke(val);
+            get => val;
+            set { value = Mathf.Clamp01(value); if (val == value) return; val = value; onValueChanged.Invoke(val); }
         }
     }
 }
