@@ -100,12 +100,15 @@ public class MatchTests : HostTest
         // kills 3, deaths 1: exp 3*10 - 1*3 = 27 (x3 gained), coin 270
         Assert.Equal("270코인 획득!\n81 경험치 획득!", TextOf("Canvas/gameOverMenu/ResultText"));
         Assert.True(Acc.coin == coin + 270 && Acc.exp == exp + 81 && Acc.totalkill == 3 && Acc.totaldeath == 1);
-        Run("wait 3.5");
-        Assert.True(Active("Canvas/gameOverMenu"));
+        Run("wait 3.5", "remote leave bob", "wait 1");   // the time ran out and a player left: credited once
+        Assert.True(Acc.coin == coin + 270 && Acc.exp == exp + 81);
+        Assert.True(Active("Canvas/gameOverMenu") && R.GetTime() == 0);
         Acc.coin = 0;   // the game server kept the reward
+        Acc.exp = 0;
         HttpMgr.instance.loadCoinCash.Perform();
+        HttpMgr.instance.loadGameData.Perform();
         Run("wait 0.5");
-        Assert.Equal(coin + 270, (int)Acc.coin);
+        Assert.True(Acc.coin == coin + 270 && Acc.exp == exp + 81);
     }
 
     [Fact]

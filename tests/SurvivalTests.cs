@@ -95,10 +95,14 @@ public class SurvivalTests : HostTest
     public void TheLastPlayerBittenToDeathEndsTheGameAsDone()
     {
         StartWave();
+        int games = (int)Acc.totalrecord;
         Run("console SetHealth 1", "wait 12");
         Assert.Equal(CharacterLifeState.Dead, Me.charState);
         Assert.Equal("전멸! 게임 종료", TextOf("Canvas/gameOverMenu/gameOverText"));
         Assert.Equal(1, PhotonNetwork.player.GetDeath());
+        Run("wait 40");   // no respawn, no more bites, the game credited once
+        Assert.True(Me.charState == CharacterLifeState.Dead && R.GetTime() == 0 && PhotonNetwork.player.GetDeath() == 1);
+        Assert.Equal(games + 1, (int)Acc.totalrecord);
     }
 
     [Fact]

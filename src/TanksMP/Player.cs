@@ -737,7 +737,7 @@ namespace TanksMP
                 if (GameManager.GetInstance().IsGameOver())//죽엇다. 
                 {
                     PhotonNetwork.room.IsOpen = false;
-                    photonView.RPC("RpcGameOver", PhotonTargets.All, -2);//죽은애가 있다. 
+                    NetworkManagerCustom.GetInstance().photonView.RPC("RpcGameOver_NMC", PhotonTargets.All);//죽은애가 있다. 
                 }
                 else
                 {
@@ -863,7 +863,7 @@ namespace TanksMP
                 if (GameManager.GetInstance().IsGameOver())
                 {
                     PhotonNetwork.room.IsOpen = false;
-                    photonView.RPC("RpcGameOver", PhotonTargets.All, actualInvokerTeam);
+                    NetworkManagerCustom.GetInstance().photonView.RPC("RpcGameOver_NMC", PhotonTargets.All);
                 }
                 else
                 {
@@ -924,7 +924,7 @@ namespace TanksMP
                 if (GameManager.GetInstance().IsGameOver())
                 {
                     PhotonNetwork.room.IsOpen = false;
-                    photonView.RPC("RpcGameOver", PhotonTargets.All, actualInvokerTeam);
+                    NetworkManagerCustom.GetInstance().photonView.RPC("RpcGameOver_NMC", PhotonTargets.All);
                 }
                 else
                 {
