@@ -176,6 +176,7 @@ namespace Host
                     EngineHost.LogToOutput = true;
                     return "log on";
                 case "quit":
+                    Application.Quit();   // as the engine does when the program is closed
                     Quit = true;
                     return "bye";
                 case "help":

@@ -34,7 +34,8 @@ namespace Host
             nmc.playerPrefabs = new[] { Resources.Load("Prefabs/" + PlayerPrefabName) as GameObject };
             nmc.aiZombieNames = ZombieNames;
             nmc.fpsCounter = m.AddComponent<AFPSCounter>();
-            m.AddComponent<dmFPSCounter>().enabled = false;
+            var fps = m.AddComponent<dmFPSCounter>();
+            fps.enabled = false;
             var audio = m.AddComponent<AudioManager>();
             GameData.Fill(audio, GameData.Section("audio"));
             m.AddComponent<dmGoogleConnect>();
@@ -43,9 +44,11 @@ namespace Host
             m.AddComponent<dmPeriodItemManager>();
             m.AddComponent<dmBillingManager>();
             m.AddComponent<UnityIAPManager>();
+            m.AddComponent<Encryptor>().encrypt = true;
 
             var canvas = Node("ManagersCanvas", m);
             canvas.AddComponent<Canvas>();
+            fps.fpsText = Txt("FPSText", canvas, "", false);   // shown while the counter is enabled
 
             // chat (dmPhotonChat): shown while the chat client can chat
             var chat = m.AddComponent<dmPhotonChat>();

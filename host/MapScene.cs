@@ -59,7 +59,7 @@ namespace Host
             gm.particleResources = new ParticleResources();
             gm.exitGamePanel = FindDeep(canvas.transform, "ExitGamePanel").gameObject;
             gm.debugText = Txt("DebugText", canvas, "", false);
-            gmGo.AddComponent<dmGameConsoleScript>();
+            var console = gmGo.AddComponent<dmGameConsoleScript>();
             var perf = gmGo.AddComponent<dmPerformanceTestManager>();
             perf.canvas = canvas.transform;
             perf.canvasObjects = new[] { Resources.Load("UI/MinimapPoint") as GameObject };
@@ -74,6 +74,7 @@ namespace Host
             Hook(canvas, "CancelButton", () => gm.exitGamePanel.SetActive(false));
             Hook(canvas, "InstantReviveButton", () => gm.isInstantReviveButtonPressed = true);
             Hook(canvas, "dashboardSwitchButton", ui.SwitchDashboard);
+            Hook(canvas, "ConsoleButton", console.DebugConsoleButtonPressed);
             foreach (var root in new[] { gmGo, canvas, cam }) Inspector(root);
         }
 
@@ -137,6 +138,7 @@ namespace Host
             Btn("BlueTeamButton", teamButtons, null, "블루 팀").gameObject.tag = "BlueTeamButton";
             Btn("RedTeamButton", teamButtons, null, "레드 팀").gameObject.tag = "RedTeamButton";
             Btn("dashboardSwitchButton", c, null, "점수판");
+            Btn("ConsoleButton", c, null, "콘솔");
 
             var mm = Node("minimapScript", c);
             var minimap = mm.AddComponent<dmMinimapScript>();

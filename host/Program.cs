@@ -19,6 +19,7 @@ namespace Host
                 string r = GameHost.Run(line);
                 if (r.Length > 0) Console.WriteLine(r);
             }
+            Application.Quit();   // end of input closes the program: the game quits unless it already did
             GameHost.Stop();
             return 0;
         }

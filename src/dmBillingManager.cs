@@ -1,8 +1,7 @@
 using TanksMP;
 using UnityEngine;
 
-// 캐시 상품 결제. 결제 스토어 대역(stand-in)은 결제되지 않았다고 답한다 (구매 확인 유지);
-// 결제된 영수증만 Http_InappValidate 로 게임 서버의 검증을 거쳐 캐시가 지급된다.
+// 캐시 상품 결제. 결제된 영수증만 Http_InappValidate 로 게임 서버의 검증을 거쳐 캐시가 지급된다.
 public class dmBillingManager : MonoBehaviour
 {
     public static dmBillingManager instance;
@@ -24,7 +23,6 @@ public class dmBillingManager : MonoBehaviour
         if (string.IsNullOrEmpty(receipt))
         {
             Debug.Log("결제 실패: 결제가 완료되지 않았습니다.");
-            UnityIAPManager.OnPurchaseFailed(productId);
             UIMain.GetInstance().billingErrorWindow.SetActive(true);
             return;
         }

@@ -1,4 +1,4 @@
-// The project's own global enums (HTTP progress, login state, shop item purchase kinds) and the `dm` namespace.
+// Global enums (HTTP progress, login state, shop item purchase kinds) and the `dm` namespace.
 
 // 한 요청의 진행 상태 (HttpBase)
 public enum HttpProgress { idle, inProgress, Successed, failed }

@@ -162,6 +162,10 @@ public class dmMainConsoleScript : MonoBehaviour
 	[CommandHandlerAttribute]
 	private static void EncryptTest(string str)
 	{
+		string encrypted = Encryptor.Encrypt(str);
+		Debug.Log("Encryptor: " + encrypted + " -> " + Encryptor.Decrypt(encrypted));
+		encrypted = HttpWWW_form.Encrypt(str);
+		Debug.Log("HttpWWW_form: " + encrypted + " -> " + HttpWWW_form.Decrypt(encrypted));
 	}
 
 	[CommandHandlerAttribute]

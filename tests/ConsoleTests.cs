@@ -57,6 +57,34 @@ public class ConsoleTests : HostTest
     }
 
     [Fact]
+    public void FpsCounterEnableShowsTheFramesPerSecondWhileEnabled()
+    {
+        SignIn();
+        Run("click Canvas/MainPanel/QuickPlayButton", "wait 3");
+        Assert.False(Active("Managers/ManagersCanvas/FPSText"));
+        Run("console FPSCounterEnable true", "wait 1.1");
+        Assert.Equal("FPS: 50", TextOf("Managers/ManagersCanvas/FPSText"));
+        Run("console FPSCounterEnable false");
+        Assert.False(Active("Managers/ManagersCanvas/FPSText"));
+    }
+
+    [Fact]
+    public void TheGamesConsoleButtonShowsTheConsole()
+    {
+        SignIn();
+        Run("click Canvas/MainPanel/QuickPlayButton", "wait 3", "click Canvas/ConsoleButton");
+        Assert.True(DebugConsole.Instance.IsVisible);
+    }
+
+    [Fact]
+    public void EncryptTestLogsTheRoundTripOfBothCiphers()
+    {
+        Run("console EncryptTest 한글text");
+        Assert.Matches("^Encryptor: [A-Za-z0-9+/]+=* -> 한글text$", Log[^2]);
+        Assert.Matches("^HttpWWW_form: [A-Za-z0-9+/]+=* -> 한글text$", Log[^1]);
+    }
+
+    [Fact]
     public void ChatLinesChannelsAndTheErrorMail()
     {
         SignIn();

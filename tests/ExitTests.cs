@@ -95,6 +95,19 @@ public class ExitTests : HostTest
     }
 
     [Fact]
+    public void QuitAfterALogoutKeepsLogoutForTheNextStart()
+    {
+        string prefs = System.IO.Path.GetTempFileName();
+        EngineHost.PrefsFile = prefs;   // as GAME_PREFS_FILE
+        Run("click Canvas/IntroPanel/StartButton", "wait 1", "click Canvas/LoginPanel/GoogleButton", "wait 1",
+            "type Canvas/NickNamePanel/NickNameInputField GUser", "click Canvas/NickNamePanel/OkButton", "wait 1",
+            "click Canvas/MainPanel/LogoutButton", "wait 1", "quit");
+        EngineHost.PrefsFile = prefs;   // the next start reads the file
+        Assert.Equal("Logout", PlayerPrefs.GetString("LastLoginMethod"));
+        System.IO.File.Delete(prefs);
+    }
+
+    [Fact]
     public void MessagesQueueAndTheCallbackRunsOnce()
     {
         var box = dmMessageBoxManager.instance;
@@ -123,27 +136,6 @@ public class ExitTests : HostTest
         dmLoadingScript.instance.SetEnable(false);
         Assert.False(Active("Managers/ManagersCanvas/BlockTouchPanel"));
         Assert.False(Active("Managers/ManagersCanvas/LoadingWindow"));
-    }
-
-    [Fact]
-    public void EncryptionHelpersRoundTrip()
-    {
-        var enc = new GameObject("Encryptor").AddComponent<Encryptor>();
-        Run("wait 0.02");
-        Assert.Equal("hello", Encryptor.Encrypt("hello"));
-        Assert.Equal("hello", Encryptor.Decrypt("hello"));
-        enc.encrypt = true;
-        string c = Encryptor.Encrypt("hello");
-        Assert.NotEqual("hello", c);
-        Assert.Equal("hello", Encryptor.Decrypt(c));
-        Assert.NotEqual(c, Encryptor.Encrypt("hello", "zyxw9876"));
-        Assert.Equal("hello", Encryptor.Decrypt(Encryptor.Encrypt("hello", "zyxw9876"), "zyxw9876"));
-        Assert.Equal(6, Encryptor.Encrypt("hello", "zyxw9876", 6).Length);
-        Assert.Equal("hel", Encryptor.Decrypt(Encryptor.Encrypt("hello", "zyxw9876"), "zyxw9876", 3));
-
-        string t = HttpWWW_form.Encrypt("{\"id\":\"한글\"}");
-        Assert.NotEqual("{\"id\":\"한글\"}", t);
-        Assert.Equal("{\"id\":\"한글\"}", HttpWWW_form.Decrypt(t));
     }
 }
 

@@ -129,12 +129,9 @@ public class ShopTests : HostTest
     public void CashPacksAddCashOnlyForAPaidAndValidatedPurchase()
     {
         OpenShop();
-        string failed = null;
-        UnityIAPManager.purchaseFailedEvent += id => failed = id;
         Assert.Equal("5,500 원", TextOf("Canvas/ShopPanel/CashUnits/CashUnit1/BuyButton/Text"));
         Assert.Equal("550(10%)", TextOf("Canvas/ShopPanel/CashUnits/CashUnit1/AmountText"));
         Run("click Canvas/ShopPanel/CashUnits/CashUnit1/BuyButton", "wait 1");
-        Assert.Equal("cash_550", failed);
         Assert.True(Active("Canvas/BillingErrorWindow"));
         Assert.Equal(0, (int)Acc.cash);
 

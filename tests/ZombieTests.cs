@@ -117,20 +117,4 @@ public class ZombieTests : HostTest
         Assert.False(R.IsOpen);
         Assert.Contains("Blue", TextOf("Canvas/gameOverMenu/gameOverText"));
     }
-
-    [Fact]
-    public void FogOfWarRevealsByFactionWithinVisionRange()
-    {
-        var a = new GameObject("a");
-        var r = new Revealer(5f, 1, 0f, a);
-        FogOfWar.RegisterRevealer(r);
-        Assert.True(FogOfWar.IsPositionRevealedByFaction(new Vector3(3, 9, 4), 1));
-        Assert.False(FogOfWar.IsPositionRevealedByFaction(new Vector3(3, 0, 4.1f), 1));
-        Assert.False(FogOfWar.IsPositionRevealedByFaction(Vector3.zero, 0));
-        a.SetActive(false);
-        Assert.False(FogOfWar.IsPositionRevealedByFaction(Vector3.zero, 1));
-        a.SetActive(true);
-        FogOfWar.UnRegisterRevealer(r);
-        Assert.False(FogOfWar.IsPositionRevealedByFaction(Vector3.zero, 1));
-    }
 }

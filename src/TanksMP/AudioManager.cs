@@ -37,7 +37,6 @@ namespace TanksMP
             Play3D(clip, instance.transform.position, 0f);
         }
 
-        // pitch: 음 높이 흔들림 폭 (소리 장치가 없어 쓰지 않는다)
         public static void Play3D(AudioClip clip, Vector3 position, float pitch)
         {
             instance.next = (instance.next + 1) % instance.sources.Length;

@@ -8,10 +8,5 @@ namespace TanksMP
 		public string googlePlayLicenseKey;
 
 		public static event Action < string > purchaseFailedEvent;
-
-		public static void OnPurchaseFailed(string productId)
-		{
-			if (purchaseFailedEvent != null) purchaseFailedEvent(productId);
-		}
 	}
 }

@@ -1,4 +1,4 @@
-// The project's own serializable data classes (Inspector data of dmGameDataManager, Player and GameManager).
+// Serializable data classes: the Inspector data of dmGameDataManager, Player and GameManager.
 using System;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// The project's own enums used by the game (values in the orders the code relies on).
+// Game modes and states, kinds, layers and event codes (values in the orders the code relies on).
 namespace TanksMP
 {
     // create-room dropdown order; TDM, Deathmatch, FreeForAll, Casual = the two-team mode

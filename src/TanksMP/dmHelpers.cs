@@ -1,4 +1,4 @@
-// The project's own small helpers: time sentinel, team colours, id encryption, the fog-of-war revealer interface.
+// Small helpers: time sentinel, team colours, id encryption, the fog-of-war revealer interface.
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;

@@ -30,7 +30,7 @@ namespace ExitGames.Client.Photon
 public enum CloudRegionCode { kr = 9 }
 public enum DisconnectCause { ExceptionOnConnect, DisconnectByServerTimeout }
 public enum PhotonTargets { All, Others, MasterClient, AllViaServer, AllBufferedViaServer }
-public enum EventCaching : byte { DoNotCache = 0, ReplaceCache = 2 }
+public enum EventCaching : byte { ReplaceCache = 2 }
 public enum ReceiverGroup : byte { Others = 0, All = 1, MasterClient = 2 }
 public enum CustomAuthenticationType : byte { None = byte.MaxValue }
 

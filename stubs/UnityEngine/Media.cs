@@ -119,7 +119,7 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string stateName;
-        public float length, normalizedTime;
+        public float length;
         public bool IsName(string name) => stateName != null && (stateName == name || stateName.EndsWith("." + name));
     }
 
@@ -154,7 +154,7 @@ namespace UnityEngine
             if (!layers.TryGetValue(layer, out var l)) return default;
             var s = l.current ?? Choose(l);
             if (s == null) return default;
-            return new AnimatorStateInfo { stateName = s.name, length = s.length, normalizedTime = s.length > 0 && s == l.current ? l.time / s.length : 0f };
+            return new AnimatorStateInfo { stateName = s.name, length = s.length };
         }
 
         // An unset speed parameter counts as 1 (a controller's default).
