@@ -25,7 +25,6 @@ namespace Host
 
         public static bool Quit { get; private set; }
         static int errorsSeen;
-        static readonly Dictionary<string, PhotonPlayer> remotes = new Dictionary<string, PhotonPlayer>();
 
         public static void ReadEnvironment()
         {
@@ -40,7 +39,9 @@ namespace Host
         public static void Start()
         {
             Quit = false;
-            remotes.Clear();
+            PhotonCloud.MasterSawJoin = RemoteMasterSawJoin;
+            PhotonCloud.RpcToRemotes = RemoteOwnerGotRpc;
+            PhotonCloud.EventToRemotes = RemoteClientsGotEvent;
             Application.version = "1.0";
             Application.internetReachability = NoInternet ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
             EngineHost.PrefsFile = string.IsNullOrEmpty(PrefsFile) ? null : PrefsFile;
@@ -285,8 +286,8 @@ namespace Host
         // ---- remote: act as another player's client in the stand-in cloud ----
         static PhotonPlayer Remote(string name, out string err)
         {
-            // a remote room's own master (Remote1) is in the room without a `remote join`
-            if (!remotes.TryGetValue(name, out var pl)) pl = PhotonNetwork.playerList.FirstOrDefault(o => !o.IsLocal && o.NickName == name);
+            // a remote player in the room by name (a remote room's own master, Remote1, is there without a `remote join`)
+            var pl = PhotonNetwork.playerList.FirstOrDefault(o => !o.IsLocal && o.NickName == name);
             err = pl != null ? null : "no remote player " + name + " (remote join " + name + " first)";
             return pl;
         }
@@ -315,16 +316,15 @@ namespace Host
                             ["GameMode"] = (GameMode)mode, ["isStartConditionReady"] = false, ["HasStarted"] = false,
                             ["GameState"] = GameStateForMaster.WaitForGameStartCondition, ["PassWord"] = pw,
                         };
-                        PhotonCloud.AddRemoteRoom(name, props, 10, new[] { "PassWord", "GameMode", "MapNumber" });   // what the room list and quick play read
+                        PhotonCloud.AddRemoteRoom(name, props, 10, new[] { "PassWord", "GameMode", "MapNumber" }, PlayerExtensions.Clear);   // what the room list and quick play read; OnCreatedRoom's Clear of the master
                         EngineHost.Step();
                         return "remote room " + name + " (" + (GameMode)mode + (pw != "@None" ? ", password" : "") + ", master Remote1)";
                     }
                 case "join":
                     {
-                        if (remotes.ContainsKey(name)) return "remote " + name + " already joined";
+                        if (Remote(name, out err) != null) return "remote " + name + " already joined";
                         var pl = PhotonCloud.RemoteJoin(name, new Hashtable());
                         if (pl == null) return "remote " + name + " could not join (no room?)";
-                        remotes[name] = pl;
                         PlayerExtensions.SetPerformanceScore(pl, 100);   // character and weapons: unset reads as 0, the first ones
                         EngineHost.Step();
                         return "remote " + name + " joined (id " + pl.ID + ")";
@@ -397,7 +397,6 @@ namespace Host
                         var pl = Remote(name, out err);
                         if (pl == null) return err;
                         PhotonCloud.RemoteLeave(pl);
-                        remotes.Remove(name);
                         EngineHost.Step();
                         return "remote " + name + " left";
                     }
@@ -432,6 +431,37 @@ namespace Host
             return null;
         }
 
-        static Player Avatar(string name) => remotes.TryGetValue(name, out var pl) ? Avatar(pl) : null;
+        static Player Avatar(string name) { var pl = Remote(name, out _); return pl != null ? Avatar(pl) : null; }
+
+        // ---- what the remote players' clients do on their own when the cloud reaches them ----
+        // the remote master's NetworkManagerCustom.OnPhotonPlayerConnected for the local player
+        static void RemoteMasterSawJoin(PhotonPlayer player)
+        {
+            PlayerExtensions.Clear(player);
+            NetworkManagerCustom.GetInstance().photonView.RPC("RPC_StartFunc", player);
+        }
+
+        // each remote client's NetworkManagerCustom._ResetZombieModeRound for its own avatar (the master's part stays with the local master)
+        static void RemoteClientsGotEvent(byte code, object content, int sender)
+        {
+            if (code != (byte)RaiseEventCode.ResetZombieModeRound) return;
+            foreach (var pl in PhotonNetwork.playerList)
+            {
+                var av = pl.IsLocal ? null : Avatar(pl);
+                if (av == null) continue;
+                PlayerExtensions.SetIsZombie(av.photonView, false);
+                PhotonCloud.RemoteRpc(av.photonView, "RPC_ZombieModeReset");
+                PhotonCloud.RemoteRpc(av.photonView, "RPC_RemoveAllMineOfThisView");
+            }
+        }
+
+        // the owner's part (photonView.isMine) of Player.ResetCharValues and RPC_ZombieModeReset on a remote avatar's own client
+        static void RemoteOwnerGotRpc(PhotonView view, string method)
+        {
+            var av = view.owner == null || view.owner.IsLocal ? null : view.GetComponent<Player>();
+            if (av == null || (method != "RPC_ResetCharValues" && method != "RPC_ZombieModeReset")) return;
+            PlayerExtensions.SetHealth(view, (int)av.maxHealth);
+            if (method == "RPC_ZombieModeReset") av.transform.position = GameManager.GetInstance().GetSpawnPosition("SpawnPositionForTeam" + PlayerExtensions.GetTeam(view));
+        }
     }
 }

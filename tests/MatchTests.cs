@@ -136,4 +136,24 @@ public class MatchTests : HostTest
         NetworkManagerCustom.GetInstance().SendMessage("OnApplicationPause", true);
         Assert.True(Active("Canvas/ExitGamePanel"));
     }
+
+    [Fact]
+    public void InARemoteMastersRoomThePlayerSpawns_AndRunsTheGameOnceTheMasterLeaves()
+    {
+        SignIn();
+        Run("remote room Open", "click Canvas/MainPanel/QuickPlayButton", "wait 3");
+        Assert.True(Me != null && Me.photonView.GetTeam() == 0 && GM.ui.isInGame);
+        Run("remote join bob", "remote team bob 1", "remote leave Remote1", "wait 6");
+        Assert.True(PhotonNetwork.isMasterClient);
+        Assert.Equal(GameStateForMaster.Playing, R.GetGameState());
+        Assert.True(R.GetTime() < 300);
+    }
+
+    [Fact]
+    public void ANameThatLeftWithTheRoomJoinsTheNextRoom()
+    {
+        StartGameWithBob();
+        Run("key Escape", "click Canvas/ExitGamePanel/LeaveButton", "wait 2", "click Canvas/MainPanel/CreateRoomButton", "click Canvas/CreateRoomPanel/CreateButton", "wait 2");
+        Assert.Contains("remote bob spawned", Run("remote join bob", "remote team bob 1", "remote spawn bob"));
+    }
 }

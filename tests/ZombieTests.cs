@@ -68,6 +68,18 @@ public class ZombieTests : HostTest
     }
 
     [Fact]
+    public void ARemoteAvatarTurnedZombieHasTheZombiesHealth_TheNextRoundStartsEveryoneHumanAtFullHealth()
+    {
+        StartGameWithBob(1);
+        Run("console ChangeToZombie true", "remote move bob " + Me.transform.position.x + " " + (Me.transform.position.z + 1));
+        Attack();   // bob infected: the zombies win the round
+        Assert.Equal(200, P(Bob).GetView().GetHealth());
+        Run("remote move bob 20 0", "wait 4");
+        foreach (var p in new[] { Me, P(Bob) })
+            Assert.True(!p.GetView().GetIsZombie() && p.GetView().GetHealth() == 100 && p.transform.position.x < -15);
+    }
+
+    [Fact]
     public void AvatarsOutOfTheLocalFactionsSightHideAndTheConsoleChangesFactionAndRange()
     {
         StartGameWithBob(1);

@@ -12,16 +12,23 @@ public static class PhotonCloud
 
     static PhotonCloud() { EngineHost.Resetting += () => FailNextConnect = NoAnswer = false; }
 
+    // What reaches the remote players' clients (the host acts for them): the local player entering a room a remote master
+    // owns (its OnPhotonPlayerConnected), RPCs and events sent to them.
+    public static System.Action<PhotonPlayer> MasterSawJoin;
+    public static System.Action<PhotonView, string> RpcToRemotes;
+    public static PhotonNetwork.EventCallback EventToRemotes;
+
     // The connection breaks: OnConnectionFail, OnLeftRoom (in a room), OnDisconnectedFromPhoton on the next frame.
     public static void DropConnection() => PhotonNetwork.Drop(DisconnectCause.DisconnectByServerTimeout);
 
-    // A room owned by one remote player (its master), listed in the lobby.
-    public static Room AddRemoteRoom(string name, Hashtable props, int maxPlayers, string[] lobbyProps)
+    // A room owned by one remote player (its master, whose own client sets it up in `asMaster`), listed in the lobby.
+    public static Room AddRemoteRoom(string name, Hashtable props, int maxPlayers, string[] lobbyProps, System.Action<PhotonPlayer> asMaster = null)
     {
         if (PhotonNetwork.rooms.Any(r => r.name == name)) { Debug.LogWarning("AddRemoteRoom: a room named " + name + " exists"); return null; }
         var room = new Room(name, new RoomOptions { MaxPlayers = (byte)maxPlayers, CustomRoomProperties = props, CustomRoomPropertiesForLobby = lobbyProps });
         var master = new PhotonPlayer(false, room.nextActor++, "Remote1");
         room.players.Add(master); room.masterId = master.ID;
+        asMaster?.Invoke(master);
         PhotonNetwork.rooms.Add(room);
         PhotonNetwork.RoomListChanged();
         return room;
@@ -45,8 +52,8 @@ public static class PhotonCloud
         return PhotonNetwork.Spawn(prefabPath, position, rotation, owner.ID);
     }
 
-    // As if the view's owner had sent this RPC to All.
-    public static void RemoteRpc(PhotonView view, string method, params object[] args) => view.Execute(method, args);
+    // As if the view's owner had sent this RPC to All (here and on the remote clients).
+    public static void RemoteRpc(PhotonView view, string method, params object[] args) { view.Execute(method, args); RpcToRemotes?.Invoke(view, method); }
 
     // An event the remote player's client raises to all (OnEventCall on the next frame).
     public static void RemoteRaiseEvent(PhotonPlayer sender, byte code, object content) => PhotonNetwork.Later(() => PhotonNetwork.Deliver(code, content, sender.ID));

@@ -232,6 +232,7 @@ public static class PhotonNetwork
             if (scn is int && (int)scn != active.buildIndex) SceneManager.LoadScene((int)scn);
         }
         RoomListChanged();
+        if (!created && r.masterId != local.ID) Later(() => PhotonCloud.MasterSawJoin?.Invoke(local));
         if (created) Send("OnCreatedRoom");
         Send("OnJoinedRoom");
     }
@@ -288,6 +289,7 @@ public static class PhotonNetwork
         bool toMe = options.Receivers == ReceiverGroup.All || (options.Receivers == ReceiverGroup.MasterClient && isMasterClient);
         int sender = local.ID;
         if (toMe) Later(() => Deliver(eventCode, eventContent, sender));
+        if (options.Receivers != ReceiverGroup.MasterClient || !isMasterClient) Later(() => PhotonCloud.EventToRemotes?.Invoke(eventCode, eventContent, sender));
         return true;
     }
 

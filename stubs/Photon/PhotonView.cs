@@ -71,6 +71,7 @@ public class PhotonView : Photon.MonoBehaviour
         bool here = target == PhotonTargets.All || target == PhotonTargets.AllViaServer || target == PhotonTargets.AllBufferedViaServer
             || (target == PhotonTargets.MasterClient && (PhotonNetwork.isMasterClient || !PhotonNetwork.inRoom));
         if (here) Execute(methodName, parameters);
+        if (PhotonNetwork.inRoom && !(here && target == PhotonTargets.MasterClient)) PhotonCloud.RpcToRemotes?.Invoke(this, methodName);
     }
 
     public void RPC(string methodName, PhotonPlayer targetPlayer, params object[] parameters)
