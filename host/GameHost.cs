@@ -443,15 +443,14 @@ namespace Host
         }
 
         // each remote client's NetworkManagerCustom._ResetZombieModeRound for its own avatar (the master's part stays with the local master)
-        static void RemoteClientsGotEvent(byte code, object content, int sender)
+        static void RemoteClientsGotEvent(byte code)
         {
             if (code != (byte)RaiseEventCode.ResetZombieModeRound) return;
             foreach (var pl in PhotonNetwork.playerList)
             {
                 var av = pl.IsLocal ? null : Avatar(pl);
                 if (av == null) continue;
-                PlayerExtensions.SetIsZombie(av.photonView, false);
-                PhotonCloud.RemoteRpc(av.photonView, "RPC_ZombieModeReset");
+                PhotonCloud.RemoteRpc(av.photonView, "RPC_ZombieModeReset");   // it sets the avatar human first
                 PhotonCloud.RemoteRpc(av.photonView, "RPC_RemoveAllMineOfThisView");
             }
         }

@@ -16,7 +16,7 @@ public static class PhotonCloud
     // owns (its OnPhotonPlayerConnected), RPCs and events sent to them.
     public static System.Action<PhotonPlayer> MasterSawJoin;
     public static System.Action<PhotonView, string> RpcToRemotes;
-    public static PhotonNetwork.EventCallback EventToRemotes;
+    public static System.Action<byte> EventToRemotes;
 
     // The connection breaks: OnConnectionFail, OnLeftRoom (in a room), OnDisconnectedFromPhoton on the next frame.
     public static void DropConnection() => PhotonNetwork.Drop(DisconnectCause.DisconnectByServerTimeout);

@@ -289,7 +289,7 @@ public static class PhotonNetwork
         bool toMe = options.Receivers == ReceiverGroup.All || (options.Receivers == ReceiverGroup.MasterClient && isMasterClient);
         int sender = local.ID;
         if (toMe) Later(() => Deliver(eventCode, eventContent, sender));
-        if (options.Receivers != ReceiverGroup.MasterClient || !isMasterClient) Later(() => PhotonCloud.EventToRemotes?.Invoke(eventCode, eventContent, sender));
+        if (options.Receivers != ReceiverGroup.MasterClient || !isMasterClient) Later(() => PhotonCloud.EventToRemotes?.Invoke(eventCode));
         return true;
     }
 
