@@ -34,8 +34,7 @@ namespace Host
             nmc.playerPrefabs = new[] { Resources.Load("Prefabs/" + PlayerPrefabName) as GameObject };
             nmc.aiZombieNames = ZombieNames;
             nmc.fpsCounter = m.AddComponent<AFPSCounter>();
-            var fps = m.AddComponent<dmFPSCounter>();
-            fps.enabled = false;
+            nmc.fpsCounter.enabled = false;   // a debug overlay the lobby console turns on
             var audio = m.AddComponent<AudioManager>();
             GameData.Fill(audio, GameData.Section("audio"));
             m.AddComponent<dmGoogleConnect>();
@@ -48,7 +47,7 @@ namespace Host
 
             var canvas = Node("ManagersCanvas", m);
             canvas.AddComponent<Canvas>();
-            fps.fpsText = Txt("FPSText", canvas, "", false);   // shown while the counter is enabled
+            nmc.fpsCounter.text = Txt("FPSCounterText", canvas, "", false);   // shown while the counter is enabled
 
             // chat (dmPhotonChat): shown while the chat client can chat
             var chat = m.AddComponent<dmPhotonChat>();

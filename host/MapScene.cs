@@ -60,6 +60,9 @@ namespace Host
             gm.exitGamePanel = FindDeep(canvas.transform, "ExitGamePanel").gameObject;
             gm.debugText = Txt("DebugText", canvas, "", false);
             var console = gmGo.AddComponent<dmGameConsoleScript>();
+            var fps = gmGo.AddComponent<dmFPSCounter>();   // the game console's overlay, gone with the map
+            fps.enabled = false;
+            fps.fpsText = Txt("FPSText", canvas, "", false);
             var perf = gmGo.AddComponent<dmPerformanceTestManager>();
             perf.canvas = canvas.transform;
             perf.canvasObjects = new[] { Resources.Load("UI/MinimapPoint") as GameObject };

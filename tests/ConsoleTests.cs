@@ -54,6 +54,13 @@ public class ConsoleTests : HostTest
         Run("console SetFPSCounterMode tt");
         Assert.Contains("규격이 맞지않다", Log[^1]);
         Assert.False(fps.memoryCounter.Enabled);
+
+        Run("console SetFPSCounterEnable true", "console SetFPSCounterMode ttt", "wait 1.1");
+        Assert.Matches("^FPS: 50\nMemory: [1-9][0-9]* MB\nDevice: .+, [0-9]+ processors$", TextOf("Managers/ManagersCanvas/FPSCounterText"));
+        Run("console SetFPSCounterMode tft", "wait 1.1");
+        Assert.StartsWith("FPS: 50\nDevice: ", TextOf("Managers/ManagersCanvas/FPSCounterText"));
+        Run("console SetFPSCounterEnable false");
+        Assert.False(Active("Managers/ManagersCanvas/FPSCounterText"));
     }
 
     [Fact]
@@ -61,11 +68,13 @@ public class ConsoleTests : HostTest
     {
         SignIn();
         Run("click Canvas/MainPanel/QuickPlayButton", "wait 3");
-        Assert.False(Active("Managers/ManagersCanvas/FPSText"));
+        Assert.False(Active("Canvas/FPSText"));
         Run("console FPSCounterEnable true", "wait 1.1");
-        Assert.Equal("FPS: 50", TextOf("Managers/ManagersCanvas/FPSText"));
+        Assert.Equal("FPS: 50", TextOf("Canvas/FPSText"));
         Run("console FPSCounterEnable false");
-        Assert.False(Active("Managers/ManagersCanvas/FPSText"));
+        Assert.False(Active("Canvas/FPSText"));
+        Run("console FPSCounterEnable true", "key Escape", "click Canvas/ExitGamePanel/LeaveButton", "wait 2");
+        Assert.Null(Object.FindObjectOfType<dmFPSCounter>());
     }
 
     [Fact]

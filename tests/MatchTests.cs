@@ -157,6 +157,7 @@ public class MatchTests : HostTest
     {
         StartGameWithBob();
         Run("key Escape", "click Canvas/ExitGamePanel/LeaveButton", "wait 2", "click Canvas/MainPanel/CreateRoomButton", "click Canvas/CreateRoomPanel/CreateButton", "wait 2");
-        Assert.Contains("remote bob spawned", Run("remote join bob", "remote team bob 1", "remote spawn bob"));
+        Assert.Contains("remote team bob T", Run("remote join bob", "remote spawn bob"));   // a client spawns once it has a team
+        Assert.Contains("remote bob spawned", Run("remote team bob 1", "remote spawn bob"));
     }
 }
