@@ -355,7 +355,7 @@ namespace Host
                         if (pl == null) return err;
                         var gm = GameManager.GetInstance();
                         if (gm == null) return "no game scene";
-                        if (PlayerExtensions.GetTeam(pl) < 0) return "remote " + name + " has no team yet: remote team " + name + " T first";   // a client spawns once it has a team
+                        if (Convert.ToInt32(pl.CustomProperties[PlayerExtensions.team] ?? -1) < 0) return "remote " + name + " has no team yet: remote team " + name + " T first";   // a client spawns once it has a team
                         var pos = gm.GetSpawnPosition("SpawnPositionForTeam" + PlayerExtensions.GetTeam(pl));
                         var go = PhotonCloud.RemoteInstantiate(pl, "Prefabs/" + IntroScene.PlayerPrefabName, pos, Quaternion.identity);
                         go.name = go.name + "_" + pl.ID;

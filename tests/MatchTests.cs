@@ -146,7 +146,8 @@ public class MatchTests : HostTest
         SignIn();
         Run("remote room Open", "click Canvas/MainPanel/QuickPlayButton", "wait 3");
         Assert.True(Me != null && Me.photonView.GetTeam() == 0 && GM.ui.isInGame);
-        Run("remote join bob", "remote team bob 1", "remote leave Remote1", "wait 6");
+        Assert.Contains("remote team bob T", Run("remote join bob", "remote spawn bob"));   // a client spawns once it has a team
+        Run("remote team bob 1", "remote leave Remote1", "wait 6");
         Assert.True(PhotonNetwork.isMasterClient);
         Assert.Equal(GameStateForMaster.Playing, R.GetGameState());
         Assert.True(R.GetTime() < 300);
@@ -157,7 +158,6 @@ public class MatchTests : HostTest
     {
         StartGameWithBob();
         Run("key Escape", "click Canvas/ExitGamePanel/LeaveButton", "wait 2", "click Canvas/MainPanel/CreateRoomButton", "click Canvas/CreateRoomPanel/CreateButton", "wait 2");
-        Assert.Contains("remote team bob T", Run("remote join bob", "remote spawn bob"));   // a client spawns once it has a team
-        Assert.Contains("remote bob spawned", Run("remote team bob 1", "remote spawn bob"));
+        Assert.Contains("remote bob spawned", Run("remote join bob", "remote team bob 1", "remote spawn bob"));
     }
 }
