@@ -80,11 +80,12 @@ public abstract class HttpBase : MonoBehaviour
 			{
 				string versionJson = www.text;
 				System.Object jsonObj = Json.Deserialize(versionJson);
-				Dictionary<string, object> tempData = (Dictionary<string, object>)jsonObj;
+				Dictionary<string, object> tempData = jsonObj as Dictionary<string, object>;
 
 				if (tempData == null) 
 				{
 					Debug.LogWarning (GetType () + "No Data.");
+					httpProgress = HttpProgress.failed;
 					yield break;
 				}
 
@@ -124,6 +125,7 @@ public abstract class HttpBase : MonoBehaviour
 			else 
 			{
 				Debug.LogError (GetType ().ToString () + "WWW Error: " + www.error);
+				httpProgress = HttpProgress.failed;
 			}
 		}
 		else

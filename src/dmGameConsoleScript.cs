@@ -132,9 +132,7 @@ public class dmGameConsoleScript : MonoBehaviour {
 
     [CommandHandler]
     static void SetMaxPlayer(int v) {
-        GameManager.GetInstance().localPlayer.GetView().SetKill(v);
-
-        PhotonNetwork.room.MaxPlayers = 3;
+        PhotonNetwork.room.MaxPlayers = v;
     }
 
     [CommandHandler]

@@ -9,6 +9,11 @@ public class dmGoogleConnect : MonoBehaviour {
         GooglePlayConnection.ActionPlayerDisconnected += this.OnPlayerDisconnected;
     }
 
+    void OnDestroy() {
+        GooglePlayConnection.ActionPlayerConnected -= this.OnPlayerConnected;
+        GooglePlayConnection.ActionPlayerDisconnected -= this.OnPlayerDisconnected;
+    }
+
     public void TestConnect(string id) {
         Debug.Log("테스트 구글 접속");
         string s = id;

@@ -225,6 +225,7 @@ public class dmPhotonChat : MonoBehaviour, IChatClientListener
                 break;
             }
         }
+        redrawText();
     }
 
     public void AddLine(string newLine)
@@ -369,6 +370,7 @@ public class dmPhotonChat : MonoBehaviour, IChatClientListener
     public void OnDisconnected()
     {
         startToDisconnect = false;
+        isAlreadyTryConnect = false;
     }
 
     public void OnChatStateChange(ChatState state)
@@ -407,6 +409,11 @@ public class dmPhotonChat : MonoBehaviour, IChatClientListener
             this.ClearMessages();
 
             chatClient.Disconnect();
+        }
+        else
+        {
+            chatClient.Disconnect();
+            startToDisconnect = false;
         }
     }
 

@@ -23,6 +23,17 @@ public class ChatTests : HostTest
     }
 
     [Fact]
+    public void AConnectThatFailedOfflineIsTriedAgainOnceOnline()
+    {
+        UnityEngine.Application.internetReachability = UnityEngine.NetworkReachability.NotReachable;
+        SignIn();
+        Assert.False(Chat.chatClient.CanChat);
+        UnityEngine.Application.internetReachability = UnityEngine.NetworkReachability.ReachableViaLocalAreaNetwork;
+        Run("wait 0.5");
+        Assert.True(Chat.chatClient.CanChat);
+    }
+
+    [Fact]
     public void SendingStripsMarkersAndBadWords_NothingForEmptyTextOrAChannelNotJoined()
     {
         Lobby();

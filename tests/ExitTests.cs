@@ -61,6 +61,17 @@ public class ExitTests : HostTest
     }
 
     [Fact]
+    public void QuickPlayWithTheGameServerDownExits()
+    {
+        SignIn();
+        GameServer.Server.Stop();
+        Run("click Canvas/MainPanel/QuickPlayButton", "wait 0.2");
+        Assert.False(Active("Managers/ManagersCanvas/BlockTouchPanel"));
+        Run("wait 0.5");
+        Assert.True(GameHost.Quit);
+    }
+
+    [Fact]
     public void AFailedConnectionShowsTheError()
     {
         PhotonCloud.FailNextConnect = true;
@@ -79,6 +90,8 @@ public class ExitTests : HostTest
         Assert.False(Active(Box));
         Run("wait 1.5");
         Assert.Equal("연결 오류.", BoxText);
+        Run("wait 1");
+        Assert.Single(Log, "대기 시간 만료");   // the wait ends with the error
     }
 
     [Fact]

@@ -153,7 +153,7 @@ public class SkillTests : DuelTest
         mine.SetThisMineVisibleWithMyTeamIndex(0);
         Run("remote move bob " + Me.transform.position.x + " " + Me.transform.position.z, "wait 0.1");
         Assert.Equal(CharacterLifeState.Dead, Bob.charState);
-        Assert.Equal(1, PlayerExtensions.GetKill(Me.photonView));
+        Assert.Equal((1, 0), (PlayerExtensions.GetKill(Me.photonView), PlayerExtensions.GetAssist(Me.photonView)));   // a kill, not an assist too
         Assert.True(mine == null);
         Run("remote move bob -12 -0.7", "wait 11");
         Use(2);
@@ -162,6 +162,21 @@ public class SkillTests : DuelTest
         Fire(9, "remote fire bob");
         Run("wait 0.1");
         Assert.True(mine == null);
+    }
+
+    [Fact]
+    public void AMineHitAssistsTheKillThatFollows()
+    {
+        StartDuel(3);
+        AddCarl();
+        Use(2);
+        Run("wait 1.1", "remote move bob " + Me.transform.position.x + " " + Me.transform.position.z, "wait 0.1");
+        Assert.InRange(Health(Bob), 1, 99);
+        Run("remote move carl -14 -0.7", "remote move bob -12 -0.7");
+        Fire(9, "remote fire carl bob");
+        Run("wait 0.5");
+        Assert.Equal(CharacterLifeState.Dead, Bob.charState);
+        Assert.Equal(1, PlayerExtensions.GetAssist(Me.photonView));
     }
 
     [Fact]

@@ -68,6 +68,18 @@ public class ZombieTests : HostTest
     }
 
     [Fact]
+    public void TheOnlyZombieLeavingEndsTheRoundOnceAsAHumanWin()
+    {
+        StartGameWithBob(1);
+        Run("remote join carol", "remote team carol 0", "remote spawn carol", "wait 1");
+        R.SetStartTime(dmTimeCode.hideAndStopTime);   // the master's pick: carol
+        P("Player(Clone)_3").ChangeThisPlayerToZombie(true);
+        Run("remote leave carol", "wait 1");
+        Assert.Equal("Human Win.", TextOf("Canvas/roundWinnerText"));
+        Assert.Equal((1, 2), (R.GetScore()[0], Me.GetView().GetKill()));
+    }
+
+    [Fact]
     public void ARemoteAvatarTurnedZombieHasTheZombiesHealth_TheNextRoundStartsEveryoneHumanAtFullHealth()
     {
         StartGameWithBob(1);

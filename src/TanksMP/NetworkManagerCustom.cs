@@ -212,6 +212,7 @@ namespace TanksMP
 					{
 						connectionFailedEvent();
 					}
+					break;
 				}
 				if (!PhotonNetwork.connected)
 				{
@@ -330,6 +331,7 @@ namespace TanksMP
 					{
 						connectionFailedEvent();
 					}
+					break;
 				}
 				if (PhotonNetwork.connected)
 				{
@@ -619,7 +621,10 @@ namespace TanksMP
 
 			Timing.RunCoroutine(_roomUpdateProgress(team, outPlayerOrder));
 
-			PerformPhotonRaiseEvent(RaiseEventCode.PlayerEnterOrExitEvent);
+			if (PhotonNetwork.isMasterClient)
+			{
+				PerformPhotonRaiseEvent(RaiseEventCode.PlayerEnterOrExitEvent);
+			}
 
 
 
@@ -1342,8 +1347,9 @@ namespace TanksMP
 				{
 					photonView.RPC("RpcGameOver_NMC", PhotonTargets.AllViaServer);
 				}
-				else if (PhotonNetwork.room.GetMode() == GameMode.Zombie && GameManager.GetInstance().CheckIsThereNoZombie() && PhotonNetwork.room.GetStartTime() == dmTimeCode.hideAndStopTime && PhotonNetwork.room.GetGameState() > GameStateForMaster.SayGameStart)
+				else if (PhotonNetwork.room.GetMode() == GameMode.Zombie && GameManager.GetInstance().CheckIsThereNoZombie() && PhotonNetwork.room.GetStartTime() == dmTimeCode.hideAndStopTime && PhotonNetwork.room.GetRoundTime() != dmTimeCode.hideAndStopTime && PhotonNetwork.room.GetGameState() > GameStateForMaster.SayGameStart)
 				{
+					PhotonNetwork.room.SetRoundTime(dmTimeCode.hideAndStopTime);
 					cmdZombieRoundOver(false);
 				}
 

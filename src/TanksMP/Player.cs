@@ -366,7 +366,7 @@ namespace TanksMP
                     continue;
                 }
 
-                for (int i = 0; i < assistList.Count; i++)
+                for (int i = assistList.Count - 1; i >= 0; i--)
                 {
                     if (assistList[i].expTime < Time.time)
                     {
@@ -901,7 +901,7 @@ namespace TanksMP
             }
 
             int _health = PlayerExtensions.GetHealth(GetView());
-            AddAssistGuy((bullet.owner.GetPhotonView()).viewID);
+            bullet.owner.GetComponent<Player>().AddAssistGuy(photonView.viewID);
 
             _health -= bullet.damage;
 
@@ -909,6 +909,7 @@ namespace TanksMP
             {
                 charState = CharacterLifeState.Dead;
                 Player invoker = bullet.owner.GetComponent<Player>();
+                invoker.RemoveAssistGuyIfExist(photonView.viewID);
 
                 //User Score
                 PlayerExtensions.AddKill(invoker.GetView(), 1);
@@ -1346,7 +1347,7 @@ namespace TanksMP
         {
             Timing.RunCoroutine(_AttackRoutine().CancelWith(gameObject));
             Timing.RunCoroutine(_assistListControl().CancelWith(gameObject));
-            Timing.RunCoroutine(_assistListControl().CancelWith(gameObject));
+            Timing.RunCoroutine(_GetTargetRoutine().CancelWith(gameObject));
         }
 
         public PhotonView GetView()
@@ -1623,6 +1624,7 @@ namespace TanksMP
             GameManager.GetInstance().ui.attackJoystick.btn.ReleaseJoystick();
             GameManager.GetInstance().ui.skillJoystick[0].btn.ReleaseJoystick();
             GameManager.GetInstance().ui.skillJoystick[1].btn.ReleaseJoystick();
+            GameManager.GetInstance().ui.skillJoystick[2].btn.ReleaseJoystick();
         }
 
         private IEnumerator<float> _RpcRespawn()
@@ -1719,6 +1721,7 @@ namespace TanksMP
         [PunRPC]
         public void RespawnCharacter()
         {
+            killedBy = null;
             ResetCharValues();
             Timing.RunCoroutine(invincibleEffect().CancelWith(gameObject));
             if (photonView.isMine)

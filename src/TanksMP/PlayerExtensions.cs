@@ -314,9 +314,8 @@ namespace TanksMP
             {
                 return 0;
             }
-            // Unlike the other getters, this calls ToString on the stored value. If the key was
-            // never set, this throws instead of returning 0. Clear does not set this key.
-            return Convert.ToInt32(player.CustomProperties[performanceScore].ToString());
+            // Like the other getters, a key that was never set (Clear does not set it) reads 0.
+            return Convert.ToInt32(player.CustomProperties[performanceScore]);
         }
 
         public static void SetTimeForOrder(this PhotonView player)
@@ -361,10 +360,10 @@ namespace TanksMP
             {
                 return 0f;
             }
-            // This parses through a string. A stored value that does not parse leaves 0. Clear
-            // stores -1f here. If the key is absent, the ToString call throws.
+            // This parses through a string. A stored value that does not parse, or an absent key,
+            // leaves 0. Clear stores -1f here.
             float _timeForOrder = 0f;
-            float.TryParse(player.CustomProperties[timeForOrder].ToString(), out _timeForOrder);
+            float.TryParse(Convert.ToString(player.CustomProperties[timeForOrder]), out _timeForOrder);
             return _timeForOrder;
         }
 
@@ -492,14 +491,13 @@ namespace TanksMP
         }
 
         /// <summary>
-        /// When the total reaches 0 or below, the bullet index is also reset to 0. The returned int
-        /// may be negative, even though the stored byte wraps. For example, 2 - 5 returns -3 and
-        /// stores 253.
+        /// When the total reaches 0 or below, it stays at 0 and the bullet index is also reset to 0.
+        /// For example, 2 - 5 returns and stores 0.
         /// </summary>
         public static int DecreaseAmmo(this PhotonView player, int value)
         {
             int totalAmmo = player.GetAmmo();
-            totalAmmo -= value;
+            totalAmmo = Math.Max(totalAmmo - value, 0);
             if (totalAmmo <= 0)
             {
                 player.SetAmmo(totalAmmo, 0);

@@ -348,7 +348,7 @@ namespace TanksMP
 					Text_NoRoom.SetActive(false);
 				}
 			}
-			else{
+			if(CacheRoomList.Count == 0){
 				Text_NoRoom.SetActive(true);
 			}		
 		}

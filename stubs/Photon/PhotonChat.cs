@@ -79,7 +79,8 @@ namespace ExitGames.Client.Photon.Chat
         public void Disconnect()
         {
             if (State == ChatState.Uninitialized || State == ChatState.Disconnected || State == ChatState.Disconnecting) return;
-            // as Photon: the client chats on until the disconnect arrives through Service()
+            // as Photon: the client chats on until the disconnect arrives through Service(); a connect under way ends unanswered
+            if (State == ChatState.ConnectingToNameServer) pending.Clear();
             pending.Enqueue(() => { Leave(); SetState(ChatState.Disconnected); listener.OnDisconnected(); });
         }
 
