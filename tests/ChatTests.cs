@@ -1,4 +1,5 @@
 using ExitGames.Client.Photon.Chat;
+using UnityEngine;
 using Xunit;
 
 // Photon Chat over the stand-in cloud: the lobby and room channels, the chat panel in the managers' canvas.
@@ -25,10 +26,10 @@ public class ChatTests : HostTest
     [Fact]
     public void AConnectThatFailedOfflineIsTriedAgainOnceOnline()
     {
-        UnityEngine.Application.internetReachability = UnityEngine.NetworkReachability.NotReachable;
+        Application.internetReachability = NetworkReachability.NotReachable;
         SignIn();
         Assert.False(Chat.chatClient.CanChat);
-        UnityEngine.Application.internetReachability = UnityEngine.NetworkReachability.ReachableViaLocalAreaNetwork;
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Run("wait 0.5");
         Assert.True(Chat.chatClient.CanChat);
     }
