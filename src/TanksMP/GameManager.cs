@@ -149,13 +149,11 @@ namespace TanksMP
             }
             else
             {
-                var temp1 = PlayerPrefs.GetInt("IsHaptic") == 1 ? true : false;
-                isHaptic = temp1;
+                isHaptic = PlayerPrefs.GetInt("IsHaptic") == 1;
             }
 
 
-            var temp2 = PlayerPrefs.GetInt("IsDynamicJoystick") == 1 ? true : false;
-            ui.moveJoystick.SetType(temp2);
+            ui.moveJoystick.SetType(PlayerPrefs.GetInt("IsDynamicJoystick") == 1);
 
             Invoke("AdjustMapProperties", 0.01f);
         }
@@ -308,12 +306,12 @@ namespace TanksMP
 
             var randomObjIndex = UnityEngine.Random.Range(0, objs.Count);
 
-            var this_transform = objs[randomObjIndex].transform;
+            var spawnPoint = objs[randomObjIndex].transform;
 
-            Vector3 spawn_pos = this_transform.position;
+            Vector3 spawn_pos = spawnPoint.position;
 
             //플레이어가 스폰될 최종 위치.
-            BoxCollider bc = this_transform.GetComponent<BoxCollider>();
+            BoxCollider bc = spawnPoint.GetComponent<BoxCollider>();
 
             if (bc != null)
             {
@@ -441,7 +439,7 @@ namespace TanksMP
             {
                 for (int i = 0; i < players.Count; i++)
                 {
-                    if (players[i].GetComponent<Player>().charState != 0)
+                    if (players[i].GetComponent<Player>().charState != CharacterLifeState.Dead)
                     {
                         return false;
                     }
@@ -585,16 +583,16 @@ namespace TanksMP
 
             //강화 게임으로서의 밸런스 강화
             int key_gain = 3;
-            var sub = (int) gainingExp * key_gain + " 경험치 획득!";
-            string subsub = (int) gainingCoin + "코인 획득!";
+            var expText = (int) gainingExp * key_gain + " 경험치 획득!";
+            string coinText = (int) gainingCoin + "코인 획득!";
 
             if (PhotonNetwork.room.GetMode() == GameMode.ZombieSurvival)
             {
-                sub += " + " + perWave5BonusExp + " 보너스";
-                subsub += " + " + perWave5BonusCoin + " 보너스";
+                expText += " + " + perWave5BonusExp + " 보너스";
+                coinText += " + " + perWave5BonusCoin + " 보너스";
             }
 
-            ui.ResultText.text = subsub + "\n" + sub;
+            ui.ResultText.text = coinText + "\n" + expText;
 
             dmAccountDataManager.instance.coin += (int) gainingCoin + perWave5BonusCoin;
             //                  위 dmAccountDataManager 는 AntiCheatObscured 을 쓰고 있음.

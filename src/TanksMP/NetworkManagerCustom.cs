@@ -266,7 +266,7 @@ namespace TanksMP
 
 			PhotonNetwork.automaticallySyncScene = true;
 
-			string rn = UIMain.roomNameTemplete[UnityEngine.Random.Range(0, UIMain.roomNameTemplete.Length)] + " - " + UnityEngine.Random.Range(0, 9999);
+			string roomName = UIMain.roomNameTemplete[UnityEngine.Random.Range(0, UIMain.roomNameTemplete.Length)] + " - " + UnityEngine.Random.Range(0, 9999);
 			ExitGames.Client.Photon.Hashtable roomOption = new ExitGames.Client.Photon.Hashtable();
 
 			roomOption["GameMode"] = GameMode.ZombieSurvival;
@@ -292,7 +292,7 @@ namespace TanksMP
 
 			string[] roomPropInLobby = { "GamePerRounds", "TimeRoom", "LevelName", "RoomState", "PassWord", "isStartConditionReady", "HasStarted", "GameMode", "MapNumber", "masterName", "isAutoTeam" };
 
-			PhotonNetwork.JoinOrCreateRoom(rn, new RoomOptions() { MaxPlayers = 10, CleanupCacheOnLeave = true, CustomRoomProperties = roomOption, CustomRoomPropertiesForLobby = roomPropInLobby }, null);
+			PhotonNetwork.JoinOrCreateRoom(roomName, new RoomOptions() { MaxPlayers = 10, CleanupCacheOnLeave = true, CustomRoomProperties = roomOption, CustomRoomPropertiesForLobby = roomPropInLobby }, null);
 			Joining = true;
 		}
 		public void turnOffDueToConnectionFailed()
@@ -884,10 +884,10 @@ namespace TanksMP
 		}
 		public void KillAllZombies()
 		{
-			ReadOnlyCollection<GameObject> Zombie_list = Tags.FindGameObjectsWithTag("ZombieAI");
-			for (int i = 0; i < Zombie_list.Count; i++)
+			ReadOnlyCollection<GameObject> zombies = Tags.FindGameObjectsWithTag("ZombieAI");
+			for (int i = 0; i < zombies.Count; i++)
 			{
-				Zombie_list[i].GetComponent<AIPathCustom>().RPC_Kill();
+				zombies[i].GetComponent<AIPathCustom>().RPC_Kill();
 			}
 		}
 		[PunRPC]
@@ -1459,33 +1459,33 @@ namespace TanksMP
 			//스코어 비교하여 결과 결정, -1 == 무 / -2 == 좀비데스 / -3 == 좀비서바이벌클리어
 			int[] score = PhotonNetwork.room.GetScore();
 
-			int a = 0;
+			int result = 0;
 
 			if (PhotonNetwork.room.GetMode() == GameMode.ZombieSurvival)
 			{
 				if (PhotonNetwork.room.GetWave() == maxWave + 1)
 				{
-					a = -3;
+					result = -3;
 				}
 				else
 				{
-					a = -2;
+					result = -2;
 				}
 			}
 			else if (score[0] == score[1])
 			{
-				a = -1;
+				result = -1;
 			}
 			else if (score[0] > score[1])
 			{
-				a = 0;
+				result = 0;
 			}
 			else if (score[0] < score[1])
 			{
-				a = 1;
+				result = 1;
 			}
 
-			GameManager.GetInstance().DisplayGameOver(a);
+			GameManager.GetInstance().DisplayGameOver(result);
 
 		}
 		public void KickMe()
@@ -1496,9 +1496,8 @@ namespace TanksMP
 		[PunRPC]
 		protected void AddPlayer()
 		{
-			Vector3 somePos = GameManager.GetInstance().GetSpawnPosition("SpawnPositionForTeam" + PlayerExtensions.GetTeam(PhotonNetwork.player)); //어디로 호출되든 이 팀의 스폰으로 보낸다.
-			Quaternion someRot = Quaternion.identity;
-			UnityEngine.Object go = (UnityEngine.Object)PhotonNetwork.Instantiate("Prefabs/" + playerPrefabs[0].name, somePos, someRot, 0).gameObject;
+			Vector3 spawnPos = GameManager.GetInstance().GetSpawnPosition("SpawnPositionForTeam" + PlayerExtensions.GetTeam(PhotonNetwork.player)); //어디로 호출되든 이 팀의 스폰으로 보낸다.
+			GameObject go = PhotonNetwork.Instantiate("Prefabs/" + playerPrefabs[0].name, spawnPos, Quaternion.identity, 0);
 			go.name = go.name + "_" + PhotonNetwork.player.ID;
 
 		}
@@ -1508,16 +1507,16 @@ namespace TanksMP
 		{
 			PhotonPlayer[] players = PhotonNetwork.playerList;
 
-			int fastAvgPing = int.MaxValue;
+			int bestScore = int.MaxValue;
 			int fastIndex = -1;
 
 			for (int i = 0; i < players.Length; i++)
 			{
-				int avgPing = PlayerExtensions.GetPerformanceScore(players[i]);
+				int score = PlayerExtensions.GetPerformanceScore(players[i]);
 
-				if (avgPing < fastAvgPing)
+				if (score < bestScore)
 				{
-					fastAvgPing = avgPing;
+					bestScore = score;
 					fastIndex = i;
 				}
 			}
