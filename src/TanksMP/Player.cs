@@ -239,18 +239,18 @@ namespace TanksMP
                     if (RoomExtensions.GetMode(PhotonNetwork.room) == GameMode.ZombieSurvival)
                     {
                         lastTarget = null;
-                        ReadOnlyCollection<GameObject> allEnemyies = PigeonCoopToolkit.AllTheTags.Tags.FindGameObjectsWithTag("ZombieAI");
+                        ReadOnlyCollection<GameObject> allEnemies = PigeonCoopToolkit.AllTheTags.Tags.FindGameObjectsWithTag("ZombieAI");
 
-                        if (allEnemyies.Count > 0)
+                        if (allEnemies.Count > 0)
                         {
                             float dist = float.PositiveInfinity;
                             int nearestNum = -1;
-                            for (int i = 0; i <= allEnemyies.Count - 1; i++)
+                            for (int i = 0; i <= allEnemies.Count - 1; i++)
                             {
-                                float tempDist = (allEnemyies[i].transform.position - transform.position).sqrMagnitude;
+                                float tempDist = (allEnemies[i].transform.position - transform.position).sqrMagnitude;
                                 if (tempDist < (float)this.attackRange * this.attackRange)
                                 {
-                                    if (allEnemyies[i].GetComponent<AIPathCustom>().aiState != AIState.dead)
+                                    if (allEnemies[i].GetComponent<AIPathCustom>().aiState != AIState.dead)
                                     {
                                         if (dist > tempDist)
                                         {
@@ -263,7 +263,7 @@ namespace TanksMP
 
                             if (nearestNum != -1)
                             {
-                                lastEnemyTarget = allEnemyies[nearestNum].transform;
+                                lastEnemyTarget = allEnemies[nearestNum].transform;
                             }
                             else
                             {
@@ -277,16 +277,16 @@ namespace TanksMP
                     {
                         lastEnemyTarget = null;
 
-                        ReadOnlyCollection<GameObject> allEnemyies = PigeonCoopToolkit.AllTheTags.Tags.FindGameObjectsWithTag("Player");
+                        ReadOnlyCollection<GameObject> allEnemies = PigeonCoopToolkit.AllTheTags.Tags.FindGameObjectsWithTag("Player");
 
-                        if (allEnemyies.Count > 0)
+                        if (allEnemies.Count > 0)
                         {
                             float dist = float.PositiveInfinity;
                             int nearestNum = -1;
-                            for (int i = 0; i <= allEnemyies.Count - 1; i++)
+                            for (int i = 0; i <= allEnemies.Count - 1; i++)
                             {
-                                float tempDist = (transform.position - allEnemyies[i].transform.position).sqrMagnitude;
-                                Player invoker = allEnemyies[i].GetComponent<Player>();
+                                float tempDist = (transform.position - allEnemies[i].transform.position).sqrMagnitude;
+                                Player invoker = allEnemies[i].GetComponent<Player>();
 
                                 if (tempDist < (float)this.attackRange * this.attackRange)
                                 {
@@ -306,7 +306,7 @@ namespace TanksMP
 
                             if (nearestNum != -1)
                             {
-                                lastTarget = allEnemyies[nearestNum].transform;
+                                lastTarget = allEnemies[nearestNum].transform;
                             }
                             else
                             {
@@ -615,7 +615,7 @@ namespace TanksMP
             }
             else
             {
-                float angle = (float)((short)stream.ReceiveNext() * 0.1f);
+                float angle = (short)stream.ReceiveNext() * 0.1f;
                 changedAngle = Quaternion.Euler(0, angle, 0);
             }
         }
@@ -758,11 +758,11 @@ namespace TanksMP
             speedDownUntil = Time.time + 0.5f;
         }
 
-        public void RemoveAssistGuyIfExist(int attackerViewID)
+        public void RemoveAssistGuyIfExist(int victimViewID)
         {
             for (int i = 0; i < assistList.Count; i++)
             {
-                if (assistList[i].viewID == attackerViewID)
+                if (assistList[i].viewID == victimViewID)
                 {
                     assistList.Remove(assistList[i]);
                     return;
@@ -771,11 +771,11 @@ namespace TanksMP
         }
 
 
-        public void AddAssistGuy(int attackerViewID)
+        public void AddAssistGuy(int victimViewID)
         {
             for (int i = 0; i < assistList.Count; i++)
             {
-                if (assistList[i].viewID == attackerViewID)
+                if (assistList[i].viewID == victimViewID)
                 {
                     //이미 객체가 존재한다면, 갱신만 해준다. 
                     assistList[i].expTime = Time.time + 10.0f;
@@ -784,7 +784,7 @@ namespace TanksMP
             }
 
             //존재하지 않는다면, 추가해준다. 
-            assistList.Add(new AssistGuy(attackerViewID, Time.time + 10.0f));
+            assistList.Add(new AssistGuy(victimViewID, Time.time + 10.0f));
         }
 
         public void GiveAssistPointToEachLocalPlayerIfOwnThisViewID(int victimID)
@@ -820,7 +820,6 @@ namespace TanksMP
             }
 
             float tempHealth = PlayerExtensions.GetHealth(GetView());
-            bool checkArmor = armoredUntil > Time.time;
             tempHealth -= (_damage * (!(armoredUntil > Time.time) ? 1 : 0.5f));
 
             //For Assist
@@ -1116,17 +1115,17 @@ namespace TanksMP
 
 
 
-            int projectiles = 0;
+            int shieldLayer = 0;
 
             if (thisTeam == 0)
             {
-                projectiles = 17;
+                shieldLayer = (int)Layer.shieldRed;
 
             }
 
             if (thisTeam == 1)
             {
-                projectiles = 18;
+                shieldLayer = (int)Layer.shieldBlue;
             }
 
             LayerMask mask = (LayerMask)0;
@@ -1135,11 +1134,11 @@ namespace TanksMP
             {
                 if (RoomExtensions.GetMode(PhotonNetwork.room) == GameMode.Zombie || RoomExtensions.GetMode(PhotonNetwork.room) == GameMode.ZombieSurvival)
                 {
-                    mask = ~((1 << projectiles) | (1 << playerLayerAlliance) | (1 << playerLayerDefault));
+                    mask = ~((1 << shieldLayer) | (1 << playerLayerAlliance) | (1 << playerLayerDefault));
                 }
                 else if (RoomExtensions.GetMode(PhotonNetwork.room) == GameMode.Deathmatch)
                 {
-                    mask = ~((1 << projectiles) | (1 << playerLayerAlliance) | (1 << playerLayerDefault));
+                    mask = ~((1 << shieldLayer) | (1 << playerLayerAlliance) | (1 << playerLayerDefault));
                 }
             }
             else
@@ -1147,14 +1146,14 @@ namespace TanksMP
                 if (RoomExtensions.GetMode(PhotonNetwork.room) == GameMode.Zombie || RoomExtensions.GetMode(PhotonNetwork.room) == GameMode.ZombieSurvival)
                 {
                
-                    mask = ~((1 << projectiles) | (1 << playerLayerAlliance) | (1 << playerLayerDefault) | (1 << humanLayer));
+                    mask = ~((1 << shieldLayer) | (1 << playerLayerAlliance) | (1 << playerLayerDefault) | (1 << humanLayer));
                 }
                 else if (RoomExtensions.GetMode(PhotonNetwork.room) == GameMode.Deathmatch)
 
                 {
                     int actualTeam = PlayerExtensions.GetActualTeam(GetView());
                     int teamLayer = playerLayerTeamBase + actualTeam;
-                    mask = ~((1 << projectiles) | (1 << playerLayerAlliance) | (1 << playerLayerDefault) | (1 << teamLayer));
+                    mask = ~((1 << shieldLayer) | (1 << playerLayerAlliance) | (1 << playerLayerDefault) | (1 << teamLayer));
                 }
             }
 
@@ -1258,21 +1257,11 @@ namespace TanksMP
 
         protected void ShootProjectile(MissileType type)
         {
-            short[] temp = new short[2]
+            short[] vector = new short[2]
             {
                 (short)(shotPos.position.x*10),
                 (short)(shotPos.position.z*10)
             };
-            short[] vector;
-            if (type == MissileType.HealingMissile)
-            {
-                vector = temp;
-            }
-            else
-            {
-                vector = temp;
-
-            }
 
             if (type == MissileType.HealingMissile)
             {
@@ -1703,7 +1692,6 @@ namespace TanksMP
 
                     if (RoomExtensions.GetMode(PhotonNetwork.room) == GameMode.Zombie)
                     {
-                        int killedCharFaction = !PlayerExtensions.GetIsZombie(GetView()) ? 0 : 1;
                         GameManager.GetInstance().ChangeShowFaction(teamIndex == 0 ? 0 : 1);
                     }
                 }
@@ -2538,7 +2526,6 @@ namespace TanksMP
         private void InitLocalPlayerOnlyOnce()
         {
             int currentCharIndex = PlayerExtensions.GetCurrentCharacter(GetView());
-            int currentWeaponIndex = 0;
 
 
             CharacterDatas currChar = null;
@@ -2579,7 +2566,6 @@ namespace TanksMP
         private void InitAllMyViewsOnlyOnce()
         {
             int currentCharIndex = PlayerExtensions.GetCurrentCharacter(GetView());
-            int currentWeaponIndex = 0;
 
             if (GetMode() == GameMode.Zombie)
             {
