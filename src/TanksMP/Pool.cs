@@ -221,10 +221,7 @@ namespace TanksMP
         {
             get
             {
-                int _count = 0;
-                _count += active.Count;
-                _count += inactive.Count;
-                return _count;
+                return active.Count + inactive.Count;
             }
         }
 

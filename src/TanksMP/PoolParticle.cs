@@ -21,9 +21,6 @@ namespace TanksMP
 
 
 		
-		public PoolParticle ()
-		{
-		}
 
 		/// <summary>
 		/// Start this instance.
@@ -52,7 +49,7 @@ namespace TanksMP
 				// The system must be stopped before its randomSeed can be changed; a new seed
 				// keeps reused instances from repeating the same pattern.
 				pSystems[i].Stop();
-				pSystems[i].randomSeed = (uint)Random.Range(0, 4.2949673E+09f);
+				pSystems[i].randomSeed = (uint)Random.Range(0, uint.MaxValue);
 				pSystems[i].Play();
 			}
 

@@ -18,9 +18,6 @@ namespace TanksMP
 
 
 
-		public PowerupBullet ()
-		{
-		}
 
 		/// <summary>
 		/// Apply the specified powerup to player.

@@ -17,9 +17,6 @@ namespace TanksMP
 
 
 
-		public PowerupHealth ()
-		{
-		}
 		
 		/// <summary>
 		/// Apply the specified powerup to player.

@@ -17,9 +17,6 @@ namespace TanksMP
 
 
 
-		public PowerupShield ()
-		{
-		}
 		
 		/// <summary>
 		/// Apply the specified powerup to player.

@@ -21,9 +21,6 @@ namespace TanksMP
 		Color red = new Color(1f,0.5f,0.5f,0.5f);
 		Color blue = new Color(0.5f,0.5f,1f,0.5f);
 
-		public ShieldScript ()
-		{
-		}
 		
 
 		[PunRPC]

@@ -19,9 +19,6 @@ namespace TanksMP
 
 		#endregion
 
-		public UIBillboard ()
-		{
-		}
 
 		void Awake ()
 		{

@@ -229,8 +229,8 @@ namespace TanksMP
         void GetRateValue(float value, int plusRate, ref float addedValue, ref float bonusValue)
         {
             int rate = 100 + plusRate;
-            addedValue = (float)((value * rate) / 100);
-            bonusValue = (float)((value * plusRate) / 100);
+            addedValue = (value * rate) / 100;
+            bonusValue = (value * plusRate) / 100;
         }
 
         /// <summary>
@@ -238,7 +238,6 @@ namespace TanksMP
         /// </summary>
         public void OnPasswordInput(InputField _input)
         {
-            string inputText = _input.text;
             password_panel.SetActive(false);
             Toggle activeToggle = roomItem_Container.transform.GetComponent<ToggleGroup>().ActiveToggles().FirstOrDefault();
             if (activeToggle == null)
@@ -323,27 +322,27 @@ namespace TanksMP
                 CacheRoomList.Clear();
             }
             if (!PhotonNetwork.connected) return;
-            RoomInfo[] temp = PhotonNetwork.GetRoomList();
-			if(temp.Length>0){
-				for(int i = 0; i< temp.Length; i++){
+            RoomInfo[] rooms = PhotonNetwork.GetRoomList();
+			if(rooms.Length>0){
+				for(int i = 0; i< rooms.Length; i++){
                     
-                    if (!temp[i].IsOpen)
+                    if (!rooms[i].IsOpen)
                     {
                         continue;
                     }
-					GameObject roomitem = (GameObject)Instantiate (roomItem, new Vector3 (0, 0, 0), Quaternion.identity);
-					roomitem.transform.SetParent(roomItem_Container.transform);
-					roomitem.transform.localScale = new Vector3(1,1,1);
+					GameObject roomObject = (GameObject)Instantiate (roomItem, new Vector3 (0, 0, 0), Quaternion.identity);
+					roomObject.transform.SetParent(roomItem_Container.transform);
+					roomObject.transform.localScale = new Vector3(1,1,1);
 
-                    roomitem.GetComponent <Toggle>().group = roomItem_Container.GetComponent<ToggleGroup>();
-					CacheRoomList.Add (roomitem);
-					roomitem.GetComponent <roomInfo> ().GetInfo(temp[i]);
+                    roomObject.GetComponent <Toggle>().group = roomItem_Container.GetComponent<ToggleGroup>();
+					CacheRoomList.Add (roomObject);
+					roomObject.GetComponent <roomInfo> ().GetInfo(rooms[i]);
                     
                     // 이전 롤에서 갱신을 했을 시 갱신 전 유지하고있던 방을 자동으로 이용 가능하게 선택해놓음. (방 번호가 일치하기만한다면)
-                    if(temp[i].Name == targetRoomName)
+                    if(rooms[i].Name == targetRoomName)
                     {
-                        roomitem.GetComponent<Toggle>().isOn = true;
-                        roomitem.GetComponent<toggle_image>().RefreshWithState();   // 텍스트 색깔도 변경시켜
+                        roomObject.GetComponent<Toggle>().isOn = true;
+                        roomObject.GetComponent<toggle_image>().RefreshWithState();   // 텍스트 색깔도 변경시켜
                     }
 					Text_NoRoom.SetActive(false);
 				}
@@ -514,14 +513,14 @@ namespace TanksMP
                     // 프리팹스에 저장된 값을 가져와서 설정창에 출력해준다.
                     float v = PlayerPrefs.GetFloat("MusicVolume", volumeSlider.value);
                     volumeSlider.value = v;
-                    bool isDynamic = PlayerPrefs.GetInt("IsDynamicJoystick") == 1 ? true : false;
+                    bool isDynamic = PlayerPrefs.GetInt("IsDynamicJoystick") == 1;
                     isDynamicJoystickToggle.isOn = isDynamic;
 
                     // Default는 opt on
                     bool isHaptic;
                     if (!PlayerPrefs.HasKey("IsHaptic")) isHaptic = true;
                     else
-                        isHaptic = PlayerPrefs.GetInt("IsHaptic") == 1 ? true : false;
+                        isHaptic = PlayerPrefs.GetInt("IsHaptic") == 1;
                     isHapticToggle.isOn = isHaptic;
 
                     currWindow = Windows.Setting;
@@ -594,11 +593,11 @@ namespace TanksMP
         }
 
         /// <summary>
-        /// 생성화면에서 게임모드가 Team Conquest으로 바뀔 경우 Playtime 선택을 막음.
+        /// 생성화면에서 게임모드가 좀비 서바이벌로 바뀔 경우 Playtime 선택을 막음.
         /// </summary>
         public void ModeDropdownChanged()
         {
-            if(Dropdown_GameMode.value == 2)
+            if(Dropdown_GameMode.value == (int)GameMode.ZombieSurvival)
             {
                 // 인터렉션 막음
                 Dropdown_PlayTime.interactable = false;
@@ -689,8 +688,7 @@ namespace TanksMP
                 if (cashUnits[i].discount > 0)
                 {
                     Text originTxt = cashUnitsContainer.transform.GetChild(i).GetChild(1).GetComponent<Text>();
-                    string str = originTxt.text;
-                    originTxt.text = str + "(" + cashUnits[i].discount + "%)";
+                    originTxt.text += "(" + cashUnits[i].discount + "%)";
                 }
                 cashUnitsContainer.transform.GetChild(i).GetChild(0).GetChild(0).GetComponent<Text>().text = string.Format("{0:n0}", cashUnits[i].price) + " 원";
             }
@@ -723,9 +721,7 @@ namespace TanksMP
 
         public void RateApp ()
         {
-            string url = string.Empty;
-
-            url = "http://play.google.com/store/apps/details?id=" + Application.identifier;       
+            string url = "http://play.google.com/store/apps/details?id=" + Application.identifier;       
 
             if(string.IsNullOrEmpty(url) || url.EndsWith("XXXXXX"))
             {
