@@ -78,8 +78,8 @@ public abstract class HttpBase : MonoBehaviour
 
 			if (www.error == null)
 			{
-				string versionJson = www.text;
-				System.Object jsonObj = Json.Deserialize(versionJson);
+				string responseText = www.text;
+				System.Object jsonObj = Json.Deserialize(responseText);
 				Dictionary<string, object> tempData = jsonObj as Dictionary<string, object>;
 
 				if (tempData == null) 

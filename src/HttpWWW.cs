@@ -23,7 +23,7 @@ public abstract class HttpWWW
 	
 	public abstract void SetForm( WWWForm _form );
 	public abstract void SetJson( JSONObject js);
-	public abstract void SetNull( string a);
+	public abstract void SetNull( string packet);
 	public abstract void ClearData();
 	public abstract void SetData(string _key, string _data);
 	public abstract void SetData(string _key, object _data);
@@ -50,26 +50,20 @@ public class HttpWWW_form : HttpWWW
 
 	public override void SetJson( JSONObject obj) 
 	{
-		string noDate = obj.ToString();
-		string js = noDate;
-
 		Debug.Log("Call JSON : " + m_url);
 
 		WWWForm _sendJson = new WWWForm();
-		_sendJson.AddField("packet", js);
+		_sendJson.AddField("packet", obj.ToString());
 		SetForm(_sendJson);
 	}
 
-	public override void SetNull( string a) 
+	public override void SetNull( string packet) 
 	{
-
-		string noDate =  a;
-		string js = noDate;
 
 		Debug.Log("Call JSON : " + m_url);
 		
 		WWWForm _sendJson = new WWWForm();
-		_sendJson.AddField("packet", js);
+		_sendJson.AddField("packet", packet);
 		SetForm(_sendJson);
 	}
 

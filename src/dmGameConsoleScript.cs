@@ -150,16 +150,16 @@ public class dmGameConsoleScript : MonoBehaviour {
     [CommandHandler]
     static void SetFirerate(float v) {
         Player localPlayer = GameManager.GetInstance().localPlayer;
-        int currenrChar = localPlayer.GetView().GetCurrentCharacter();
-        GameManager.GetInstance().localPlayer.ChangeFireRate(v, currenrChar);
+        int currentChar = localPlayer.GetView().GetCurrentCharacter();
+        GameManager.GetInstance().localPlayer.ChangeFireRate(v, currentChar);
     }
 
     [CommandHandler]
     static void SetReloadSpeed(float v) {
         Player localPlayer = GameManager.GetInstance().localPlayer;
-        int currenrChar = localPlayer.GetView().GetCurrentCharacter();
+        int currentChar = localPlayer.GetView().GetCurrentCharacter();
 
-        GameManager.GetInstance().localPlayer.ChangeReloadSpeed(v, currenrChar);
+        GameManager.GetInstance().localPlayer.ChangeReloadSpeed(v, currentChar);
     }
 
     [CommandHandler]
@@ -284,8 +284,8 @@ public class dmGameConsoleScript : MonoBehaviour {
 
     [CommandHandler]
     static void ChangeToZombie(bool b) {
-        Player newPlayer = GameManager.GetInstance().localPlayer;
-        newPlayer.Debug_ChangeThisPlayerToZombie(b);
+        Player localPlayer = GameManager.GetInstance().localPlayer;
+        localPlayer.Debug_ChangeThisPlayerToZombie(b);
 
     }
 

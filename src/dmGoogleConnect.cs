@@ -16,9 +16,8 @@ public class dmGoogleConnect : MonoBehaviour {
 
     public void TestConnect(string id) {
         Debug.Log("테스트 구글 접속");
-        string s = id;
-        dmAccountDataManager.instance.id = s;
-        dmAccountDataManager.instance.pw = dmEncrypt.Encrypt(s, 10);
+        dmAccountDataManager.instance.id = id;
+        dmAccountDataManager.instance.pw = dmEncrypt.Encrypt(id, 10);
 
         Debug.Log((string)dmAccountDataManager.instance.id);
         dmAccountDataManager.instance.loginState = LoginState.LoginByGoogle;

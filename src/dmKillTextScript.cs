@@ -23,10 +23,10 @@ public class dmKillTextScript : MonoBehaviour
 
 	public void AddKillText(string str)
 	{
-		KillText killText = new KillText();
-		killText.timeRemained = 5f;
-		killText.str = str;
-		this.list.Add(killText);
+		KillText entry = new KillText();
+		entry.timeRemained = 5f;
+		entry.str = str;
+		this.list.Add(entry);
 	}
 
 	private IEnumerator<float> KillTextControl()

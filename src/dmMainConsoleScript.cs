@@ -127,7 +127,7 @@ public class dmMainConsoleScript : MonoBehaviour
 	[CommandHandlerAttribute]
 	private static void SetNickname(string str)
 	{
-		dmAccountDataManager.instance.nickname = (CodeStage.AntiCheat.ObscuredTypes.ObscuredString)str;
+		dmAccountDataManager.instance.nickname = str;
 	}
 
 
@@ -141,14 +141,14 @@ public class dmMainConsoleScript : MonoBehaviour
 	[CommandHandlerAttribute]
 	private static void SetCoin(int val)
 	{
-		dmAccountDataManager.instance.coin = (CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)val;
+		dmAccountDataManager.instance.coin = val;
 		dmShopScript.instance.UpdateUI();
 	}
 
 	[CommandHandlerAttribute]
 	private static void SetCash(int val)
 	{
-		dmAccountDataManager.instance.cash = (CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)val;
+		dmAccountDataManager.instance.cash = val;
         dmShopScript.instance.UpdateUI();
 		HttpMgr.instance.saveCoinCash.Perform();
 	}

@@ -124,13 +124,8 @@ public class dmMinimapScript : MonoBehaviour
 						{
 							this.otherPoints[i].gameObject.SetActive(true);
 						}
-						Vector3 position = this.otherGameObject[i].transform.position;
-						Vector2 b;
-						b.x = position.z;
-						Vector3 position2 = this.otherGameObject[i].transform.position;
-						b.y = -position2.x;
-						Vector2 to = Vector2.ClampMagnitude(playerVector2 - b, 20f) * 3.5f;
-						this.otherPoints[i].localPosition = to;
+						Vector2 otherVector2 = new Vector2(this.otherGameObject[i].transform.position.z, -this.otherGameObject[i].transform.position.x);
+						this.otherPoints[i].localPosition = Vector2.ClampMagnitude(playerVector2 - otherVector2, 20f) * 3.5f;
 						continue;
 					}
 				}
@@ -139,8 +134,7 @@ public class dmMinimapScript : MonoBehaviour
 					this.otherPoints[i].gameObject.SetActive(false);
 				}
 			}
-			Vector3 localEulerAngles = this.player.transform.localEulerAngles;
-			float angle = localEulerAngles.y;
+			float angle = this.player.transform.localEulerAngles.y;
 			this.centerPoint.localRotation = Quaternion.Euler(0f, 0f, -(angle - 90f));
 			this.minimap.rectTransform.localPosition = new Vector3(this.player.transform.position.z * (this.minimapRatio + this.offsetX), -this.player.transform.position.x * (this.minimapRatio + this.offsetY), 0f);
 			yield return MovementEffects.Timing.WaitForSeconds(0.01f);
@@ -186,34 +180,29 @@ public class dmMinimapScript : MonoBehaviour
 		{
 			return;
 		}
-		using (List<RectTransform>.Enumerator enumerator = this.otherPoints.GetEnumerator())
+		foreach (RectTransform otherPoint in this.otherPoints)
 		{
-			while (enumerator.MoveNext())
-			{
-				RectTransform rectTransform = enumerator.Current;
-				UnityEngine.Object.Destroy(rectTransform.gameObject);
-			}
+			UnityEngine.Object.Destroy(otherPoint.gameObject);
 		}
 		this.otherPoints.Clear();
 		this.otherGameObject.Clear();
 		this.myTeamIndex = this.getTeam(this.player.gameObject);
-		ReadOnlyCollection<GameObject> readOnlyCollection = Tags.FindGameObjectsWithTag("Player");
-		for (int i = 0; i < readOnlyCollection.Count; i++)
+		ReadOnlyCollection<GameObject> players = Tags.FindGameObjectsWithTag("Player");
+		for (int i = 0; i < players.Count; i++)
 		{
-			if (!(readOnlyCollection[i] == this.player.gameObject))
+			if (players[i] != this.player.gameObject)
 			{
-				this.otherGameObject.Add(readOnlyCollection[i]);
+				this.otherGameObject.Add(players[i]);
 			}
 		}
 		for (int j = 0; j < this.otherGameObject.Count; j++)
 		{
-			RectTransform rectTransform2 = UnityEngine.Object.Instantiate<RectTransform>(this.point_Inst, new Vector3(0f, 0f, 0f), Quaternion.identity);
-			rectTransform2.SetParent(base.transform);
-			rectTransform2.localPosition = Vector2.zero;
-			rectTransform2.localPosition = new Vector2(0f, 0f);
-			int num = this.getTeam(this.otherGameObject[j]);
-			rectTransform2.gameObject.GetComponent<Image>().color = ((this.myTeamIndex != num) ? Color.red : Color.green);
-			this.otherPoints.Add(rectTransform2);
+			RectTransform otherPoint = UnityEngine.Object.Instantiate<RectTransform>(this.point_Inst, new Vector3(0f, 0f, 0f), Quaternion.identity);
+			otherPoint.SetParent(base.transform);
+			otherPoint.localPosition = Vector2.zero;
+			int otherTeam = this.getTeam(this.otherGameObject[j]);
+			otherPoint.gameObject.GetComponent<Image>().color = ((this.myTeamIndex != otherTeam) ? Color.red : Color.green);
+			this.otherPoints.Add(otherPoint);
 		}
 		this.centerPoint.gameObject.GetComponent<Image>().color = Color.green;
 	}

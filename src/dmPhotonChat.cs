@@ -180,11 +180,11 @@ public class dmPhotonChat : MonoBehaviour, IChatClientListener
             return;
         }
 
-        string text2 = inputfield.text;
+        string message = inputfield.text;
 
-        text2 = Crosstales.BWF.BWFManager.ReplaceAll(text2);
+        message = Crosstales.BWF.BWFManager.ReplaceAll(message);
 
-        AddChat(text2);
+        AddChat(message);
         inputfield.text = string.Empty;
     }
 
@@ -210,7 +210,7 @@ public class dmPhotonChat : MonoBehaviour, IChatClientListener
     {
         textUI.rectTransform.sizeDelta = new Vector2(textUI.rectTransform.sizeDelta.x, LayoutUtility.GetPreferredHeight(textUI.rectTransform) + 20);
 
-        for (int blurCount = 10; blurCount > 0; blurCount--)
+        for (int tries = 10; tries > 0; tries--)
         {
             redrawText();
             UpdateTextAndScrollSizeWithText();
@@ -331,17 +331,17 @@ public class dmPhotonChat : MonoBehaviour, IChatClientListener
 
     public void OnPrivateMessage(string sender, object message, string channelName)
     {
-        string dd = message.ToString();
-        string comeFrom = dd.Substring(0, dd.IndexOf(','));
-        dd = dd.Substring(dd.IndexOf(',') + 1);
+        string rest = message.ToString();
+        string comeFrom = rest.Substring(0, rest.IndexOf(','));
+        rest = rest.Substring(rest.IndexOf(',') + 1);
 
-        string sendTo = dd.Substring(0, dd.IndexOf(','));
-        dd = dd.Substring(dd.IndexOf(',') + 1);
+        string sendTo = rest.Substring(0, rest.IndexOf(','));
+        rest = rest.Substring(rest.IndexOf(',') + 1);
 
-        Debug.Log("comefrom = " + comeFrom + " , sendto = " + sendTo + " , str = " + dd);
+        Debug.Log("comefrom = " + comeFrom + " , sendto = " + sendTo + " , str = " + rest);
 
         Debug.Log("private message get");
-        this.messages.Add("<color=yellow>[" + EscapeRichText(sender) + " 님의 귓말] </color>" + EscapeRichText(dd));
+        this.messages.Add("<color=yellow>[" + EscapeRichText(sender) + " 님의 귓말] </color>" + EscapeRichText(rest));
         CheckSize();
     }
 
