@@ -3,12 +3,10 @@
 // 한 요청의 진행 상태 (HttpBase)
 public enum HttpProgress { idle, inProgress, Successed, failed }
 
-// 로그인 상태: NotLoggedIn, NotLogin, Logout 은 같은 값 (로그인 안 됨, 기본값)
+// 로그인 상태: NotLoggedIn 은 로그인 안 됨 (기본값)
 public enum LoginState
 {
     NotLoggedIn = 0,
-    NotLogin = NotLoggedIn,
-    Logout = NotLoggedIn,
     LoginByGoogle,
     LoginByFacebook
 }

@@ -156,7 +156,7 @@ public class dmMinimapScript : MonoBehaviour
 			return 0;
 		}
 		int result = 0;
-		if (PhotonNetwork.room.GetMode() == GameMode.TDM)
+		if (PhotonNetwork.room.GetMode() == GameMode.TeamDeathmatch)
 		{
 			result = go.GetPhotonView().GetTeam();
 		}

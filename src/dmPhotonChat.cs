@@ -106,7 +106,7 @@ public class dmPhotonChat : MonoBehaviour, IChatClientListener
             if (chatPanel.activeInHierarchy) chatPanel.SetActive(false);
 
             if(!isAlreadyTryConnect)
-            if (!string.IsNullOrEmpty(dmAccountDataManager.instance.nickname) &&dmAccountDataManager.instance.loginState != LoginState.NotLogin)
+            if (!string.IsNullOrEmpty(dmAccountDataManager.instance.nickname) &&dmAccountDataManager.instance.loginState != LoginState.NotLoggedIn)
             {
                 // not connected
                 ConnectToPhotonChat();

@@ -91,7 +91,7 @@ public class SkillTests : DuelTest
         Assert.True(Me.ani.GetCurrentAnimatorStateInfo(0).IsName("UltimateAttack"));
         Run("wait 0.6");
         Assert.False(Me.ani.GetBool("isUltimateAttack"));
-        Assert.True(Effect("PowerFX", "SkillDoubleShot"));   // the second skill's effect (first commit: skill 1)
+        Assert.True(Effect("PowerFX", "SkillDoubleShot"));   // the second skill's effect (the code's fixed slot 1)
         Run("wait 0.7");
         Assert.Equal(at, Me.transform.position);
         Run("wait 0.3");

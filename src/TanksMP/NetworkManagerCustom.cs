@@ -708,7 +708,7 @@ namespace TanksMP
 			{
 				GameManager.GetInstance().ui.startGameText.text = string.Empty;
 			}
-			if (PhotonNetwork.room.GetMode() == GameMode.FreeForAll)
+			if (PhotonNetwork.room.GetMode() == GameMode.TeamDeathmatch)
 			{
 				GameManager.GetInstance().ui.roundTimeText.enabled = false;
 				GameManager.GetInstance().ui.startTimeText.enabled = false;
@@ -1008,7 +1008,7 @@ namespace TanksMP
 				{
 					if (PhotonNetwork.isMasterClient)
 					{
-						if (PhotonNetwork.room.GetMode() == GameMode.FreeForAll)
+						if (PhotonNetwork.room.GetMode() == GameMode.TeamDeathmatch)
 						{
 							if (PhotonNetwork.room.GetSize()[0] > 0 && PhotonNetwork.room.GetSize()[1] > 0)
 							{
@@ -1039,7 +1039,7 @@ namespace TanksMP
 					GameManager.GetInstance().ui.startGameText.text = string.Empty;
 					GameManager.GetInstance().ui.dashboard.SetActive(false);
 
-					if (PhotonNetwork.room.GetMode() == GameMode.FreeForAll)
+					if (PhotonNetwork.room.GetMode() == GameMode.TeamDeathmatch)
 					{
 						if (GameManager.GetInstance().localPlayer != null)
 						{

@@ -162,7 +162,7 @@ namespace TanksMP
 
             for (int n = 0; n < characterRenderers.Length; n++)
             {
-                if (GetMode() == GameMode.Deathmatch)
+                if (GetMode() == GameMode.TeamDeathmatch)
                 {
                     characterRenderers[n].material.SetColor("_SeeThroughColor", nameCol);
                 }
@@ -1136,7 +1136,7 @@ namespace TanksMP
                 {
                     mask = ~((1 << shieldLayer) | (1 << playerLayerAlliance) | (1 << playerLayerDefault));
                 }
-                else if (RoomExtensions.GetMode(PhotonNetwork.room) == GameMode.Deathmatch)
+                else if (RoomExtensions.GetMode(PhotonNetwork.room) == GameMode.TeamDeathmatch)
                 {
                     mask = ~((1 << shieldLayer) | (1 << playerLayerAlliance) | (1 << playerLayerDefault));
                 }
@@ -1148,7 +1148,7 @@ namespace TanksMP
                
                     mask = ~((1 << shieldLayer) | (1 << playerLayerAlliance) | (1 << playerLayerDefault) | (1 << humanLayer));
                 }
-                else if (RoomExtensions.GetMode(PhotonNetwork.room) == GameMode.Deathmatch)
+                else if (RoomExtensions.GetMode(PhotonNetwork.room) == GameMode.TeamDeathmatch)
 
                 {
                     int actualTeam = PlayerExtensions.GetActualTeam(GetView());
@@ -1685,7 +1685,7 @@ namespace TanksMP
 
                 if (GameManager.GetInstance().isFogMode)
                 {
-                    if (RoomExtensions.GetMode(PhotonNetwork.room) == GameMode.Deathmatch)
+                    if (RoomExtensions.GetMode(PhotonNetwork.room) == GameMode.TeamDeathmatch)
                     {
                         GameManager.GetInstance().ChangeShowFaction(teamIndex == 0 ? 1 : 0);
                     }
@@ -1721,7 +1721,7 @@ namespace TanksMP
 
                 if (GameManager.GetInstance().isFogMode)
                 {
-                    if (RoomExtensions.GetMode(PhotonNetwork.room) == GameMode.Deathmatch)
+                    if (RoomExtensions.GetMode(PhotonNetwork.room) == GameMode.TeamDeathmatch)
                     {
                         GameManager.GetInstance().ChangeShowFaction(teamIndex);
                     }
@@ -2413,7 +2413,7 @@ namespace TanksMP
                 gameObject.layer = 8;
             }
 
-            else if (GetMode() == GameMode.Deathmatch)
+            else if (GetMode() == GameMode.TeamDeathmatch)
             {
                 gameObject.layer = 13 + PlayerExtensions.GetActualTeam(GetView());
             }

@@ -48,8 +48,8 @@ namespace TanksMP
 
         public static int GetRoundTime(this Room room)
         {
-            // Casual mode always reports 0 and does not read the stored round time.
-            if (PhotonNetwork.room.GetMode() == GameMode.Casual)
+            // Team deathmatch always reports 0 and does not read the stored round time.
+            if (PhotonNetwork.room.GetMode() == GameMode.TeamDeathmatch)
             {
                 return 0;
             }

@@ -143,7 +143,7 @@ namespace TanksMP
             Camera.main.GetComponent<AudioSource>().volume = v;
             
             // 어차피 시작화면이 어떻든 세션이 유효하다면 관계없다.
-            if (dmAccountDataManager.instance != null && dmAccountDataManager.instance.loginState != LoginState.Logout)
+            if (dmAccountDataManager.instance != null && dmAccountDataManager.instance.loginState != LoginState.NotLoggedIn)
             {
                 // 자동 로그인이 되었으니 메인으로 바로 보낸다.
                 ChangeWindow(Windows.Main);
@@ -178,7 +178,7 @@ namespace TanksMP
             }
             // DB세션을 만료시켜준다.
             HttpMgr.instance.logout.Perform();
-            dmAccountDataManager.instance.loginState = LoginState.Logout;
+            dmAccountDataManager.instance.loginState = LoginState.NotLoggedIn;
             PlayerPrefs.SetString("LastLoginMethod", "Logout");
 
             dmAccountDataManager.instance.ClearData();

@@ -1,16 +1,12 @@
 // Game modes and states, kinds, layers and event codes (values in the orders the code relies on).
 namespace TanksMP
 {
-    // create-room dropdown order; TDM, Deathmatch, FreeForAll, Casual = the two-team mode
+    // create-room dropdown order
     public enum GameMode
     {
         TeamDeathmatch = 0,
         Zombie = 1,
-        ZombieSurvival = 2,
-        TDM = TeamDeathmatch,
-        Deathmatch = TeamDeathmatch,
-        FreeForAll = TeamDeathmatch,
-        Casual = TeamDeathmatch
+        ZombieSurvival = 2
     }
 
     // room property "GameState", in flow order
