@@ -60,7 +60,7 @@ namespace TanksMP
         }
 
         /// <summary>
-        /// Clamps at zero. In Casual the base is 0, so adding -5 stores 0 and adding 20 stores 20.
+        /// Clamps at zero. In team deathmatch the base is 0, so adding -5 stores 0 and adding 20 stores 20.
         /// </summary>
         public static void AddRoundTime(this Room room, int i)
         {
